@@ -1,0 +1,8 @@
+public class EventPopupData
+{
+	public string title;
+	public string text;
+	public string webUrl;
+	public EventPopupData()
+	{}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class LevelRoundUIPanel : MonoBehaviour {
+
+	void Start () {
+	
+	}
+
+	public void Show(int round) {
+		var label = GetComponentInChildren(typeof(UILabel)) as UILabel;
+		if(null != label) {
+			label.text = round.ToString();		
+		}
+		var tweenArray = GetComponentsInChildren<TweenPosition>();
+		foreach(var tween in tweenArray) {
+			//좌우 빗겨나가게 나간다. 
+			if(tween.from.x < 0) {
+				tween.from.x = -ConfigUI.GetScreenWidth()*2;
+			} else {
+				tween.from.x = ConfigUI.GetScreenWidth()*2;
+			}
+			if(tween.to.x < 0) {
+				tween.to.x = -ConfigUI.GetScreenWidth()*2;
+			} else {
+				tween.to.x = ConfigUI.GetScreenWidth()*2;
+			}
+			tween.Reset();
+			tween.Play(true);
+		}
+	}
+
+	public virtual void Show() {
+
+	}
+}

@@ -1,0 +1,6 @@
+public class RollNotice
+{
+	public string title;
+	public string content;
+	
+}

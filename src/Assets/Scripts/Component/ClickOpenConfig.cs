@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClickOpenConfig : MonoBehaviour
+{
+    private void OnClick()
+    {
+        ConfigUI.instance.Show();
+    }
+}

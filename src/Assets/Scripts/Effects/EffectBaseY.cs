@@ -1,0 +1,6 @@
+public enum EffectBaseY
+{
+    Bottom = 0,
+    Center,
+    Top,
+}

@@ -1,0 +1,7 @@
+public enum EffectPlayType
+{
+    All = 0,
+    Player,
+    Mob,
+    PlayerAndMob,
+}

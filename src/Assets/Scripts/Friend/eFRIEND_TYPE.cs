@@ -1,0 +1,7 @@
+public enum eFRIEND_TYPE
+{
+    eFRIENDTYPE_GAME = 0,
+    eFRIENDTYPE_RANDOM,
+    eFRIENDTYPE_ADD,
+    eFRIENDTYPE_END
+};

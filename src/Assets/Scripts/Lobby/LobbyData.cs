@@ -1,0 +1,10 @@
+public enum LOBBY_NEW_MARK
+{
+    NEW_FRIEND = 0,
+    NEW_MESSAGE,
+    NEW_MISSION,
+    NEW_HISTORY,
+    NEW_MISSION_TRAINING,
+
+    NEW_ALL
+};

@@ -1,0 +1,7 @@
+public enum LoginPlatform
+{
+    Guest = 0,
+    GameCenter,
+    GooglePlus,
+    Facebook
+}

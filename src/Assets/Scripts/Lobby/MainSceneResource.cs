@@ -1,0 +1,5 @@
+public enum LobbyBg
+{
+    None = 0,
+    Christmas,
+}

@@ -1,0 +1,7 @@
+public enum eHistoryUpgradeType
+{
+    eUPGRADETYPE_CURRENT = 0,
+    eUPGRADETYPE_DEGENERATION,
+    eUPGRADETYPE_EVOLVE,
+    eUPGRADETYPE_END
+};

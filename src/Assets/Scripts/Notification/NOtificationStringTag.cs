@@ -1,0 +1,6 @@
+public enum NOtificationStringTag
+{
+    FRIEND_PUSH = 0,
+    FACEBOOK_PUSH,
+    RANDOM_EVENT_PUSH,
+}

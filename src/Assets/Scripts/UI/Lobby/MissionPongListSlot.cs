@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MissionPongListSlot : MonoBehaviour {
+	
+	void OnClick()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CommonPassive : MonoBehaviour
+{
+    public PassiveSkillData[] passiveSkillList;
+
+    void Start()
+    {
+    }
+}

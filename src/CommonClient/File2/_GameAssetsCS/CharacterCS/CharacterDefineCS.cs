@@ -1,0 +1,6 @@
+public enum StrategyType
+{
+    Attack = 0,
+    Defense,
+    Support,
+}

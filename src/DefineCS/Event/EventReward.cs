@@ -1,0 +1,5 @@
+public enum EventReward
+{
+    Survivor    = 1,
+    Review      = 2,
+}

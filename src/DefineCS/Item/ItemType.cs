@@ -1,0 +1,22 @@
+public enum ONESHOT_ITEM_TYPE
+{
+    NONE = 0,
+    DEF_5,
+    ATK_5,
+    HEAL_10,
+    SUMMON,
+    SKIP,
+    AUTOPLAY,
+    AUTOSKILL,
+
+    NUM_MAX_NORMAL_ITEM,
+
+    DEF_10 = 101,
+    ATK_10 = 102,
+    HEAL_15 = 103,
+
+    DEF_BATTLE_5 = 201,
+    ATK_BATTLE_5 = 202,
+    AUTOPLAY_BATTLE = 206,
+    AUTOSKILL_BATTLE = 207,
+}

@@ -1,0 +1,23 @@
+public enum MessageSendType
+{
+    USER_MSG = 0,
+    MISSION,
+    SURVIVAL_REWARD,
+    PVP_REWARD,
+    FROM_GM = 5,
+    MAX_LEVEL,
+    URL,
+    HONOR_PNT,
+    LUCKBOX = 10,
+    THEME_CLEAR,
+    MARKET,
+    FORTUNE_EVENT,
+    BOSS_REWARD,
+    SURVIVAL_PNT,
+    PVP_PNT,
+
+    FRIEND_NUM = 22,
+    BUY_ACCUMULATE = 23,
+    GOOGLEPLAY_QUESTS = 24,
+    DANO_EVENT = 26,
+}

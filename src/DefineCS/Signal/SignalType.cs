@@ -1,0 +1,6 @@
+public enum SignalType
+{
+    Effect = 0,
+    Skill,
+    Sound,
+}

@@ -1,0 +1,7 @@
+public enum HitType
+{
+    Weak = 0,
+    Normal,
+    KnockBack,
+    ForcedWeak,
+}

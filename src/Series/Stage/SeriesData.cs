@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct ZoomData
+{
+    public Transform ts;
+    public float initScale;
+}

@@ -1,0 +1,6 @@
+public enum ClearRewardNoticeType
+{
+    None = 0,
+    Notify,
+    Reward,
+}

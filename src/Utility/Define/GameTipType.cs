@@ -1,0 +1,11 @@
+public enum GameTipType
+{
+    NONE = 0,
+    EVOLVE,
+    ENCHNAT,
+    EQUIPMENT,
+    ONESHOT,
+    LEVELUP,
+    NEWCHAR,
+    MAX,
+}

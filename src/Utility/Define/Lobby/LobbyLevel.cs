@@ -1,0 +1,25 @@
+public enum LobbyLevel
+{
+    none = 0,
+    lobby_main = 1,
+    lobby_dungeonworld_growup,
+    lobby_games,
+    lobby_ready,
+    lobby_shop,
+    lobby_enchant,
+    lobby_manage,
+    lobby_friend,
+    lobby_userinfo,
+    lobby_history,
+    lobby_gamemode,
+    lobby_setting,
+    lobby_mission,
+    lobby_message,
+    lobby_userMonsterInfo,
+    lobby_dailydungeon,
+    lobby_pointshop,
+    lobby_mission_training,
+    lobby_eventdungeon,
+    lobby_randomeventdungeon,
+
+}

@@ -1,0 +1,6 @@
+public struct NotificationString
+{
+    string FRIEND_PUSH;
+    string FACEBOOK_PUSH;
+    string RANDOM_EVENT_PUSH;
+}

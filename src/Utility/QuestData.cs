@@ -1,0 +1,8 @@
+public enum GameMode
+{
+    Stage = 0,
+    Survivor,
+    PvP,
+    Hell,
+    Boss,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ClickMoveToLobby : MonoBehaviour {
+	void OnClick()
+	{
+		LevelUIManager.instance.FadeOut();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ClickResetCamera : MonoBehaviour {
+	void OnClick()
+	{
+		LevelManager.instance.SetCameraAI(null);
+	}
+}

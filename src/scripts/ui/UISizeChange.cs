@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UISizeChange : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+}
