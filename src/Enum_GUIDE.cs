@@ -13,6 +13,8 @@ public enum GuideLinkType
     CHARACTER_MIX = 2,
     EQUIPMENT_EQUIP = 3,
     EQUIPMENT_ENCHAT = 4,
+    CHANGE_ATTACK = 5,
+    SKILL_ENCHANT = 6,
     SKILL_CHANAGE = 7,
     SOULSTONE = 8,
     BREAKLIMIT = 9,

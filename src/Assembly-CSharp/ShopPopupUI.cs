@@ -168,16 +168,16 @@ public class ShopPopupUI : MonoBehaviour
 			{
 				while (reader.Read())
 				{
-					if (reader.IsArrayEndToken)
+					if (reader.IsArrayEndToken())
 					{ break; }
 
-					if (reader.IsObjectStartToken)
+					if (reader.IsObjectStartToken())
 					{
 						price = -1;
 						value = -1;
 					}
 					//Json 정보를 설정
-					else if (reader.IsObjectEndToken)
+					else if (reader.IsObjectEndToken())
 					{
 						ShopItemBonusData data = GetBonusData(goods_index, category, true);
 						if (price != -1)
@@ -190,7 +190,7 @@ public class ShopPopupUI : MonoBehaviour
 							data.bonus_value = value;
 						}
 					}
-					else if (reader.IsPropertyToken)
+					else if (reader.IsPropertyToken())
 					{
 						if (reader.IsPropertyName("goods_index"))
 						{
@@ -217,7 +217,7 @@ public class ShopPopupUI : MonoBehaviour
 				// 첫구매 시 상점 우측상단에 보여줄 이벤트 혜택 리스트(array)
 				while (reader.Read())
 				{
-					if (reader.IsArrayEndToken)
+					if (reader.IsArrayEndToken())
 					{ break; }
 				}
 			}
@@ -243,15 +243,15 @@ public class ShopPopupUI : MonoBehaviour
 				// 30occ + 3박스에서 추가로 받는 보너스 아로새김석의 개수를 마스터 데이터로 받기 위해서는 아래와 같은 형태와 형식을 갖추어야함
 				while (reader.Read())
 				{
-					if (reader.IsArrayEndToken)
+					if (reader.IsArrayEndToken())
 					{ break; }
 
-					if (reader.IsObjectStartToken)
+					if (reader.IsObjectStartToken())
 					{
 						value = -1;
 					}
 					//Json 정보를 설정
-					else if (reader.IsObjectEndToken)
+					else if (reader.IsObjectEndToken())
 					{
 						ShopItemBonusData data = GetBonusData(goods_index, category, true);
 						if (value != -1)
@@ -259,7 +259,7 @@ public class ShopPopupUI : MonoBehaviour
 							data.bonus_coin = value;
 						}
 					}
-					else if (reader.IsPropertyToken)
+					else if (reader.IsPropertyToken())
 					{
 						if (reader.IsPropertyName("goods_index"))
 						{
@@ -289,14 +289,14 @@ public class ShopPopupUI : MonoBehaviour
 
 				while (reader.Read())
 				{
-					if (reader.IsArrayEndToken)
+					if (reader.IsArrayEndToken())
 					{ break; }
 
-					if (reader.IsObjectStartToken)
+					if (reader.IsObjectStartToken())
 					{
 						value = -1;
 					}
-					else if (reader.IsObjectEndToken)
+					else if (reader.IsObjectEndToken())
 					{
 						int key = category * 10000 + goods_index;
 						if (!eventTable_.ContainsKey(key))
@@ -308,7 +308,7 @@ public class ShopPopupUI : MonoBehaviour
 							eventTable_[key] = goods_index;
 						}
 					}
-					else if (reader.IsPropertyToken)
+					else if (reader.IsPropertyToken())
 					{
 						if (reader.IsPropertyName("goods_index"))
 						{
@@ -326,10 +326,10 @@ public class ShopPopupUI : MonoBehaviour
 			{
 				while (reader.Read())
 				{
-					if (reader.IsArrayEndToken)
+					if (reader.IsArrayEndToken())
 					{ break; }
 
-					if (reader.IsObjectEndToken)
+					if (reader.IsObjectEndToken())
 					{
 						if (!string.IsNullOrEmpty(itemid))
 						{
@@ -338,7 +338,7 @@ public class ShopPopupUI : MonoBehaviour
 
 						itemid = string.Empty;
 					}
-					else if (reader.IsPropertyToken && reader.IsPropertyName("item_id"))
+					else if (reader.IsPropertyToken() && reader.IsPropertyName("item_id"))
 					{
 						itemid = reader.GetValue();
 					}
@@ -668,17 +668,17 @@ public class ShopPopupUI : MonoBehaviour
 		JsonReader reader = new JsonReader(itemListText.text);
 		while (reader.Read())
 		{
-			if (reader.IsPropertyToken)
+			if (reader.IsPropertyToken())
 			{
 				if (reader.IsPropertyName("detail"))
 				{
 					while (reader.Read())
 					{
-						if (reader.IsArrayEndToken)
+						if (reader.IsArrayEndToken())
 						{ break; }
 
 						//Json 정보를 설정
-						if (reader.IsObjectEndToken)
+						if (reader.IsObjectEndToken())
 						{
 							if (data.itemid != itemId)
 							{
@@ -692,7 +692,7 @@ public class ShopPopupUI : MonoBehaviour
 
 							return true;
 						}
-						else if (reader.IsPropertyToken)
+						else if (reader.IsPropertyToken())
 						{
 							if (reader.IsPropertyName("price"))
 							{

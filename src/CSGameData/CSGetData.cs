@@ -1,6 +1,7 @@
 public enum EquipAbilityType
 {
     NONE            = 0,
+    None            = NONE,
     ATK             = 1,
     DEF             = 2,
     ATKSPEED        = 3,

@@ -9,6 +9,7 @@ public enum FRIEND_STATE
 
 public enum FRIEND_TAB
 {
+    NONE = -1,
     FACEBOOK_FRIEND = 0,
     FRIEND,
     REQUESTED,

@@ -4,6 +4,7 @@
 public enum StageTheme
 {
     None = 0,
+    Unknown = None,
     Nature = 1,
     Swamp = 2,
     Darkness = 3,

@@ -16,6 +16,7 @@ public class EnchantMain : SceneMain<EnchantMain> {
         MIX,
         ULTIMATE_ENCHANT,
         EQUIPMENT,
+        ENHANCE = ENCHANT, NORMAL = ENCHANT, SINGLE = ENCHANT,	// 강화의 다른 이름
     }
 
     public UILabel coinLabel;

@@ -5,6 +5,7 @@ public enum SHOP_TAB {
 	STAMINA,
 	CASH,
 	HONOR,
+	BUSTERACCEL = STAMINA,
 }
 
 public enum SHOP_SLOT_TYPE {

@@ -65,6 +65,8 @@ public class TooltipUI : MonoBehaviour
 		Show(pair.Key, pair.Value, x, y, iconSize, alignment, timeout);
 	}
 
+	static public void Show(string title, string desc = "", float x = 0f, float y = 0f, float iconSize = 0f) { Show(title, desc, x, y, iconSize, TextAnchor.MiddleCenter); }
+
 	static public void Show(string title, string desc, float x, float y, float iconSize, TextAnchor alignment, float timeout = 0.0f, float addY = 0.0f, bool bYellowEdge = false)
 	{
 		instance.gameObject.SetActive(true);

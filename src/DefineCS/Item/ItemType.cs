@@ -10,6 +10,7 @@ public enum ONESHOT_ITEM_TYPE
     AUTOSKILL,
 
     NUM_MAX_NORMAL_ITEM,
+    MAX = NUM_MAX_NORMAL_ITEM,
 
     DEF_10 = 101,
     ATK_10 = 102,

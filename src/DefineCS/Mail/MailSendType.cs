@@ -20,4 +20,7 @@ public enum MessageSendType
     BUY_ACCUMULATE = 23,
     GOOGLEPLAY_QUESTS = 24,
     DANO_EVENT = 26,
+
+    JUST_MESSAGE = 4, BINGO = 9, UNITE_EVENT = 18, RALLY = 25,
+    ALL_RECEIVE = -1, ALL_RECEIVE_FPOINT = -2,	// readmessage?sn= 에 보내는 "모두 받기" (선물 / 우정 포인트)
 }

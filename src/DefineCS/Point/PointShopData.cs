@@ -1,6 +1,7 @@
 public enum PointShopType
 {
     None        = 0,
+    NULL        = None,
     Conquer     = 1,    // 강력함의 증표
     Winner      = 2,    // 승리자의 증표
     Honor       = 3,    // 명예

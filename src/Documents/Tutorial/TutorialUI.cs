@@ -240,6 +240,9 @@ public class TutorialUI : MonoBehaviour
 		instance.EnableCollision(false);
 	}
 	
+	public static class TUTORIAL_SEQ { public const int TUTORIAL_END_GACHA = 2805; }	// 뽑기 튜토리얼 결과 단계
+	public static void Show(TUTORIAL_STEP step, GameObject eventListener = null) { Show((int)step, eventListener); }
+
 	public static void Show(int step, GameObject eventListener = null)
 	{
 		Debug.Log( "[TutorialUI] Show step:" + step +" currentStep:"+FriendManager.myData.tutorial_step );

@@ -4,4 +4,5 @@ public enum HitType
     Normal,
     KnockBack,
     ForcedWeak,
+    None = -1,
 }

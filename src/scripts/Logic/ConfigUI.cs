@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Plugins;
+using static Plugins;
 using System.Text;
 
 public class ConfigUI : MonoBehaviour
@@ -157,6 +157,8 @@ public class ConfigUI : MonoBehaviour
             ResetOptions();
         }
     }
+
+    public static class QUALITY { public const int LOW = 1; }	// quality 값 (1: 낮음)
 
     public static int quality
     {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Plugins;
+using static Plugins;
 
 public class GameInfoPanel : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Plugins;
+using static Plugins;
 
 public class LinkDevicePopup : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using Plugins;
+using static Plugins;
 
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using Plugins;
+using static Plugins;
 
 public class NewbiePackPopupUI : MonoBehaviour
 {	

@@ -514,11 +514,11 @@ public class SkillManager : MonoBehaviour
 
     IEnumerator UpdateHeal()
     {
-        _ai.AddHP(10.0f, hpBar:true);
+        _ai.AddHP(10.0f, true);
         yield return new WaitForSeconds(1);
-        _ai.AddHP(10.0f, hpBar:true);
+        _ai.AddHP(10.0f, true);
         yield return new WaitForSeconds(1);
-        _ai.AddHP(10.0f, hpBar:true);
+        _ai.AddHP(10.0f, true);
     }
 
 

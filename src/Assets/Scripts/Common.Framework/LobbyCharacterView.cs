@@ -106,7 +106,7 @@ public class LobbyCharacterView : MonoBehaviour
 		}
 	}
 
-	public void LoadCharacter(int slot, int character, bool hideShadow)
+	public void LoadCharacter(int slot, int character, bool hideShadow = false)
 	{
 		CharacterViewData viewData = dataList[slot-1];
 		if( character == viewData.currentId_ ) 

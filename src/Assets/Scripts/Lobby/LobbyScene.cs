@@ -1,5 +1,6 @@
 public enum LobbyScene
 {
+    Unknown = -1,
     None = 0,
     Main,
     Dungeon,

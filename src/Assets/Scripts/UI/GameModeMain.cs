@@ -430,7 +430,7 @@ public class GameModeMain : SceneMain<GameModeMain> {
 		}
 	}
 	void OnStepEnd(TutorialData data) {
-		switch (data.step) {
+		switch ((TUTORIAL_STEP)data.step) {
 		case TUTORIAL_STEP.SURVIVAL_INFO:
 				FriendManager.SendTutorialEnd(TUTORIAL_STEP.SURVIVAL_INFO, gameObject);
 				SurvivalUnlockTween.gameObject.SetActive(false);

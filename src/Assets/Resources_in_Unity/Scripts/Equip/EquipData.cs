@@ -65,7 +65,7 @@ public class EquipData
 		return Desc(data.data, data.enchant_lv);
 	}
 	
-	public static string Desc(EquipData data, int enchantLevel)
+	public static string Desc(EquipData data, int enchantLevel = 0)
 	{
 		EquipAbilityType type1 = data.type1;
 		EquipAbilityType type2 = data.type2;

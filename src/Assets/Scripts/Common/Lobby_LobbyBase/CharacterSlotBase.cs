@@ -47,7 +47,7 @@ public class CharacterSlotBase : MonoBehaviour
         UpdateUI();
     }
 
-    public void SetData(int character, string name, int grade, AttackType attackType)
+    public void SetData(int character, string name, int grade, AttackType attackType = AttackType.None)
     {
         nameLabel.text = name;
         gradeGauge.SetCount(grade);

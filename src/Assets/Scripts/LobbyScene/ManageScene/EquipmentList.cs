@@ -297,7 +297,7 @@ public class EquipmentList : MonoBehaviour
 
 	void OnStepStart(TutorialData data)
 	{
-		switch(data.step)
+		switch((TUTORIAL_STEP)data.step)
 		{
 		case TUTORIAL_STEP.GROWTH_4:
 			UpdateTutoList();
@@ -312,7 +312,7 @@ public class EquipmentList : MonoBehaviour
 
 	void OnStepEnd(TutorialData data)
 	{
-		if( TUTORIAL_STEP.GROWTH_6 == data.step ) {
+		if( TUTORIAL_STEP.GROWTH_6 == (TUTORIAL_STEP)data.step ) {
 			equipPopup.gameObject.SetActive(false);
 
 			// select button

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using Plugins;
+using static Plugins;
 
 public class MissionListSlot : MonoBehaviour
 {
@@ -332,6 +332,7 @@ public class MissionData
 
 public static class MissionManager
 {
+	public enum MISSIION_DAILY_TYPE { DAILY = MissionDailyType.DAILY, CONTINUE = MissionDailyType.CONTINUE, WEEK = MissionDailyType.WEEKLY, EVENT = MissionDailyType.EVENT }
 	private const int MISSION_NEWBIE_DAY = 6;
 	private const int MISSION_NEWBIE_WEEK = 1006;
 	static BetterDictionary<int, MissionData> missionTable_ = new BetterDictionary<int, MissionData>();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using System.Collections;
 using ICSharpCode.SharpZipLib.Zip;
-using Plugins;
+using static Plugins;
 
 
 public class ShopItemList : MonoBehaviour

@@ -7,6 +7,7 @@ public enum TargetingType
     /// 없음
     /// </summary>
     None = 0,
+    Default = None,
 
     /// <summary>
     /// 가장 가까운 적

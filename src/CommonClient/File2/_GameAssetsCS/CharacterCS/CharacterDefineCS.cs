@@ -3,4 +3,5 @@ public enum StrategyType
     Attack = 0,
     Defense,
     Support,
+    Default = Attack,
 }

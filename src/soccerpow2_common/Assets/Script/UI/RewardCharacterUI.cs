@@ -455,7 +455,7 @@ public class RewardCharacterUI : MonoBehaviour
 				}
 				else if (JsonUtil.IsPropertyName(reader, "mission_list"))
 				{
-					MissionManager.UpdateMissionList(reader, useQuest: true, checkNotify: true);
+					MissionManager.UpdateMissionList(reader, update: true, checkAlarm: true);
 				}
 				else if (JsonUtil.IsPropertyName(reader, "cash"))
 				{

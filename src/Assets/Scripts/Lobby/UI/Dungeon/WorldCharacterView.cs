@@ -40,7 +40,7 @@ public class WorldCharacterView : MonoBehaviour {
 		}
 	}
 	
-	public void LoadCharacter(int character, bool hideShadow) {
+	public void LoadCharacter(int character, bool hideShadow = false) {
 		if( character == viewData.currentId_ ) {
 			return;
 		}

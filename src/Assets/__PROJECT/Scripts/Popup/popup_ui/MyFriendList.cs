@@ -1,4 +1,4 @@
-using Plugins;
+using static Plugins;
 using LitJson;
 using System;
 using System.Collections;

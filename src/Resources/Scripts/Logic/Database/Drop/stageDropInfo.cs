@@ -6,6 +6,8 @@ using Monster;
 [System.Serializable]
 public class		StageDropInfo
 {
+	public enum DropType { Character = REWARD_TYPE.CHARACTER, Item = REWARD_TYPE.EQUIPMENT }	// type 값
+
 	[PropertyInt("type")]
 	public int					type;
 	[PropertyInt("id")]

@@ -25,6 +25,10 @@ public class BgmManager
 		EventDano		= 18,
 		WEEKBoss		= 19,
 		WEEK_BGM		= 20,
+
+		// 스테이지 전투: 테마의 일반 단계는 테마 곡, 마지막(보스) 단계는 보스 곡
+		BattleSwamp = Swamp, BattleDarkness = Dark, BattleFire = Fire, BattleLight = Star, BattleDaily = Battle,
+		BATTLE_NORMAL_01 = StageBoss, BATTLE_NORMAL_02 = StageBoss, BATTLE_NORMAL_03 = StageBoss, BATTLE_NORMAL_04 = StageBoss, BATTLE_NORMAL_05 = StageBoss, BATTLE_DAILY = StageBoss,
 	}
 	
 	private static readonly string[] _bgmPath = new string[] {

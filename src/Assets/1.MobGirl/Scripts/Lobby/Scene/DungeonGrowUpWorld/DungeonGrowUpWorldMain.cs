@@ -686,7 +686,7 @@ public class DungeonGrowUpWorldMain : SceneMain<DungeonGrowUpWorldMain>
 
 	void OnStepStart(TutorialData data)
 	{
-		switch (data.step)
+		switch ((TUTORIAL_STEP)data.step)
 		{
 		case TUTORIAL_STEP.DUNGEON_WORLD:
 		case TUTORIAL_STEP.INGROWTH_DUNGEON:
@@ -733,7 +733,7 @@ public class DungeonGrowUpWorldMain : SceneMain<DungeonGrowUpWorldMain>
 
 	void OnStepEnd(TutorialData data)
 	{
-		switch (data.step)
+		switch ((TUTORIAL_STEP)data.step)
 		{
 		case TUTORIAL_STEP.INGROWTH_DUNGEON_REPEATING:
 		case TUTORIAL_STEP.INGROWTH_DUNGEON_AFTER_HERO_GACHA:

@@ -1,0 +1,212 @@
+using UnityEngine;
+
+// 로비의 첫 화면 (LobbyScene.Main): 내 정보와 재화, 패키지 상품 버튼, 첫 구매 이벤트, 보상 창, 메시지 확인 튜토리얼.
+[SceneMain(LobbyScene.Main)]
+public class LobbyMain : SceneMain<LobbyMain>
+{
+	// 로비 팝업(출석 등)이 닫힌 뒤에 할 일. 이 값들이 아니면 그 값이 보여 줄 튜토리얼 단계 번호다.
+	public enum ActionOnLobbyScene
+	{
+		None = 0,
+		Reward = -1,					// 보상 창
+		ProfileMessageReplySend = -2,	// 프로필 메시지 답장 보상 창
+	}
+
+	// 메시지 확인 튜토리얼의 첫 단계 (tutorialData.txt 의 step)
+	public const int MESSAGE_TUTORIAL_STEP = 1100;
+
+	public static LobbyMain instance { get; private set; }
+
+	public UILabel nickLabel;
+	public UILabel coinLabel;
+	public UILabel cashLabel;
+	public UILabel lifeLabel;
+	public GameObject messageNewIcon;		// 읽지 않은 메시지 표시
+
+	public GameObject newbiePackButton;		// 뉴비 패키지 상품
+	public UISprite newbiePackSprite;
+	public UILabel newbiePackTimeLabel;
+	public GameObject eventPackButton;		// 이벤트(라마단) 패키지 상품
+	public UISprite eventPackSprite;
+	public UILabel eventPackTimeLabel;
+
+	public ShopBuyEvent shopBuyEvent;		// 첫 구매 이벤트 알림
+	public GameObject rewardPanel;			// 보상 창 (보상은 메시지함으로 간다)
+
+	// 뉴비 패키지가 새로 생겼다: 첫 화면에 오면 패키지 팝업을 띄운다.
+	[HideInInspector]
+	public bool newbieEventTriger = false;
+
+	private float nextTimeUpdate_;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if ((object)instance == (object)this)
+		{
+			instance = null;
+		}
+	}
+
+	protected override void OnStart()
+	{
+		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_UPDATE, gameObject, "UpdateTopUI");
+		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_MSG_NEW_UPDATE, gameObject, "UpdateTopUI");
+	}
+
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+
+		if (null == FriendManager.myData)
+		{
+			return;
+		}
+
+		UpdateTopUI();
+		SetNewbiePackButton();
+		SetRamadanEventPackButton();
+
+		if (newbieEventTriger)
+		{
+			newbieEventTriger = false;
+			NewbiePackPopupUI.instance.Show(FriendManager.myData.newbie_pack_type);
+		}
+	}
+
+	void Update()
+	{
+		nextTimeUpdate_ -= Time.deltaTime;
+		if (nextTimeUpdate_ > 0f)
+		{
+			return;
+		}
+		nextTimeUpdate_ = 1f;
+
+		UpdatePackTime(newbiePackButton, newbiePackTimeLabel, TimerManager.instance.UpdateNewbiePackTimer());
+		UpdatePackTime(eventPackButton, eventPackTimeLabel, TimerManager.instance.UpdateEventPackTimer());
+	}
+
+	void UpdateTopUI()
+	{
+		MyData myData = FriendManager.myData;
+
+		nickLabel.text = myData.nick;
+		coinLabel.text = CommonUtil.GetNumFromLanguage(myData.coin);
+		cashLabel.text = (myData.cash < 0) ? "-" : CommonUtil.GetNumFromLanguage(myData.cash);
+		lifeLabel.text = myData.life.ToString();
+		if (null != messageNewIcon)
+		{
+			messageNewIcon.SetActive(myData.unread_msg > 0);
+		}
+	}
+
+	#region package
+
+	// 뉴비 패키지 버튼: 뉴비 패키지를 살 수 있는 시간 동안 보인다.
+	public void SetNewbiePackButton()
+	{
+		ePackageType type = FriendManager.myData.newbie_pack_type;
+		SetPackButton(newbiePackButton, newbiePackSprite, newbiePackTimeLabel, type, TimerManager.instance.UpdateNewbiePackTimer());
+	}
+
+	// 이벤트(라마단) 패키지 버튼
+	public void SetRamadanEventPackButton()
+	{
+		ePackageType type = FriendManager.myData.event_pack_type;
+		SetPackButton(eventPackButton, eventPackSprite, eventPackTimeLabel, type, TimerManager.instance.UpdateEventPackTimer());
+	}
+
+	void SetPackButton(GameObject button, UISprite sprite, UILabel timeLabel, ePackageType type, int remainTime)
+	{
+		bool show = (type != ePackageType.PT_NONE && remainTime > 0);
+		button.SetActive(show);
+		if (!show)
+		{
+			return;
+		}
+
+		string image = NewbiePackPopupUI.instance.GetButtonImage(type);
+		if (!string.IsNullOrEmpty(image))
+		{
+			sprite.spriteName = image;
+		}
+		timeLabel.text = TimerManager.GetTimeString(remainTime);
+	}
+
+	void UpdatePackTime(GameObject button, UILabel timeLabel, int remainTime)
+	{
+		if (!button.activeSelf)
+		{
+			return;
+		}
+		if (remainTime <= 0)
+		{
+			button.SetActive(false);
+			return;
+		}
+		timeLabel.text = TimerManager.GetTimeString(remainTime);
+	}
+
+	void ClickNewbiePack()
+	{
+		NewbiePackPopupUI.instance.Show(FriendManager.myData.newbie_pack_type);
+	}
+
+	void ClickEventPack()
+	{
+		NewbiePackPopupUI.instance.Show(FriendManager.myData.event_pack_type);
+	}
+
+	#endregion
+
+	#region reward / tutorial
+
+	// 보상 창 (출석 보상, 프로필 메시지 답장 보상): 닫으면 메시지 확인 튜토리얼로 이어진다.
+	public void ShowRewardPanel(int onHideAction)
+	{
+		rewardPanel.SetActive(true);
+	}
+
+	void ClickCloseReward()
+	{
+		rewardPanel.SetActive(false);
+		UpdateTopUI();
+		CheckMessageTutorial();
+	}
+
+	// 메시지함에 보상이 와 있고 메시지 확인 튜토리얼을 아직 안 했으면 시작한다.
+	public void CheckMessageTutorial()
+	{
+		if (FriendManager.CheckTutorialCleared(TUTORIAL_STEP.MESSAGE_CHECK))
+		{
+			return;
+		}
+		if (FriendManager.myData.unread_msg <= 0 || !LobbySceneBase.IsCurrentScene(LobbyScene.Main))
+		{
+			return;
+		}
+
+		FriendManager.SetTutorialPlay(TUTORIAL_STEP.MESSAGE_CHECK);
+		TutorialUI.Show(MESSAGE_TUTORIAL_STEP, gameObject);
+	}
+
+	// 메시지 확인 튜토리얼이 끝나면 (다음 단계로 넘어가지 않는 단계) 기록하고 메시지함으로 간다.
+	void OnStepEnd(TutorialData data)
+	{
+		if (!FriendManager.IsTutorialPlaying(TUTORIAL_STEP.MESSAGE_CHECK) || data.action == TUTORIAL_TYPE.MOVE)
+		{
+			return;
+		}
+
+		FriendManager.SendTutorialEnd(TUTORIAL_STEP.MESSAGE_CHECK);
+		LobbySceneBase.SwitchSceneAsync(LobbyScene.Message, false, null);
+	}
+
+	#endregion
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// 씬 전환 도우미.
+/// LoadLevelAdditive(Async): 로딩 화면(loadingObject)만 남기고 지금 씬을 다음 씬으로 바꾼다.
+/// 로딩 화면은 다음 씬이 다 준비된 뒤 불러온 쪽이 지운다 (LoadingMain.OnLoadLevelComplete).
+/// </summary>
+public static class LevelLoaderUtil
+{
+	private const string TITLE_LEVEL = "title";
+
+	public static void LoadLevelAdditive(string levelName, GameObject loadingObject)
+	{
+		KeepLoadingObject(loadingObject);
+		Application.LoadLevel(levelName);
+	}
+
+	public static AsyncOperation LoadLevelAdditiveAsync(string levelName, GameObject loadingObject)
+	{
+		KeepLoadingObject(loadingObject);
+		return Application.LoadLevelAsync(levelName);
+	}
+
+	/// <summary>
+	/// 어디서든 타이틀로: 떠 있는 입력 막기를 풀고 타이틀 씬을 다시 읽는다.
+	/// </summary>
+	public static void LoadTitleLevel()
+	{
+		Debug.Log("[LevelLoaderUtil] LoadTitleLevel");
+		Time.timeScale = 1f;
+		if (ProgressUI.IsVisible())
+		{
+			ProgressUI.instance.Hide();
+		}
+		Application.LoadLevel(TITLE_LEVEL);
+	}
+
+	private static void KeepLoadingObject(GameObject loadingObject)
+	{
+		if (null == loadingObject)
+		{
+			return;
+		}
+
+		Transform root = loadingObject.transform;
+		while (null != root.parent)
+		{
+			root = root.parent;
+		}
+		Object.DontDestroyOnLoad(root.gameObject);
+	}
+}
