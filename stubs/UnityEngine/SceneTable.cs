@@ -8,6 +8,7 @@ namespace UnityEngine
     // One object of a scene: its name, the script classes on it (by class name, looked up in Assembly-CSharp;
     // a missing one is logged and skipped) and its child objects. Null serialized fields of the scripts are
     // filled when the scene loads (see Engine.Wire): a child with an entry's name is used for a field of that name.
+    // Saved values (Set) and the active state are applied first (SceneTable.Apply), as a scene file holds them.
     public sealed class SceneObject
     {
         public readonly string Name;
@@ -48,12 +49,19 @@ namespace UnityEngine
     public static class SceneTable
     {
         private static SceneObject O(string name, params string[] scripts) => new SceneObject(name, scripts);
+        private static SceneObject N(string name, string[] scripts, params SceneObject[] children) => new SceneObject(name, scripts, children);
+        private static string[] S(params string[] scripts) => scripts;
+        private static SceneRef R(string path) => new SceneRef(path);
+
+        // A button whose click sends `function` to the object at `target` (NGUI's UIButton + UIButtonMessage).
+        private static SceneObject Button(string name, string target, string function, params SceneObject[] children) =>
+            N(name, S("UIButton", "UIButtonMessage"), children).Set("UIButtonMessage.target", R(target)).Set("UIButtonMessage.functionName", function);
 
         // Scene name (as given to Application.LoadLevel*) -> its root objects.
         public static readonly Dictionary<string, SceneObject[]> Scenes = new Dictionary<string, SceneObject[]>
         {
             // LogoMain loads "title"; TitleMain runs the patch, login and then Application.LoadLevel("lobby_main").
-            ["title"] = new[] { O("TitleMain", "TitleMain") },
+            ["title"] = new[] { Title() },
             // The lobby: LobbySceneBase holds the sub-scenes (SceneMain<T> objects register with it).
             ["lobby_main"] = new[] { O("LobbySceneBase", "LobbySceneBase") },
             // LoadingMain.LoadLevel adds "loading", whose LoadingMain then adds the next level.
@@ -63,12 +71,64 @@ namespace UnityEngine
             ["sceneBase_pvp"] = new[] { O("LevelBase_pvp", "LevelBase_pvp", "LevelLoader"), O("LevelUIManager", "LevelUIManager") },
         };
 
+        // The title screen: the status line and patch gauge, the BI (logo) animation whose end TitleMain waits for,
+        // and the nickname panel (its camera is shown for a new user) with its input and create button.
+        private static SceneObject Title() =>
+            N("TitleMain", S("TitleMain"),
+                N("Camera", S("UICamera"),
+                    O("bgObject"),
+                    N("biObj", S("TweenAlpha"), O("BI_typo", "UISprite"))
+                        .Set("TweenAlpha.from", 0f).Set("TweenAlpha.duration", 1.5f).Set("TweenAlpha.enabled", false)
+                        .Set("TweenAlpha.eventReceiver", R("/")).Set("TweenAlpha.callWhenFinished", "OnBIPlayEnded"),
+                    N("topObj", null, O("versionLabel", "UILabel")),
+                    N("buttom", null, O("label", "UILabel"), O("patchGauge", "UISlider"), O("button", "UIButton")),
+                    O("noticePanel", "NoticePanel")),
+                N("nicknameCamera", S("UICamera"),
+                    N("nicknamePanel", null,
+                        O("uiLabelNickNameFlow", "UILabel"),
+                        N("nicknameInput", S("UIInput"), O("Label", "UILabel")),
+                        Button("createButton", "/", "ClickCreate")).Inactive()))
+            .Set("TitleMain.bgObject", R("Camera/bgObject")).Set("TitleMain.biObj", R("Camera/biObj")).Set("TitleMain.BI_typo", R("Camera/biObj/BI_typo"))
+            .Set("TitleMain.topObj", R("Camera/topObj")).Set("TitleMain.versionLabel", R("Camera/topObj/versionLabel"))
+            .Set("TitleMain.buttom", R("Camera/buttom")).Set("TitleMain.label", R("Camera/buttom/label"))
+            .Set("TitleMain.patchGauge", R("Camera/buttom/patchGauge")).Set("TitleMain.button", R("Camera/buttom/button"))
+            .Set("TitleMain.noticePanel", R("Camera/noticePanel")).Set("TitleMain.nicknameCamera", R("nicknameCamera"))
+            .Set("TitleMain.nicknamePanel", R("nicknameCamera/nicknamePanel"))
+            .Set("TitleMain.uiLabelNickNameFlow", R("nicknameCamera/nicknamePanel/uiLabelNickNameFlow"))
+            .Set("TitleMain.nicknameInput", R("nicknameCamera/nicknamePanel/nicknameInput"));
+
         // Prefabs that Resources.Load builds from here (key: the Resources path without extension); any other is a blank placeholder.
         public static readonly Dictionary<string, SceneObject> Prefabs = new Dictionary<string, SceneObject>(StringComparer.OrdinalIgnoreCase)
         {
             // The busy indicator (ProgressUI adds itself): its UI camera is shown while a request is out.
             ["ui/ProgressUI"] = new SceneObject("ProgressUI", null, O("Camera", "UICamera")),
+            // The generic popup: its camera holds the message and the two- and three-button rows.
+            ["ui/PopupUI"] = PopupUI(),
         };
+
+        private static SceneObject PopupUI()
+        {
+            const string popup = "/";
+            return N("PopupUI", S("PopupUI"),
+                N("rootCamera", S("UICamera"),
+                    O("msgLabel", "UILabel"),
+                    N("TwinButton", null,
+                        Button("okButton", popup, "onPressOk"), Button("cancelButton", popup, "onPressCancel"),
+                        Button("characterButton", popup, "onPressCharacter"), Button("messageButton", popup, "onPressMessage"),
+                        Button("survivorButton", popup, "onPressCancel"), Button("pvpButton", popup, "onPressPvp"),
+                        Button("sendButton", popup, "onPressOk"), Button("notSendButton", popup, "onPressCancel")),
+                    N("TripleButton", null,
+                        Button("okTripleButton", popup, "onPressOk"), Button("cancelTripleButton", popup, "onPressCancel"),
+                        Button("shopTripleButton", popup, "onPressThreeButton"), Button("pvpTripleButton", popup, "onPressPvp"))))
+                .Set("PopupUI.rootCamera", R("rootCamera")).Set("PopupUI.msgLabel", R("rootCamera/msgLabel"))
+                .Set("PopupUI.TwinButton", R("rootCamera/TwinButton")).Set("PopupUI.TripleButton", R("rootCamera/TripleButton"))
+                .Set("PopupUI.okButton", R("rootCamera/TwinButton/okButton")).Set("PopupUI.cancelButton", R("rootCamera/TwinButton/cancelButton"))
+                .Set("PopupUI.characterButton", R("rootCamera/TwinButton/characterButton")).Set("PopupUI.messageButton", R("rootCamera/TwinButton/messageButton"))
+                .Set("PopupUI.survivorButton", R("rootCamera/TwinButton/survivorButton")).Set("PopupUI.pvpButton", R("rootCamera/TwinButton/pvpButton"))
+                .Set("PopupUI.sendButton", R("rootCamera/TwinButton/sendButton")).Set("PopupUI.notSendButton", R("rootCamera/TwinButton/notSendButton"))
+                .Set("PopupUI.okTripleButton", R("rootCamera/TripleButton/okTripleButton")).Set("PopupUI.cancelTripleButton", R("rootCamera/TripleButton/cancelTripleButton"))
+                .Set("PopupUI.shopTripleButton", R("rootCamera/TripleButton/shopTripleButton")).Set("PopupUI.pvpTripleButton", R("rootCamera/TripleButton/pvpTripleButton"));
+        }
 
         // Gives a built object its saved values and active state (called while its tree is built, before its scripts are wired).
         internal static void Apply(SceneObject entry, GameObject go)

@@ -13,6 +13,8 @@ namespace UnityEngine
     // (through EngineHost.Post), so isDone never flips in the middle of a frame.
     public class WWW : IDisposable
     {
+        // Requests not answered yet (EngineHost.RequestsInFlight).
+        internal static int s_inFlight;
         private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 
         private readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
@@ -52,6 +54,7 @@ namespace UnityEngine
         {
             this.url = url;
             var token = m_cancel.Token;
+            Interlocked.Increment(ref s_inFlight);
             Task.Run(async () =>
             {
                 byte[] body = null;
@@ -61,8 +64,9 @@ namespace UnityEngine
                     body = await Fetch(url, postData, headers, token).ConfigureAwait(false);
                 }
                 catch (HttpFailure e) { body = e.Body; err = e.Message; }
-                catch (OperationCanceledException) when (token.IsCancellationRequested) { return; }
+                catch (OperationCanceledException) when (token.IsCancellationRequested) { Interlocked.Decrement(ref s_inFlight); return; }
                 catch (Exception e) { err = e is TaskCanceledException ? "Request timeout" : e.Message; }
+                Interlocked.Decrement(ref s_inFlight);
                 EngineHost.Post(() =>
                 {
                     if (token.IsCancellationRequested) return;

@@ -169,6 +169,10 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem>
                 {
                     continue;
                 }
+                else if (JsonUtil.IsArrayEndToken(reader))
+                {
+                    break;
+                }
                 else if (JsonUtil.IsObjectEndToken(reader))
                 {
                     if (!info.file.Contains("/"))
