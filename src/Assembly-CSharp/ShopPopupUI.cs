@@ -512,7 +512,7 @@ public class ShopPopupUI : MonoBehaviour
 				{ continue; }
 
 				// 처음 KADA를 곁들인 만찬 클리어 전에는 보여주지 않음.
-				if (ELOBBY_BG.LOBBY_0 == FriendManager.lobbyBg
+				if (LobbyBg.None == FriendManager.lobbyBg
 					&& SHOP_SLOT_TYPE.CHAR_CARD == slotType)
 				{ continue; }
 

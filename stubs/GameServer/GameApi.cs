@@ -7,7 +7,7 @@ using System.Text;
 
 namespace GameServer
 {
-    public sealed class GameApi
+    public sealed partial class GameApi
     {
         private readonly Server server_;
         private readonly Dictionary<string, Func<Request, Answer>> paths_ = new Dictionary<string, Func<Request, Answer>>();

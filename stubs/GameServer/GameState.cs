@@ -22,7 +22,7 @@ namespace GameServer
     }
 
     // A player's account. It exists from the first prelogin; it is created (has a nickname) at the first login that names one.
-    public sealed class Account
+    public sealed partial class Account
     {
         public string OpenId;
         public string PlayerId;
@@ -77,7 +77,7 @@ namespace GameServer
         }
     }
 
-    public sealed class GameState
+    public sealed partial class GameState
     {
         private readonly ServerSettings settings_;
         private readonly Dictionary<string, Account> byOpenId_ = new Dictionary<string, Account>();

@@ -13,7 +13,7 @@ using System.Web;
 namespace GameServer
 {
     // What a test or the host may change, also while the server runs (each answer reads it afresh).
-    public sealed class ServerSettings
+    public sealed partial class ServerSettings
     {
         // The server list's version window: a game below MinVersion must update, below MaxVersion may.
         public string MinVersion = "1.0.0";

@@ -542,7 +542,7 @@ public class ShopItemList : MonoBehaviour
                     continue;
 
                 // 럭키카드 아이템 로비스킨 별로 안보이도록 수정
-                if( ( FriendManager.lobbyBg == LOBBY_BG_TYPE.Lobby_0) && ( slotType == SHOP_SLOT_TYPE.CHAR_CARD ) )
+                if( ( FriendManager.lobbyBg == LobbyBg.None) && ( slotType == SHOP_SLOT_TYPE.CHAR_CARD ) )
                 {
                     continue;
                 }

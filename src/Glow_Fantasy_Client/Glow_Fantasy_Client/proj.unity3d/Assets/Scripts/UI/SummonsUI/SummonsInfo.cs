@@ -116,14 +116,14 @@ public class SummonsInfo : MonoBehaviour {
             equipNameLabel.text = sData.name;
             equipGrade.SetCount(sData.grade);
 
-            if(sData.type1 != EffectAbility.Type.NONE) {
+            if(sData.type1 != EquipAbilityType.NONE) {
                 equipSkill1.text = string.Format(Localization.Localize("EQUIPABIL" + (int)sData.type1), sData.value1);
             }
             else {
                 equipSkill1.text = string.Empty;
             }
 
-            if(sData.type2 != EffectAbility.Type.NONE) {
+            if(sData.type2 != EquipAbilityType.NONE) {
                 equipSkill2.text = string.Format(Localization.Localize("EQUIPABIL" + (int)sData.type2), sData.value2);
             }
             else {
@@ -137,14 +137,14 @@ public class SummonsInfo : MonoBehaviour {
             else {
                 setObj.SetActive( true );
 
-                if(setData.type1 != EffectAbility.Type.NONE) {
+                if(setData.type1 != EquipAbilityType.NONE) {
                     equipSet1.text = string.Format(Localization.Localize("EQUIPABIL" + (int)setData.type1), setData.value1);
                 }
                 else {
                     equipSet1.text = string.Empty;
                 }
 
-                if(setData.type2 != EffectAbility.Type.NONE) {
+                if(setData.type2 != EquipAbilityType.NONE) {
                     equipSet2.text = string.Format(Localization.Localize("EQUIPABIL" + (int)setData.type2), setData.value2);
                 }
                 else {

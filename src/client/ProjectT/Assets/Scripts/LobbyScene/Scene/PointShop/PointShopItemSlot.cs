@@ -50,7 +50,7 @@ public class PointShopItemSlot : MonoBehaviour
 
         priceTypeSpr_.MakePixelPerfect();
 
-        if(data_.grade > ItemGradeType.None)
+        if(data_.grade > LeagueGrade.None)
         {
             int grade = (int)data_.grade/10;
 
