@@ -121,6 +121,7 @@ namespace Player
             switch (cmd)
             {
                 case "click": return Click(rest);
+                case "touch": return Touch(rest);
                 case "type": return Type(rest);
                 case "frames":
                     if (!int.TryParse(rest, NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) || n < 0) return "usage: frames N";
@@ -131,11 +132,16 @@ namespace Player
                     RunSeconds(s);
                     return string.Empty;
                 case "show": return Show(rest);
+                case "focus":   // focus off: the app goes to the background (home button); focus on: it comes back
+                    if (rest != "on" && rest != "off") return "usage: focus on|off";
+                    EngineHost.Post(() => EngineHost.SetFocus(rest == "on"));
+                    RunSeconds(AfterInputSeconds);
+                    return string.Empty;
                 case "quit":
                     EngineHost.Post(Application.Quit);
                     EngineHost.RunFrame();
                     return string.Empty;
-                default: return "unknown command: " + cmd + " (click PATH, type PATH TEXT, frames N, wait SECONDS, show [PATH], quit)";
+                default: return "unknown command: " + cmd + " (click PATH, touch PATH, type PATH TEXT, frames N, wait SECONDS, show [PATH], focus on|off, quit)";
             }
         }
 
@@ -153,6 +159,25 @@ namespace Player
             UICamera cam = CameraOf(go);
             if (cam != null && !cam.IsCollisionEnabled()) return "touches are off under " + cam.name + ": " + path;
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            RunSeconds(AfterInputSeconds);
+            return string.Empty;
+        }
+
+        // touch PATH: a finger on the battle field where that object is seen (by the main camera, at its collider's middle),
+        // held for a frame and lifted: what the game's own touch handling (Input, raycasts) makes of it.
+        private string Touch(string path)
+        {
+            path = TakePath(ref path);
+            GameObject go = Find(path);
+            if (go == null) return "no object at " + path;
+            if (!go.activeInHierarchy) return "not active: " + path;
+            Camera cam = Camera.main;
+            if (cam == null) return "no camera sees " + path;
+            Collider col = go.GetComponent<Collider>();
+            Vector3 vp = cam.WorldToViewportPoint(col != null ? col.bounds.center : go.transform.position);
+            TouchScreen.Press(new Vector3(vp.x * Screen.width, vp.y * Screen.height, 0f));
+            RunFrames(2);
+            TouchScreen.Release();
             RunSeconds(AfterInputSeconds);
             return string.Empty;
         }
@@ -198,6 +223,7 @@ namespace Player
             foreach (UISprite s in go.GetComponents<UISprite>()) sb.Append(" sprite=").Append(s.spriteName);
             foreach (UIInput i in go.GetComponents<UIInput>()) sb.Append(" input=\"").Append(OneLine(i.text)).Append('"');
             foreach (UIButton b in go.GetComponents<UIButton>()) if (!b.isEnabled) sb.Append(" (disabled)");
+            foreach (UICheckbox c in go.GetComponents<UICheckbox>()) if (c.isChecked) sb.Append(" (checked)");
             sb.Append('\n');
             for (int i = 0; i < go.transform.childCount; i++) ShowTree(go.transform.GetChild(i).gameObject, depth + 1, sb);
         }
@@ -224,7 +250,7 @@ namespace Player
             return path;
         }
 
-        // The object at "Root/Child/..." (an active one first, when names repeat).
+        // The object at "Root/Child/..." (an active one first, when names repeat; "Child[N]" is the N-th of that name).
         public static GameObject Find(string path)
         {
             string[] names = path.Trim('/').Split('/');
@@ -234,11 +260,15 @@ namespace Player
             for (int i = 1; i < names.Length; i++)
             {
                 var next = new List<GameObject>();
+                // "name[N]": the N-th child of that name (from 1), for list items that share a name.
+                string name = names[i];
+                int nth = 0, open = name.LastIndexOf('[');
+                if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out nth)) name = name.Substring(0, open);
                 foreach (GameObject c in candidates)
-                    for (int k = 0; k < c.transform.childCount; k++)
+                    for (int k = 0, seen = 0; k < c.transform.childCount; k++)
                     {
                         GameObject child = c.transform.GetChild(k).gameObject;
-                        if (child.name == names[i]) next.Add(child);
+                        if (child.name == name && (nth == 0 || ++seen == nth)) next.Add(child);
                     }
                 candidates = next;
             }

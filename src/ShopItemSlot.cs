@@ -37,6 +37,7 @@ public class ShopItemSlot : MonoBehaviour
 
 
     ShopItemData data_;
+    public ShopItemData data { get { return data_; } }
 
     static readonly int REPEAT_GACHA_COUNT = 11;
 

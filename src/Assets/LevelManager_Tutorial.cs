@@ -12,6 +12,13 @@ public class LevelManager_Tutorial : LevelManager
 	private bool tutorialStarted_;
 	private int waitingStep_ = -1;
 
+	// 배틀 튜토리얼이 진행 중인 튜토리얼 (끝나면 타이틀로 돌아가 닉네임을 입력한다)
+	protected override void Awake()
+	{
+		FriendManager.SetTutorialPlay(TUTORIAL_STEP.STAGE);
+		base.Awake();
+	}
+
 	protected override void OnLoadLevelComplete()
 	{
 		base.OnLoadLevelComplete();
@@ -35,14 +42,15 @@ public class LevelManager_Tutorial : LevelManager
 
 	protected override void Update()
 	{
-		base.Update();
-
+		// 마지막 몬스터가 죽으면 base.Update 가 updateEnabled_ 를 끄므로 그 전에 본다
 		if (waitingStep_ > 0 && updateEnabled_ && null != LevelRoundData.instance && LevelRoundData.instance.IsAllMonsterDead())
 		{
 			int step = waitingStep_;
 			waitingStep_ = -1;
 			ShowStep(step);
 		}
+
+		base.Update();
 	}
 
 	private void ShowStep(int step)

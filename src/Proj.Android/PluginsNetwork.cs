@@ -101,7 +101,7 @@ public class PluginsNetwork
     }
     private void OnLeaveServer(ErrorInfo info)
     {
-        networkListener.SendMessage("OnLeaveServer");
+        networkListener.SendMessage("OnLeaveServer", info);
     }
     private void OnError(ErrorInfo info)
     {

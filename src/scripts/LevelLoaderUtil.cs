@@ -32,6 +32,12 @@ public static class LevelLoaderUtil
 		{
 			ProgressUI.instance.Hide();
 		}
+		// 채팅은 로비에 들어올 때마다 새 로그인으로 설치한다 (LobbySceneBase.Start -> ChatUI.Install): 타이틀에서는 지운다.
+		if (null != ChatUI.instance)
+		{
+			ChatUI.instance.chatClient.DisConnect();
+			Object.Destroy(ChatUI.instance.gameObject);
+		}
 		Application.LoadLevel(TITLE_LEVEL);
 	}
 

@@ -59,15 +59,8 @@ namespace GameServer
                 ["websvr"] = server_.ApiUrl,
                 ["websvr_ssl"] = server_.ApiUrl,
                 ["nm_zone"] = s.Zone,
-                ["chat_server_list"] = new[]
-                {
-                    new Dictionary<string, object>
-                    {
-                        ["min_channel"] = 1, ["max_channel"] = 1000, ["server_ip"] = "127.0.0.1",
-                        ["server_port"] = s.ChatPort, ["nation"] = "en", ["index"] = 0,
-                    },
-                },
-                ["chat_nation_list"] = new[] { new Dictionary<string, object> { ["nation"] = "en", ["min_channel"] = 1, ["max_channel"] = 1000 } },
+                ["chat_server_list"] = server_.Chat.ServerList(),
+                ["chat_nation_list"] = server_.Chat.NationList(),
             };
             foreach (string lang in new[] { "de", "en", "es", "fr", "it", "pt", "ru", "ko", "ar", "tr" }) detail["notice_" + lang] = notice;
             return new Dictionary<string, object>

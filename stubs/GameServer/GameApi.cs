@@ -27,7 +27,22 @@ namespace GameServer
             Add("friendlist", FriendList);
             Add("getfacebookfriendlist", GetFacebookFriendList);
             Add("withdrawcancel", WithdrawCancel);
+            AddFriend();
+            AddChat();
+            AddBattle();
+            AddModes();
+            AddGrowth();
+            AddTutorial();
+            AddLobby();
+            AddShop();
+            AddMission();
+            AddSettings();
+            AddHistory();
+            AddUserInfo();
         }
+
+        // Login answer fields that other areas add (registered in their Add<Area>).
+        public readonly List<Action<Account, Dictionary<string, object>>> LoginFields = new List<Action<Account, Dictionary<string, object>>>();
 
         // Later paths register here the same way.
         public void Add(string path, Func<Request, Answer> handler, bool open = false)
@@ -80,11 +95,13 @@ namespace GameServer
             if (!a.IsCreated)
             {
                 string nick = (r["nick"] ?? string.Empty).Trim();
-                if (nick.Length == 0 && !string.IsNullOrEmpty(Settings.RegisterNick)) nick = FreeNick(Settings.RegisterNick);
+                bool registered = nick.Length == 0 && !string.IsNullOrEmpty(Settings.RegisterNick);
+                if (registered) nick = FreeNick(Settings.RegisterNick);
                 if (nick.Length == 0) return Answer.Error("login-input-nick");
                 if (!IsValidNick(nick)) return Answer.Error("login-bad-nick");
                 if (State.ByNick(nick) != null) return Answer.Error("login-already-exist-nick");
                 State.Create(a, nick);
+                if (registered) Register(a);   // a player who has played before (GameApi.Growth.cs)
             }
             if (!string.IsNullOrEmpty(r["locale"])) a.Locale = r["locale"];
             if (!string.IsNullOrEmpty(r["img_url"])) a.ImageUrl = r["img_url"];
@@ -103,7 +120,7 @@ namespace GameServer
             foreach (Item i in a.Inventory)
                 inventory.Add(new Dictionary<string, object> { ["isn"] = i.Isn, ["item_id"] = i.ItemId, ["equip_yn"] = i.Equipped, ["enchant_lv"] = i.EnchantLv });
 
-            return Answer.Json(new Dictionary<string, object>
+            var answer = new Dictionary<string, object>
             {
                 ["openid"] = a.OpenId,
                 ["sid"] = a.Sid,
@@ -124,7 +141,9 @@ namespace GameServer
                 ["tutorial_step"] = a.TutorialStep,
                 ["char_inven_cnt"] = Settings.MaxCharacters,
                 ["item_inven_cnt"] = Settings.MaxItems,
-            });
+            };
+            foreach (Action<Account, Dictionary<string, object>> add in LoginFields) add(a, answer);   // fields other areas add
+            return Answer.Json(answer);
         }
 
         // getnickname?pid=: the nickname of the account that player id signs in to (empty when it has none).

@@ -82,6 +82,8 @@ namespace GameServer
         public string ApiUrl => Url + "game/";
         public Cdn Cdn { get; }
         public GameApi Api { get; }
+        // The chat server stand-in (its first server on Settings.ChatPort).
+        public ChatServer Chat { get; }
 
         private readonly HttpListener listener_;
         private readonly Thread thread_;
@@ -92,6 +94,7 @@ namespace GameServer
             State = new GameState(settings);
             listener_ = listener;
             Url = url;
+            Chat = new ChatServer(this);
             Cdn = new Cdn(this);
             Api = new GameApi(this);
             thread_ = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
@@ -132,6 +135,7 @@ namespace GameServer
         public void Dispose()
         {
             try { listener_.Stop(); listener_.Close(); } catch (ObjectDisposedException) { }
+            Chat.Dispose();
         }
 
         private void Loop()

@@ -92,6 +92,8 @@ public class UIGrid : MonoBehaviour
             Transform t = items[i];
             if (usePrefabPool && !t.gameObject.activeSelf) t.gameObject.SetActive(true);
             t.localPosition = CellPosition(i, t.localPosition.z);
+            // A pooled item draws itself when it comes into view ("OnVisible"); with no clipping here, every item is in view.
+            if (usePrefabPool) t.gameObject.SendMessage("OnVisible", true, SendMessageOptions.DontRequireReceiver);
         }
         UIDraggablePanel drag = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
         if (drag != null) drag.UpdateScrollbars(true);

@@ -15,6 +15,8 @@ namespace com.galnevia.unityplugins
         public Dictionary<int, string> Channels = new Dictionary<int, string>();
         public bool PushEnabled = true;
         public Dictionary<int, bool> PushById = new Dictionary<int, bool>();
+        // The Facebook account's friends who play (as the Facebook SDK reports them): {name, channelID, playerID, imageURL}.
+        public List<Dictionary<string, string>> FacebookFriends = new List<Dictionary<string, string>>();
     }
 
     internal static class AndroidDevice

@@ -13,6 +13,8 @@ namespace com.galnevia.unityplugins
         static string language, zone, gameToken = string.Empty;
         static int lastPushId;
         static readonly Dictionary<int, string> localNotifications = new Dictionary<int, string>();
+        // The local notifications set and not cancelled (push id -> message), as the device's notification list holds them.
+        public static IReadOnlyDictionary<int, string> LocalNotifications => localNotifications;
 
         public static void setLanguage(string value) { language = value; Debug.Log("[FenretoS] language " + language); }
         public static void setZone(string value) { zone = value; Debug.Log("[FenretoS] zone " + zone); }
@@ -67,15 +69,16 @@ namespace com.galnevia.unityplugins
         public static string getChannelId(int channel) =>
             AndroidDevice.LoadState().Channels.TryGetValue(channel, out string id) ? id : string.Empty;
 
-        // The linked channel's profile and its friends who play (none on this device).
+        // The linked channel's profile and its friends who play (the device's Facebook friends; none on Game Center).
         public static void requestChannelProfile(int channel)
         {
+            SdkState state = AndroidDevice.LoadState();
             string id = getChannelId(channel);
             if (id.Length == 0) return;
             string kind = channel == Facebook ? "Facebook" : "GameCenter";
             string name = Uri.EscapeDataString((string)AndroidDevice.Setting("playerName"));
             AndroidDevice.SendToGame("OnRequest" + kind + "Profile", AndroidDevice.Json(new { channelID = id, name, imageURL = "" }));
-            AndroidDevice.SendToGame("OnRequest" + kind + "Friends", AndroidDevice.Json(new { gamefriends = new object[0] }));
+            AndroidDevice.SendToGame("OnRequest" + kind + "Friends", AndroidDevice.Json(new { gamefriends = channel == Facebook ? state.FacebookFriends : new List<Dictionary<string, string>>() }));
         }
 
         // No Facebook friends here to pick: nobody is invited or asked.

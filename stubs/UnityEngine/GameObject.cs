@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         private bool m_activeSelf = true;
+        internal bool described;          // built from a SceneTable.Prefabs entry: it holds what the entry names, nothing more
         internal bool isPlaceholder;      // a placeholder prefab root: not in the scene, GetComponent<T> adds T
         internal bool autoAdd;            // the root of an instance of a placeholder: GetComponent<T> of a game script adds it
         internal bool dontDestroyOnLoad;
@@ -76,7 +77,7 @@ namespace UnityEngine
             // A placeholder prefab holds the component the game asks of it; so does an instance of one, for the
             // game's own scripts (the prefab would have held them).
             if (c == null && !type.IsAbstract && typeof(Component).IsAssignableFrom(type)
-                && (isPlaceholder || (autoAdd && Engine.IsGameAssembly(type.Assembly))))
+                && ((isPlaceholder && !described) || (autoAdd && Engine.IsGameAssembly(type.Assembly))))
                 c = Engine.AddComponent(this, type, true);
             return c;
         }
@@ -110,6 +111,8 @@ namespace UnityEngine
         {
             var list = new List<T>();
             CollectInChildren(list, includeInactive);
+            // A placeholder prefab (or an instance of one) holds the component the game asks of it, as with GetComponent.
+            if (list.Count == 0 && (isPlaceholder || autoAdd) && GetComponent(typeof(T)) is T added) list.Add(added);
             return list.ToArray();
         }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
 
         // World-space axis-aligned box (rotation is ignored).
-        internal virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         internal Vector3 WorldScale()
         {
@@ -22,13 +22,13 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        internal override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, WorldScale()));
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, WorldScale()));
     }
 
     public class SphereCollider : Collider
     {
         // Unity's default sphere: radius 0.5 around the object's position.
-        internal override Bounds bounds
+        public override Bounds bounds
         {
             get
             {
@@ -44,7 +44,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        internal override Bounds bounds
+        public override Bounds bounds
         {
             get
             {

@@ -13,6 +13,7 @@ public class ChatList : MonoBehaviour
     public UIGrid		grid_;
     public UIPanel		panel_;
     public UIDraggablePanel	drag_;
+    public ChatPreview		preview;
     
     private bool		isInit_ = false;
 	private List<UICamera>	cameraList_	= new List<UICamera>();
@@ -60,6 +61,7 @@ public class ChatList : MonoBehaviour
 		{
 			item.SetMessage( openid, msg );
 		}
+		preview.SetMessage( openid, msg );
 		
 		grid_.Reposition();
 		
@@ -88,6 +90,7 @@ public class ChatList : MonoBehaviour
 		{
 			item.SetSystemMessage( openid, msg );
 		}
+		preview.SetSystemMessage( openid, msg );
 		
 		grid_.Reposition();
 		

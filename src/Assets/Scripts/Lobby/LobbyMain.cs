@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 // 로비의 첫 화면 (LobbyScene.Main): 내 정보와 재화, 패키지 상품 버튼, 첫 구매 이벤트, 보상 창, 메시지 확인 튜토리얼.
 [SceneMain(LobbyScene.Main)]
@@ -39,6 +40,9 @@ public class LobbyMain : SceneMain<LobbyMain>
 
 	private float nextTimeUpdate_;
 
+	// 입장 팝업을 띄운 로그인 세션 (로그인마다 한 번 띄운다)
+	private static string entryPopupSid_;
+
 	protected override void Awake()
 	{
 		base.Awake();
@@ -57,7 +61,77 @@ public class LobbyMain : SceneMain<LobbyMain>
 	{
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_UPDATE, gameObject, "UpdateTopUI");
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_MSG_NEW_UPDATE, gameObject, "UpdateTopUI");
+
+		if (null != FriendManager.myData && entryPopupSid_ != FriendManager.myData.sid)
+		{
+			entryPopupSid_ = FriendManager.myData.sid;
+			StartCoroutine(ShowEntryPopups());
+		}
 	}
+
+	#region entry popups
+
+	// 로비에 들어오면 차례로 띄우는 팝업: 이벤트 공지, 출석(닫으면 보상 창), 다음 날 접속 보상, 패키지, 신년 운세 이벤트, 리뷰.
+	// 앞의 팝업이 닫혀야 다음 팝업을 띄운다.
+	IEnumerator ShowEntryPopups()
+	{
+		MyData myData = FriendManager.myData;
+
+		EventPopupData[] notices = FriendManager.GetEventPopupData();
+		if (null != notices)
+		{
+			foreach (EventPopupData notice in notices)
+			{
+				GameObject popup = LobbyNoticePopupUI.instance.gameObject;
+				LobbyNoticePopupUI.Show(notice.title, notice.text);
+				yield return StartCoroutine(WaitForClose(popup));
+			}
+		}
+
+		if (!myData.attendance_confirm)
+		{
+			GameObject popup = AttendancePopupUI.instance.gameObject;
+			AttendancePopupUI.instance.Show((int)ActionOnLobbyScene.Reward);
+			yield return StartCoroutine(WaitForClose(popup));
+			yield return StartCoroutine(WaitForClose(rewardPanel));
+		}
+
+		if (myData.available_login_reward || myData.available_nextday_login_reward)
+		{
+			GameObject popup = NextdayRewardPopupUI.instance.gameObject;
+			NextdayRewardPopupUI.Show();
+			yield return StartCoroutine(WaitForClose(popup));
+		}
+
+		if (myData.newbie_pack_type != ePackageType.PT_NONE || myData.event_pack_type != ePackageType.PT_NONE)
+		{
+			GameObject popup = NewbiePackPopupUI.instance.gameObject;
+			if (NewbiePackPopupUI.instance.Show(ePackageType.PT_NONE, true))
+			{
+				yield return StartCoroutine(WaitForClose(popup));
+			}
+		}
+
+		if (UnlockManager.event_fortune && myData.fortune_qty > 0)
+		{
+			GameObject popup = NewyearEventPopupUI.instance.gameObject;
+			NewyearEventPopupUI.Show();
+			yield return StartCoroutine(WaitForClose(popup));
+		}
+
+		ReviewPopupUI.Show();
+	}
+
+	// 팝업(창)이 닫히거나(꺼지거나) 없어질 때까지
+	IEnumerator WaitForClose(GameObject popup)
+	{
+		while (null != popup && popup.activeSelf)
+		{
+			yield return null;
+		}
+	}
+
+	#endregion
 
 	protected override void OnEnable()
 	{

@@ -13,6 +13,8 @@ public class LobbySceneBase : MonoBehaviour
 
 	private const int REGISTER_WAIT_FRAMES = 10;	// 씬을 읽은 뒤 화면이 등록되기를 기다리는 프레임 수
 
+	public GameObject loadingPanel;	// 화면을 읽는 동안 보이는 로딩 패널
+
 	private static LobbySceneBase instance_;
 
 	public static LobbySceneBase instance
@@ -82,6 +84,7 @@ public class LobbySceneBase : MonoBehaviour
 
 	void Start()
 	{
+		ChatUI.Install();
 		EnterLobby();
 	}
 
@@ -312,6 +315,10 @@ public class LobbySceneBase : MonoBehaviour
 		if (null == GetSubScene(scene))
 		{
 			subScenes_.Remove(scene);
+			if (null != loadingPanel)
+			{
+				loadingPanel.SetActive(true);
+			}
 			if (scene != LobbyScene.Main)
 			{
 				AsyncOperation operation = Application.LoadLevelAdditiveAsync(GetSceneName(scene));
@@ -325,6 +332,11 @@ public class LobbySceneBase : MonoBehaviour
 			{
 				yield return null;
 			}
+		}
+
+		if (null != loadingPanel)
+		{
+			loadingPanel.SetActive(false);
 		}
 
 		if (null == GetSubScene(scene))

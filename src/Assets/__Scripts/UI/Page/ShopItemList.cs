@@ -689,6 +689,9 @@ public class ShopItemList : MonoBehaviour
     void SendGift()
     {
         giftFriendListCamera.gameObject.SetActive(false);
+        foreach (ShopItemSlot slot in GetComponentsInChildren<ShopItemSlot>())
+            if (slot.data.id == giftData_.id)
+                WWWUtil.instance.Get("buyitem?category=" + giftData_.tabIdx + "&index=" + giftData_.id + "&fopenid=" + giftUserId_, slot.gameObject, "onSuccess", "onFail");
     }
 
     void onSuccessBillingStart(string text)

@@ -1,0 +1,130 @@
+// The game's server stand-in: the battle paths (issue 11): a game's start and its end.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+    public sealed partial class GameApi
+    {
+        private void AddBattle()
+        {
+            Add("startgame", StartGame);
+            Add("gameover", r => GameOver(r, true));
+            Add("gameoverfailed", r => GameOver(r, false));
+            Add("survivallevelend", SurvivalLevelEnd);
+            Add("survivalend", SurvivalEnd);
+            Add("geteventreward", r => Answer.Json(new Dictionary<string, object>
+                { ["list"] = r.User.EventRewards.Select(id => new Dictionary<string, object> { ["event_id"] = id }).ToList() }));
+        }
+
+        // A new game for the user: its key.
+        private string OpenGame(Account a, int stage)
+        {
+            a.GameKey = Guid.NewGuid().ToString("N");
+            a.GameStage = stage;
+            return a.GameKey;
+        }
+
+        // startgame?stage=: a stage costs a heart; the answer gives the game key and what the user holds now.
+        private Answer StartGame(Request r)
+        {
+            Account a = r.User;
+            if (!int.TryParse(r["stage"], out int stage)) return Answer.Error("invalid-stage");
+            long now = GameState.Now;
+            a.RegenLife(now, Settings.LifeCooltime);
+            if (a.Life < 1) return Answer.Error("no-life");
+            a.Life--;
+            if (a.LifeChargeAt == 0 && a.Life < a.MaxLife) a.LifeChargeAt = now + Settings.LifeCooltime;
+            return Answer.Json(new Dictionary<string, object>
+            {
+                ["gamekey"] = OpenGame(a, stage), ["life"] = a.Life, ["cash"] = a.Cash, ["coin"] = a.Coin,
+                ["now"] = now, ["lifecharge"] = a.LifeChargeAt,
+            });
+        }
+    
+        // The stage's monsters (text/level/<stage>.txt, what LevelRoundData reads): each one's level and coin.
+        private IEnumerable<(int level, int coin)> StageMobs(int stage)
+        {
+            string file = Path.Combine(Settings.DataFolder, "text", "level", stage + ".txt");
+            if (!File.Exists(file)) yield break;
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+                foreach (JsonElement level in doc.RootElement.EnumerateArray())
+                    if (level.TryGetProperty("detail", out JsonElement detail))
+                        foreach (JsonElement d in detail.EnumerateArray())
+                            foreach (JsonElement round in d.GetProperty("round").EnumerateArray())
+                                foreach (JsonElement mob in round.GetProperty("mobs").EnumerateArray())
+                                    yield return (mob.TryGetProperty("level", out JsonElement l) ? l.GetInt32() : 1, mob.TryGetProperty("coin", out JsonElement c) ? c.GetInt32() : 0);
+        }
+
+        // gameover?gamekey=&chestopencnt=&tagcnt=&autoplay=&continue_cash=&p= (cleared) and gameoverfailed? (given up or fallen):
+        // the open game ends. A cleared stage pays its monsters' coins and gives the party exp (10 per monster level), and opens
+        // the next stage; a failed one pays nothing. The answer: what the user holds now and each party character's exp.
+        private Answer GameOver(Request r, bool cleared)
+        {
+            Account a = r.User;
+            if (a.GameKey == null || r["gamekey"] != a.GameKey) return Answer.Error("invalid-gamekey");
+            int stage = a.GameStage;
+            a.GameKey = null;
+            int addCoin = 0, exp = 0;
+            if (cleared)
+            {
+                foreach (var mob in StageMobs(stage)) { addCoin += mob.coin; exp += 10 * mob.level; }
+                a.Coin += addCoin;
+                if (stage > a.Stage) a.Stage = stage;
+                if (!a.StageScores.TryGetValue(stage, out int best) || addCoin > best) a.StageScores[stage] = addCoin;
+            }
+            a.LastResult = cleared ? "gameover" : "gameoverfailed";
+            a.LastScore = addCoin;
+            var party = new List<Dictionary<string, object>>();
+            foreach (int csn in new[] { a.Csn, a.Slot2Csn, a.Slot3Csn }.Where(c => c != 0))
+            {
+                Character ch = a.Characters.FirstOrDefault(c => c.Csn == csn);
+                if (ch == null) continue;
+                ch.Exp += exp;
+                party.Add(new Dictionary<string, object> { ["csn"] = ch.Csn, ["exp"] = ch.Exp });
+            }
+            return Answer.Json(new Dictionary<string, object>
+            {
+                ["addcoin"] = addCoin, ["coin"] = a.Coin, ["cash"] = a.Cash, ["life"] = a.Life, ["max_life"] = a.MaxLife,
+                ["now"] = GameState.Now, ["lifecharge"] = a.LifeChargeAt, ["updatecharacter"] = party, ["dropitemlist"] = new object[0],
+            });
+        }
+    
+        // survivallevelend?p=: the last round of the survival level is cleared. The stand-in's data holds one theme, so no next
+        // theme follows (no stage_name): the game ends with survivalend.
+        private Answer SurvivalLevelEnd(Request r)
+        {
+            Account a = r.User;
+            if (a.GameKey == null) return Answer.Error("invalid-gamekey");
+            return Answer.Json(new Dictionary<string, object> { ["now"] = GameState.Now });
+        }
+
+        // survivalend?gamekey=&round=&...: the survival game ends at the round reached: 100 points a round, and the level's
+        // monsters' coins for each round cleared. The week's total and the best game are kept.
+        private Answer SurvivalEnd(Request r)
+        {
+            Account a = r.User;
+            if (a.GameKey == null || r["gamekey"] != a.GameKey) return Answer.Error("invalid-gamekey");
+            int.TryParse(r["round"], out int round);
+            round = Math.Max(0, round);
+            int stage = a.GameStage;
+            a.GameKey = null;
+            int points = 100 * round;
+            int addCoin = StageMobs(stage).Sum(m => m.coin) * round;
+            a.Coin += addCoin;
+            bool best = points > a.SurvivalBest;
+            if (best) a.SurvivalBest = points;
+            a.SurvivalScore += points;
+            a.LastResult = "survivalend";
+            a.LastScore = points;
+            return Answer.Json(new Dictionary<string, object>
+            {
+                ["points"] = points, ["addcoin"] = addCoin, ["coin"] = a.Coin, ["play_cnt"] = a.SurvivalPlays,
+                ["survival_score"] = a.SurvivalScore, ["best_score"] = a.SurvivalBest, ["total_score"] = a.SurvivalScore, ["best_score_yn"] = best,
+            });
+        }
+}
+}

@@ -1,0 +1,36 @@
+// The game's server stand-in: the tutorial paths (issue 13): a finished tutorial step is kept, the tutorial's end is rewarded.
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public sealed partial class GameApi
+    {
+        // TUTORIAL_STEP.TUTORIAL_REWARD: the bit whose first report grants the tutorial's reward.
+        public const long TutorialRewardStep = 0x400;
+        public const int TutorialRewardCoin = 3000, TutorialRewardCash = 20, TutorialRewardLife = 5;
+
+        private void AddTutorial()
+        {
+            Add("tutorialend", TutorialEnd);
+        }
+
+        // tutorialend?step=: the client's whole mask of cleared steps (FriendManager.myData.tutorial_step); the answer gives what the user holds now.
+        private Answer TutorialEnd(Request r)
+        {
+            Account a = r.User;
+            if (!long.TryParse(r["step"], out long step) || step <= 0) return Answer.Error("invalid-step");
+            bool rewarded = (a.TutorialStep & TutorialRewardStep) != 0;
+            a.TutorialStep |= step;
+            if (!rewarded && (a.TutorialStep & TutorialRewardStep) != 0)
+            {
+                a.Coin += TutorialRewardCoin;
+                a.Cash += TutorialRewardCash;
+                a.Life += TutorialRewardLife;
+            }
+            return Answer.Json(new Dictionary<string, object>
+            {
+                ["tutorial_step"] = a.TutorialStep, ["coin"] = a.Coin, ["cash"] = a.Cash, ["life"] = a.Life,
+            });
+        }
+    }
+}

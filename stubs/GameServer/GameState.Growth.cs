@@ -1,0 +1,27 @@
+// The game's server stand-in: per-user state of character growth (issue 9): summon pieces, a compose awaiting confirmation,
+// and the belongings of a player who has played before (ServerSettings.RegisterNick).
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public sealed partial class Account
+    {
+        public Dictionary<int, int> CharSummons = new Dictionary<int, int>();   // char id -> summon pieces
+        public Dictionary<int, int> ItemSummons = new Dictionary<int, int>();   // item id -> summon pieces
+        public int EnhanceCount, EvolveComposeCount, CharSummonCount, ItemSummonCount;
+        public int ComposeCsn;                                                  // the composed character awaiting confirmation (0: none)
+        public int RandomItemId;                                                // the random one-shot item bought for the next game
+    }
+
+    public sealed partial class ServerSettings
+    {
+        // A player who has played before (RegisterNick): tutorials cleared, and these characters (ctype, level, enchant), items and summon pieces.
+        public long RegisterTutorialStep = 0x7FFFF;
+        public int[][] RegisterCharacters = { new[] { 2, 20, 5 }, new[] { 2, 20, 5 }, new[] { 1, 1, 0 }, new[] { 1, 1, 0 } };
+        public int[] RegisterItems = { 101, 175, 101, 501 };
+        public Dictionary<int, int> RegisterCharSummons = new Dictionary<int, int> { [4] = 3 };
+        public Dictionary<int, int> RegisterItemSummons = new Dictionary<int, int> { [301] = 3 };
+        public int RandomItemCoin = 1000;
+        public int[] RandomItemIds = { 1, 2, 3, 4, 5 };
+    }
+}

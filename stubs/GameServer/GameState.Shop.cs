@@ -1,0 +1,21 @@
+// The game's server stand-in: each user's shop side: honor points and the store purchases started and not yet granted.
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public sealed partial class Account
+    {
+        public int Honor;                      // honor (the shop's honor tab, HonorChanging)
+        public int ConquestPnt, VictoryPnt, HonorPnt;   // the point shop's points: marks of strength, of victory, honor
+        public int LeagueGrade;                // the league grade the point shop's graded goods ask for
+        // Store purchases billingstart opened (transaction id -> store item id); billingverify grants and closes them.
+        public Dictionary<string, string> OpenBillings = new Dictionary<string, string>();
+        public long CentsSpent;
+    }
+
+    public sealed partial class ServerSettings
+    {
+        // A player who has played before (RegisterNick) holds these league points: marks of strength, of victory, and honor.
+        public int RegisterConquestPnt = 300, RegisterVictoryPnt = 300, RegisterHonor = 300;
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// The battle scenes' jobs (issue 11), run as the player runs them: title, lobby, then the start button as the lobby's ready screen holds it.
+public class BattleTests : IDisposable
+{
+	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));
+
+	public void Dispose()
+	{
+		try { Directory.Delete(prefs_, true); } catch (IOException) { }
+	}
+
+	private Host Lobby()
+	{
+		Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f });
+		host.Execute("wait 6");
+		Assert.Equal("lobby_main", Application.loadedLevelName);
+		return host;
+	}
+
+	// The ready screen's start button: the chosen stage (GameModeMain/StageSelect set it) and ClickStartGame on the button.
+	private static void StartButton(int stage)
+	{
+		SharedData.stageIndex = stage;
+		new GameObject("StartButton").AddComponent<ClickStartGame>();
+	}
+
+	// startgame takes a heart and opens a game; sceneBase loads stage 10101's level and places the party and its monsters.
+	[Fact]
+	public void StageStartsAndPlacesThePartyAndMonsters()
+	{
+		using (Host host = Lobby())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int life = account.Life;
+			StartButton(10101);
+			host.Execute("click StartButton");
+			host.Execute("wait 3");
+			Assert.Equal("level_nature_1", Application.loadedLevelName);   // sceneBase kept, the level loaded over it
+			Assert.Equal(life - 1, account.Life);
+			Assert.Equal(account.GameKey, SharedData.gameKey);
+			Assert.Equal(10101, account.GameStage);
+			string mobs = host.Execute("show mobBase");
+			Assert.Contains("pudding(Clone)", mobs);
+			Assert.Contains("goblin(Clone)", mobs);
+		}
+	}
+
+	// The stage's battle: the auto button and the skill button set the party's AI on the monsters; when they are gone the stage
+	// is cleared, gameover reports it, the result panel counts the server's coins and its OK button returns to the lobby.
+	[Fact]
+	public void StageClearedReportsGameoverAndReturnsToTheLobby()
+	{
+		using (Host host = Lobby())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int coin = account.Coin;
+			StartButton(10101);
+			host.Execute("click StartButton");
+			host.Execute("wait 4");
+			host.Execute("click LevelUIManager/autoButton");
+			host.Execute("click LevelUIManager/skillButtonPivot/SkillButton(Clone)");
+			host.Execute("wait 60");
+			Assert.Null(account.GameKey);
+			Assert.Equal("gameover", account.LastResult);
+			Assert.Equal(coin + 20, account.Coin);   // the two goblins' coins (text/level/10101.txt)
+			string result = host.Execute("show LevelUIManager/levelClear/clearedResult");
+			Assert.Contains("coinLabel label=\"20\"", result);
+			host.Execute("click LevelUIManager/levelClear/clearedResult/bottomButtons/okButton");
+			host.Execute("wait 8");
+			Assert.Equal("lobby_main", Application.loadedLevelName);
+			Assert.Contains("coinLabel label=\"" + (coin + 20).ToString("N0") + "\"", host.Execute("show LobbyMain"));
+		}
+	}
+
+	// Giving up from the pause panel: its exit asks first, then gameoverfailed ends the game with no reward and the lobby returns.
+	[Fact]
+	public void StageGivenUpFromThePauseSendsGameoverFailed()
+	{
+		using (Host host = Lobby())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int coin = account.Coin;
+			StartButton(10101);
+			host.Execute("click StartButton");
+			host.Execute("wait 4");
+			host.Execute("click LevelUIManager/pauseButton");
+			host.Execute("click LevelUIManager/pausePanel/exitButton");
+			Assert.Contains("msgLabel label=\"GAME1\"", host.Execute("show PopupUI(Clone)"));
+			host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
+			host.Execute("wait 10");
+			Assert.Equal("gameoverfailed", account.LastResult);
+			Assert.Null(account.GameKey);
+			Assert.Equal(coin, account.Coin);
+			Assert.Equal("lobby_main", Application.loadedLevelName);
+		}
+	}
+
+	// No heart left: startgame answers no-life, the start button's popup offers the heart shop and the lobby stays.
+	[Fact]
+	public void StageWithoutHeartsShowsTheHeartPopup()
+	{
+		using (Host host = Lobby())
+		{
+			host.Server.State.ByNick("Tester").Life = 0;
+			FriendManager.myData.life = 5;
+			StartButton(10101);
+			host.Execute("click StartButton");
+			host.Execute("wait 2");
+			Assert.Contains("msgLabel label=\"ERROR3\"", host.Execute("show PopupUI(Clone)"));
+			Assert.Equal("lobby_main", Application.loadedLevelName);
+			Assert.Null(host.Server.State.ByNick("Tester").GameKey);
+		}
+	}
+
+	// Survival (GamesMain's survival button: stage 1): the player touches the monsters (no auto play in survival); when the
+	// waves of text/level/1.txt are gone, survivallevelend finds no next theme, survivalend takes the round reached and the
+	// mode result panel shows the server's points.
+	[Fact]
+	public void SurvivalEndsWithSurvivalendAndTheModeResult()
+	{
+		using (Host host = Lobby())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			StartButton(1);
+			host.Execute("click StartButton");
+			host.Execute("wait 4");
+			for (int k = 0; k < 6; k++) { host.Execute("touch mobBase/goblin(Clone)"); host.Execute("wait 5"); }
+			host.Execute("wait 10");
+			Assert.Equal("survivalend", account.LastResult);
+			Assert.Null(account.GameKey);
+			Assert.Equal(100, account.LastScore);
+			string result = host.Execute("show LevelUIManager/levelClear/gameModeResultPanel");
+			Assert.Contains("topLabel1 label=\"100\"", result);
+			Assert.Contains("bottomLabel3 label=\"20\"", result);   // the round's coins
+		}
+	}
+}

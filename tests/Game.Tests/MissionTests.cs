@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using Player;
+using Xunit;
+
+// The missions job, run as the player runs it: the lobby's mission list with each mission's progress and a finished mission's reward.
+public class MissionTests : IDisposable
+{
+	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "mission-test-" + Guid.NewGuid().ToString("N"));
+	private const string Slots = "MissionList/achievementPanel/achievementGrid/prefab(Clone)";
+
+	public void Dispose()
+	{
+		try { Directory.Delete(prefs_, true); } catch (IOException) { }
+	}
+
+	// Lobby, entry popups closed, then the mission sub-scene (its daily tab).
+	private Host OpenMissions()
+	{
+		Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f });
+		host.Execute("wait 8");
+		host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
+		host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
+		host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
+		host.Execute("click NextdayRewardPopupUI/Camera/closeButton");
+		host.Execute("click ReviewPopupUI/Camera/laterButton");
+		Assert.Equal("", host.Execute("click LobbyMain/Camera/MissionButton"));
+		host.Execute("wait 3");
+		return host;
+	}
+
+	// The list shows each mission's progress from the server; touching the finished one receives its reward (getmissionreward):
+	// the server adds it to the user's money, the slot shows it received and the user's data holds the new money.
+	[Fact]
+	public void FinishedMissionRewardIsReceived()
+	{
+		using (Host host = OpenMissions())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int coin = account.Coin;
+			string list = host.Execute("show MissionList");
+			Assert.Contains("titleLabel label=\"[FFA800]Make a friend\"", list);
+			Assert.Contains("progressLabel label=\"0/1\"", list);
+			Assert.Contains("accomplishLabel label=\"Accomplished\"", host.Execute("show " + Slots + "[1]"));
+
+			Assert.Equal("", host.Execute("click " + Slots + "[1]"));
+			host.Execute("wait 2");
+			Assert.Equal(coin + 500, account.Coin);
+			Assert.Contains(10001, account.MissionRewarded);
+			Assert.Contains("titleLabel label=\"Mission reward\"", host.Execute("show RewardItemUI(Clone)"));
+			Assert.Contains("rewardYObject", host.Execute("show " + Slots + "[1]"));
+			Assert.Equal(coin + 500, FriendManager.myData.coin);
+		}
+	}
+
+	// Touching a mission that is not finished yet sends nothing: no reward, the mission stays unrewarded.
+	[Fact]
+	public void UnfinishedMissionGivesNoReward()
+	{
+		using (Host host = OpenMissions())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int coin = account.Coin, cash = account.Cash;
+			Assert.Contains("progressLabel label=\"0/1\"", host.Execute("show " + Slots + "[2]"));
+			Assert.Equal("", host.Execute("click " + Slots + "[2]"));
+			host.Execute("wait 2");
+			Assert.Equal(coin, account.Coin);
+			Assert.Equal(cash, account.Cash);
+			Assert.Empty(account.MissionRewarded);
+			Assert.StartsWith("no object", host.Execute("show RewardItemUI(Clone)"));
+		}
+	}
+}

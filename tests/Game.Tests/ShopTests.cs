@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Reflection;
+using com.galnevia.unityplugins;
+using GameServer;
+using Player;
+using Xunit;
+
+// The shop and the point shop, run as the player runs them: the lobby's sub-scene, then clicks on tabs, slots and popups.
+public class ShopTests : IDisposable
+{
+	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "shop-test-" + Guid.NewGuid().ToString("N"));
+	private readonly Server server_ = Server.Start(new ServerSettings { RegisterNick = "Tester", DataFolder = DataFolder() });
+	private Host host_;
+
+	public void Dispose()
+	{
+		UnityPluginFenretoSIAP.PaidForTest = false;
+		host_?.Dispose();
+		server_.Dispose();
+		try { Directory.Delete(prefs_, true); } catch (IOException) { }
+	}
+
+	// The data folder the player reads (its build names it), for the server stand-in's tables too.
+	private static string DataFolder()
+	{
+		foreach (var meta in typeof(Host).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>())
+			if (meta.Key == "DataFolder") return meta.Value;
+		return "data";
+	}
+
+	private Account Tester => server_.State.ByNick("Tester");
+
+	private const string Shop = "ShopMain/Camera/";
+	private const string Slot = Shop + "itemList/ShopItemSlot(Clone)/";
+	private const string Ok = "PopupUI(Clone)/rootCamera/TwinButton/okButton";
+
+	// Starts the game and goes on to the lobby's sub-scene by its button; `before` runs between a
+	// first visit (which creates Tester) and the start that reads the friend list, as for a player who played before.
+	private void Open(LobbyScene scene, Action before = null)
+	{
+		if (before != null)
+		{
+			using (Host first = Host.Start(new HostOptions { Server = server_.Url, Prefs = prefs_, StartSeconds = 6f })) { }
+			before();
+		}
+		host_ = Host.Start(new HostOptions { Server = server_.Url, Prefs = prefs_, StartSeconds = 0.1f });
+		Lobby.Enter(host_);
+		Assert.Equal("", host_.Execute("click LobbyMain/Camera/" + scene + "Button"));
+		host_.Execute("wait 1");
+	}
+
+	[Fact]
+	public void TabsShowTheTablesItemsAndPrices()
+	{
+		Open(LobbyScene.Shop);
+		host_.Execute("click " + Shop + "tabs/tab1");
+		string list = host_.Execute("show " + Shop + "itemList");
+		Assert.Contains("nameLabel label=\"Hero Summon\"", list);
+		Assert.Contains("priceLabel label=\"1,000\"", list);
+		host_.Execute("click " + Shop + "tabs/tab3");
+		list = host_.Execute("show " + Shop + "itemList");
+		Assert.Contains("nameLabel label=\"12,000 Gold\"", list);
+		Assert.DoesNotContain("Hero Summon", list);
+	}
+
+	// 1,000 gold for 10 crystals: the server takes the price and grants the gold; the top labels show both.
+	[Fact]
+	public void BuyWithCrystals()
+	{
+		Open(LobbyScene.Shop);
+		host_.Execute("click " + Shop + "tabs/tab3");
+		host_.Execute("click " + Slot + "buyButton");
+		host_.Execute("click " + Ok);
+		Assert.Equal(20, Tester.Cash);
+		Assert.Equal(4000, Tester.Coin);
+		string screen = host_.Execute("show " + Shop);
+		Assert.Contains("cashLabel label=\"20\"", screen);
+		Assert.Contains("coinLabel label=\"4,000\"", screen);
+		Assert.Contains("countLabel label=\"1,000 Gold\"", host_.Execute("show RewardItemUI(Clone)"));
+	}
+
+	// A hero for 1,000 gold: the new character is on the server and in the game's list.
+	[Fact]
+	public void BuyAHeroWithCoins()
+	{
+		Open(LobbyScene.Shop);
+		int before = Tester.Characters.Count;
+		host_.Execute("click " + Shop + "tabs/tab1");
+		host_.Execute("click " + Slot + "buyButton");
+		host_.Execute("click " + Ok);
+		Assert.Equal(2000, Tester.Coin);
+		Assert.Equal(before + 1, Tester.Characters.Count);
+		Assert.Equal(1, Tester.Characters[before].Ctype);
+		Assert.Equal(before + 1, FriendManager.myData.character_list.Count);
+		Assert.Contains("coinLabel label=\"2,000\"", host_.Execute("show " + Shop));
+		Assert.Contains("gachaNameLabel label=\"Pudding\"", host_.Execute("show RewardCharacterUI(Clone)"));
+	}
+
+	// Too few crystals: the game's "not enough" popup (with the way to the crystal shop), and nothing is bought.
+	[Fact]
+	public void TooLittleMoneyShowsNotEnough()
+	{
+		Open(LobbyScene.Shop, () => Tester.Cash = 5);
+		host_.Execute("click " + Shop + "tabs/tab3");
+		host_.Execute("click " + Slot + "buyButton");
+		Assert.Contains("msgLabel label=\"SHOP3\"", host_.Execute("show PopupUI(Clone)"));
+		Assert.Equal(5, Tester.Cash);
+		Assert.Equal(3000, Tester.Coin);
+	}
+
+	// The friend list of the gift button, then buyitem for that friend: the buyer pays, the friend's message box holds the gold.
+	[Fact]
+	public void GiftGoldToAFriend()
+	{
+		Account buddy = null;
+		Open(LobbyScene.Shop, () =>
+		{
+			buddy = server_.State.CreateAccount("p-Buddy", "Buddy");
+			buddy.FacebookId = "fb-buddy";   // a real (linked) friend: the gift list shows those
+			Tester.Friends.Add(buddy.OpenId);
+			buddy.Friends.Add(Tester.OpenId);
+		});
+		int messages = buddy.Messages.Count;
+		host_.Execute("click " + Shop + "tabs/tab3");
+		host_.Execute("click " + Slot + "giftButton");
+		const string Friend = Shop + "giftFriendListCamera/friendList/GiftFriendListSlot(Clone)";
+		Assert.Contains("giftButton", host_.Execute("show " + Friend));
+		host_.Execute("click " + Friend + "/giftButton");
+		host_.Execute("click " + Ok);
+		Assert.Equal(20, Tester.Cash);
+		Assert.Equal(messages + 1, buddy.Messages.Count);
+		Assert.Equal(1000, buddy.Messages[messages].Qty);
+		Assert.Equal(Tester.OpenId, buddy.Messages[messages].SendOpenId);
+		Assert.Contains("cashLabel label=\"20\"", host_.Execute("show " + Shop));
+	}
+
+	// Marks of strength for gold, from the league modes' shop button: the server takes the points and puts the goods in the
+	// message box; the screen shows the points left. Then too few points: the server refuses and the game says so.
+	[Fact]
+	public void ExchangeHonorPointsInThePointShop()
+	{
+		Open(LobbyScene.GameMode, () => Tester.ConquestPnt = 250);
+		host_.Execute("click GameModeMain/Camera/ButtonSurvivalShop");
+		Assert.Contains("point_ label=\"250\"", host_.Execute("show PointShopMain"));
+		int messages = Tester.Messages.Count;
+		const string Item = "PointShopMain/Camera/itemPanel/itemGrid_/PointShopItemSlot(Clone)";
+		Assert.Contains("priceLabel_ label=\"100\"", host_.Execute("show " + Item));
+		host_.Execute("click " + Item + "/buyButton");
+		host_.Execute("click " + Ok);
+		Assert.Equal(150, Tester.ConquestPnt);
+		Assert.Equal(messages + 1, Tester.Messages.Count);
+		Assert.Equal(1000, Tester.Messages[messages].Qty);
+		Assert.Contains("point_ label=\"150\"", host_.Execute("show PointShopMain"));
+
+		host_.Execute("click RewardItemUI(Clone)/closeButton");
+		Tester.ConquestPnt = 50;
+		host_.Execute("click " + Item + "/buyButton");
+		host_.Execute("click " + Ok);
+		Assert.Contains("msgLabel label=\"ERROR105\"", host_.Execute("show PopupUI(Clone)"));
+		Assert.Equal(50, Tester.ConquestPnt);
+	}
+
+	// A crystal pack goes through the in-app purchase plugin, which answers unpaid: cancelled, nothing granted.
+	[Fact]
+	public void CashItemUnpaidIsCancelled()
+	{
+		Open(LobbyScene.Shop);
+		host_.Execute("click " + Shop + "tabs/tab5");
+		host_.Execute("click " + Slot + "buyButton");
+		host_.Execute("click " + Ok);
+		Assert.Contains("msgLabel label=\"SHOP9\"", host_.Execute("show PopupUI(Clone)"));
+		Assert.Equal(30, Tester.Cash);
+	}
+
+	// This test's own call marks the store's purchases paid: billingverify then grants the crystals once.
+	[Fact]
+	public void CashItemPaidIsGrantedByBillingVerify()
+	{
+		Open(LobbyScene.Shop);
+		UnityPluginFenretoSIAP.PaidForTest = true;
+		host_.Execute("click " + Shop + "tabs/tab5");
+		host_.Execute("click " + Slot + "buyButton");
+		host_.Execute("click " + Ok);
+		host_.Execute("wait 1");
+		Assert.Equal(40, Tester.Cash);
+		Assert.Empty(Tester.OpenBillings);
+		Assert.Contains("cashLabel label=\"40\"", host_.Execute("show " + Shop));
+	}
+}
