@@ -69,7 +69,7 @@ namespace Player
         }
 
         // The data/ folder of the repository: above the program, else beside the player project it was built from, else above the working folder.
-        private static string FindDataFolder()
+        public static string FindDataFolder()
         {
             var candidates = new List<string>();
             for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)

@@ -1,4 +1,4 @@
-// The start: `dotnet run --project player -- [--server URL] [--data DIR] [--prefs DIR] [--nick NAME]`, then typed commands on standard input.
+// The start (stand-in for the Unity player on the device; typed commands for its touch screen and display): `dotnet run --project player -- [--server URL] [--data DIR] [--prefs DIR] [--nick NAME] [--setting FIELD=VALUE]...`, then typed commands on standard input.
 using System;
 
 namespace Player
@@ -17,8 +17,19 @@ namespace Player
                     case "--data": options.Data = value; i++; break;
                     case "--prefs": options.Prefs = value; i++; break;
                     case "--nick": options.Nick = value; i++; break;
+                    // A field of the in-process server stand-in's ServerSettings (e.g. FortuneEvent=true, NewbiePackDays=3).
+                    case "--setting":
+                    {
+                        options.ServerSettings ??= new GameServer.ServerSettings();
+                        string[] kv = (value ?? "").Split('=', 2);
+                        System.Reflection.FieldInfo f = kv.Length == 2 ? typeof(GameServer.ServerSettings).GetField(kv[0]) : null;
+                        if (f == null) { Console.Error.WriteLine("no server setting: " + value); return 2; }
+                        f.SetValue(options.ServerSettings, Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                        i++;
+                        break;
+                    }
                     default:
-                        Console.Error.WriteLine("usage: Player [--server URL] [--data DIR] [--prefs DIR] [--nick NAME]");
+                        Console.Error.WriteLine("usage: Player [--server URL] [--data DIR] [--prefs DIR] [--nick NAME] [--setting FIELD=VALUE]...");
                         return 2;
                 }
             }

@@ -12,12 +12,14 @@ public static class LevelLoaderUtil
 	public static void LoadLevelAdditive(string levelName, GameObject loadingObject)
 	{
 		KeepLoadingObject(loadingObject);
+		DestroyBattleBase();
 		Application.LoadLevel(levelName);
 	}
 
 	public static AsyncOperation LoadLevelAdditiveAsync(string levelName, GameObject loadingObject)
 	{
 		KeepLoadingObject(loadingObject);
+		DestroyBattleBase();
 		return Application.LoadLevelAsync(levelName);
 	}
 
@@ -38,7 +40,24 @@ public static class LevelLoaderUtil
 			ChatUI.instance.chatClient.DisConnect();
 			Object.Destroy(ChatUI.instance.gameObject);
 		}
+		DestroyBattleBase();
 		Application.LoadLevel(TITLE_LEVEL);
+	}
+
+	/// <summary>
+	/// 전투 기본 씬(sceneBase, sceneBase_pvp: LevelBase(_pvp)와 LevelLoader, LevelUIManager, HUD)은 레벨 씬을 읽는 동안 남도록
+	/// LevelBase.Awake가 DontDestroyOnLoad로 만든다. 전투를 떠나 다른 씬으로 바꿀 때는 지금 씬과 함께 지운다.
+	/// </summary>
+	private static void DestroyBattleBase()
+	{
+		Component[] roots = { LevelBase.instance, LevelBase_pvp.instance, LevelUIManager.instance, null == HUDRoot.go ? null : HUDRoot.go.transform };
+		foreach (Component c in roots)
+		{
+			if (null != c)
+			{
+				Object.Destroy(c.transform.root.gameObject);
+			}
+		}
 	}
 
 	private static void KeepLoadingObject(GameObject loadingObject)

@@ -64,13 +64,7 @@ namespace GameServer
             }
             if (materials.Count == 0) return Answer.Error("no-exist-material");
             if (target.EnchantLv >= GradeRow(Grade(target.Ctype)).GetProperty("maxenhance").GetInt32()) return Answer.Error("max-enhance");
-            int grade = Grade(target.Ctype), points = 0, price = 0;
-            foreach (Character m in materials)
-            {
-                int mg = Grade(m.Ctype);
-                points += Row("TB_M_ENHANCE_POINT.txt", "grade", grade).GetProperty("source_grade" + mg).GetInt32();
-                price += Row("TB_M_ENHANCE_PRICE.txt", "grade", grade).GetProperty("m_grade_" + Math.Min(mg, 6) + "_price").GetInt32();
-            }
+            var (points, price) = EnhanceCost(Grade(target.Ctype), materials.ConvertAll(m => Grade(m.Ctype)));
             if (a.Coin < price) return Answer.Error("not-enough-coin");
             a.Coin -= price;
             bool success = Random.Shared.Next(100) < points;
@@ -266,13 +260,7 @@ namespace GameServer
                 materials.Add(i);
             }
             if (materials.Count == 0) return Answer.Error("no-exist-material");
-            int grade = ItemGrade(target.ItemId), points = 0, price = 0;
-            foreach (Item m in materials)
-            {
-                int mg = ItemGrade(m.ItemId);
-                points += Row("TB_M_ENHANCE_POINT.txt", "grade", grade).GetProperty("source_grade" + mg).GetInt32();
-                price += Row("TB_M_ENHANCE_PRICE.txt", "grade", grade).GetProperty("m_grade_" + Math.Min(mg, 6) + "_price").GetInt32();
-            }
+            var (points, price) = EnhanceCost(ItemGrade(target.ItemId), materials.ConvertAll(m => ItemGrade(m.ItemId)));
             if (a.Coin < price) return Answer.Error("not-enough-money");
             a.Coin -= price;
             bool success = Random.Shared.Next(100) < points;
@@ -359,6 +347,18 @@ namespace GameServer
         {
             ["csn"] = c.Csn, ["ctype"] = c.Ctype, ["exp"] = c.Exp, ["lv"] = LevelOf(c), ["enchant_lv"] = c.EnchantLv, ["grade"] = Grade(c.Ctype),
         };
+
+        // Enhancing a target of this grade with materials of these grades: the success chance in percent (TB_M_ENHANCE_POINT) and the price (TB_M_ENHANCE_PRICE).
+        private (int points, int price) EnhanceCost(int grade, List<int> materialGrades)
+        {
+            int points = 0, price = 0;
+            foreach (int mg in materialGrades)
+            {
+                points += Row("TB_M_ENHANCE_POINT.txt", "grade", grade).GetProperty("source_grade" + mg).GetInt32();
+                price += Row("TB_M_ENHANCE_PRICE.txt", "grade", grade).GetProperty("m_grade_" + Math.Min(mg, 6) + "_price").GetInt32();
+            }
+            return (points, price);
+        }
 
         private static List<object> SummonList(Dictionary<int, int> have, string key)
         {

@@ -22,11 +22,12 @@ namespace GameServer
 
         private static long Today => GameState.Now / 86400;
 
-        private static void LoginLobbyFields(Account a, Dictionary<string, object> answer)
+        private void LoginLobbyFields(Account a, Dictionary<string, object> answer)
         {
             if (a.CreatedDay == 0) a.CreatedDay = Today;
             answer["available_login_reward"] = !a.LoginRewardTaken && Today > a.CreatedDay;
             answer["available_nextday_login_reward"] = !a.LoginRewardTaken && Today == a.CreatedDay;
+            if (Settings.FortuneEvent && !a.FortuneGiven) { a.FortuneGiven = true; a.FortuneQty += Settings.FortuneTickets; }
             answer["fortune_qty"] = a.FortuneQty;
         }
 
@@ -51,6 +52,8 @@ namespace GameServer
             {
                 ["attendance_cnt"] = a.AttendanceCnt, ["attendance_confirm"] = a.AttendanceConfirmed, ["attendance_month"] = day.Month,
                 ["event_popup_list"] = notices, ["event_fortune"] = Settings.FortuneEvent,
+                // the beginner's package's end (FriendManager.FriendList offers it while it is ahead of "now")
+                ["beginner_package_dt"] = a.NewbiePackBought || Settings.NewbiePackDays <= 0 ? 0 : (a.CreatedDay + Settings.NewbiePackDays) * 86400,
             };
         }
 

@@ -88,7 +88,7 @@ namespace GameServer
             if (!string.IsNullOrEmpty(r["fopenid"]))
             {
                 friend = State.ByOpenId(r["fopenid"]);
-                if (friend == null || !a.Friends.Contains(friend.OpenId)) return Answer.Error("not-friend");
+                if (friend == null || !a.Friends.Contains(friend.OpenId) && !a.FacebookFriendIds.Contains(friend.FacebookId)) return Answer.Error("not-friend");
                 if (Int(row, "grant_coin") == 0 && Int(row, "grant_cash") == 0) return Answer.Error("not-gift-item");
             }
             int price = Int(row, "price");

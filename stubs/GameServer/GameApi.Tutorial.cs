@@ -30,6 +30,7 @@ namespace GameServer
             return Answer.Json(new Dictionary<string, object>
             {
                 ["tutorial_step"] = a.TutorialStep, ["coin"] = a.Coin, ["cash"] = a.Cash, ["life"] = a.Life,
+                ["unread_msg_cnt"] = a.Messages.Count,   // TutorialRewardPopupUI: the message check step follows when the box holds one
             });
         }
     }

@@ -28,7 +28,6 @@ namespace GameServer
                 }
                 characters.Add(row);
             }
-            int league = Math.Max(1, f.LeagueGrade);
             return Answer.Json(new Dictionary<string, object>
             {
                 ["detail"] = new Dictionary<string, object>
@@ -36,9 +35,19 @@ namespace GameServer
                     ["csn"] = f.Csn, ["slot2_csn"] = f.Slot2Csn, ["slot3_csn"] = f.Slot3Csn, ["img_url"] = Uri.EscapeDataString(f.ImageUrl ?? string.Empty),
                     ["block_info"] = f.InfoBlocked && f != r.User, ["is_guest"] = false, ["characters"] = characters,
                     ["hunt_pnt"] = f.BossScore, ["survival_score"] = f.SurvivalScore,
-                    ["pvp_league"] = league, ["survival_league"] = league, ["boss_league"] = league,
+                    ["pvp_league"] = League(f, "pvp"), ["survival_league"] = League(f, "survival"), ["boss_league"] = League(f, "boss"),
                 },
             });
+        }
+
+        // A user's league (LeagueType: 1 bronze, 2 silver, 3 gold) in a mode, from the user's standing among that mode's
+        // players (GameState.Modes.cs: plays and scores): the best third gold, the next third silver, the rest and non-players bronze.
+        private int League(Account a, string mode)
+        {
+            List<Account> ranked = Ranked(mode);
+            int place = ranked.IndexOf(a);
+            if (place < 0) return 1;
+            return 3 - place * 3 / ranked.Count;
         }
     }
 }

@@ -18,6 +18,8 @@ namespace GameServer
         public long CreatedDay;            // the day the account was first seen in the lobby
         public bool LoginRewardTaken;      // the next-day login reward (a character) was taken
         public int FortuneQty;             // new-year fortune tickets
+        public bool FortuneGiven;          // the event's tickets were handed out
+        public bool NewbiePackBought;      // the beginner's package was bought
     }
 
     public sealed partial class ServerSettings
@@ -29,5 +31,9 @@ namespace GameServer
         // The character the next-day login reward gives (CharacterId.NextdayLoginReward).
         public int NextdayRewardCtype = 5;
         public int AttendanceRewardCoin = 100;
+        // The new-year fortune tickets each user gets while the event runs.
+        public int FortuneTickets = 3;
+        // Days the beginner's package (NewbiePackPopupUI) is offered after the account's first day in the lobby; 0: not offered.
+        public int NewbiePackDays;
     }
 }

@@ -11,6 +11,8 @@ namespace GameServer
         // Store purchases billingstart opened (transaction id -> store item id); billingverify grants and closes them.
         public Dictionary<string, string> OpenBillings = new Dictionary<string, string>();
         public long CentsSpent;
+        // The Facebook ids of the user's Facebook friends, as the game last reported them (getfacebookfriendlist): gifts may go to those who play.
+        public HashSet<string> FacebookFriendIds = new HashSet<string>();
     }
 
     public sealed partial class ServerSettings

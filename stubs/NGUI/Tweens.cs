@@ -153,6 +153,16 @@ public abstract class UITweener : MonoBehaviour
         comp.enabled = true;
         return comp;
     }
+
+    // A tween begun with no duration jumps to its end at once.
+    protected void EndIfInstant()
+    {
+        if (duration <= 0f)
+        {
+            Sample(1f, true);
+            enabled = false;
+        }
+    }
 }
 
 public class TweenPosition : UITweener
@@ -169,11 +179,7 @@ public class TweenPosition : UITweener
         TweenPosition comp = Begin<TweenPosition>(go, duration);
         comp.from = comp.position;
         comp.to = pos;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.EndIfInstant();
         return comp;
     }
 }
@@ -192,11 +198,7 @@ public class TweenScale : UITweener
         TweenScale comp = Begin<TweenScale>(go, duration);
         comp.from = comp.scale;
         comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.EndIfInstant();
         return comp;
     }
 }
@@ -241,11 +243,7 @@ public class TweenAlpha : UITweener
         TweenAlpha comp = Begin<TweenAlpha>(go, duration);
         comp.from = comp.alpha;
         comp.to = alpha;
-        if (duration <= 0f)
-        {
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.EndIfInstant();
         return comp;
     }
 }

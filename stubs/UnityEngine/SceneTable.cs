@@ -246,7 +246,15 @@ namespace UnityEngine
                     N("rankList", S("UIPanel", "UICustomGrid", "SurvivorRankList"), O("prefab", "SurvivorRankSlot").Inactive()).Set("SurvivorRankList.main", R("/")),
                     O("totalRankCheckbox", "UICustomCheckbox"),
                     Button("modeInfoButton", "/", "ClickModeInfo"), Button("leagueInfoButton", "/", "ClickLeagueInfo"),
-                    N("readyButton", S("UIButton", "ClickToReady"))))
+                    N("readyButton", S("UIButton", "ClickToReady")),
+                    // (issue 8) the boss's info (BossInfo) and the honor exchange (HonorChanging: its goods buttons, the confirm popup, GamesMain its answer's receiver).
+                    N("bossInfoButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("../bossInfo")), N("bossInfo", S("BossInfo")).Inactive(),
+                    N("honorButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("../honorChanging")),
+                    N("honorChanging", S("HonorChanging"), Button("exchange1", "..", "SetSendId_1"), Button("exchange2", "..", "SetSendId_2"),
+                        Button("exchange3", "..", "SetSendId_3"), Button("exchange4", "..", "SetSendId_4"),
+                        N("popupPanel", S("UIPanel"), N("okButton", S("UIButton", "UIButtonMessage", "UIButtonActivate")).Set("UIButtonMessage.target", R("../.."))
+                            .Set("UIButtonMessage.functionName", "PopupOk").Set("UIButtonActivate.target", R("..")).Set("UIButtonActivate.state", false)).Inactive())
+                        .Set("HonorChanging.main", R("/")).Inactive()))
             .Set("GamesMain.titleSprite", new[] { R("Camera/titleSprite/survivor"), R("Camera/titleSprite/pvp"), R("Camera/titleSprite/boss") })
             .Set("GamesMain.modeData", new[] { R("Camera/modeData/survivor"), R("Camera/modeData/pvp"), R("Camera/modeData/boss") })
             .Set("GamesMain.rankList", R("Camera/rankList")).Set("GamesMain.totalRankCheckbox", R("Camera/totalRankCheckbox"));
@@ -328,12 +336,14 @@ namespace UnityEngine
 
         // The lobby's main screen: LobbyMain (its first child, the camera, is the enabler) with a button per sub-scene
         // (ClickToSwitchScene), the package buttons and the reward panel; its labels are filled in by name.
+        // No button to Enchant: the game opens it only from Manage, with the character (or item) to enhance set first.
         private static SceneObject LobbyMain()
         {
             var camera = new List<SceneObject>();
-            foreach (string scene in new[] { "Dungeon", "DailyDungeon", "EventDungeon", "RandomEventDungeon", "GameMode", "Shop", "PointShop", "Enchant", "Manage",
-                "Friend", "Message", "Mission", "MissionTraining", "UserInfo", "UserMonsterInfo", "History", "Setting" })
+            foreach (string scene in new[] { "Dungeon", "DailyDungeon", "EventDungeon", "RandomEventDungeon", "GameMode", "Shop", "PointShop", "Manage",
+                "Friend", "Message", "Mission", "MissionTraining", "UserMonsterInfo", "History", "Setting" })
                 camera.Add(N(scene + "Button", S("UIButton", "ClickToSwitchScene")).Set("ClickToSwitchScene.scene", scene));
+            camera.Add(Button("UserInfoButton", "/", "ClickProfile"));   // the user's own profile (issue 8)
             camera.Add(Button("newbiePackButton", "/", "ClickNewbiePack", O("sprite", "UISprite"), O("timeLabel", "UILabel")));
             camera.Add(Button("eventPackButton", "/", "ClickEventPack", O("sprite", "UISprite"), O("timeLabel", "UILabel")));
             camera.Add(N("rewardPanel", null, Button("closeButton", "/", "ClickCloseReward")).Inactive());
@@ -554,8 +564,9 @@ namespace UnityEngine
                     N("summonCharSlot", S("SummonsCharacterSlot"), Gauge("gradeGauge")), N("summonItemSlot", S("SummonsEquipmentSlot"), Button("summonButton", "..", "OnSummonsButton")),
                     N("equipmentSlot", S("EquipmentListSlot"), Button("equipButton", "..", "ClickEquip"), Button("sellButton", "..", "ClickSell"),
                         Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.bEquipPopup", true),
+                    // (no equip button on the item list's slot: equipping is the character's equipment list's job)
                     N("itemSlot", S("EquipmentListSlot"), Button("sellButton", "..", "ClickSell"),
-                        Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance"))).Inactive());
+                        Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.equipButton", null)).Inactive());
 
         // A character slot: its grade gauge and its enchant label in a box (the box is shown when the character is enchanted).
         private static SceneObject CharacterSlot(string name, string script, string enchantLabel, string gauge = "gradeGauge") =>
@@ -694,7 +705,7 @@ namespace UnityEngine
                     N("stageClearPanel", S("UIPanel"), O("game_clear", "UISprite"), O("clearEffect", "CustomEffectComponent")),
                     StageResultPanel("clearedResult").Inactive(), StageResultPanel("failedResult").Inactive(),
                     // The survival and boss result (GameModeResultPanel; its labels are made from its fields) and its OK button.
-                    N("gameModeResultPanel", S("GameModeResultPanel"), Button("okButton", "..", "ExitGame")).Inactive()))
+                    N("gameModeResultPanel", S("GameModeResultPanel"), Button("okButton", "../..", "ExitGame")).Inactive()))
             .Set("LevelUIManager.stageLabel", R("stage/stageLabel")).Set("LevelUIManager.scoreLabel", R("score/scoreLabel"))
             .Set("LevelUIManager.scoreStaticLabel", R("score/scoreStaticLabel")).Set("LevelUIManager.coinLabel", R("coin/coinLabel"))
             .Set("LevelUIManager.bossBerserkerTimer", R("berserk/bossBerserkerTimer"));
@@ -784,8 +795,17 @@ namespace UnityEngine
                 .Set("NextdayRewardPopupUI.rewardButton", R("Camera/rewardButton")).Set("NextdayRewardPopupUI.closeButton", R("Camera/closeButton")),
             ["ui/ReviewPopupUI"] = N("ReviewPopupUI", S("ReviewPopupUI"),
                 N("Camera", S("UICamera"), Button("reviewButton", "/", "OnClickReview"), Button("noButton", "/", "OnClickNo"), Button("laterButton", "/", "OnClickLater"))),
+            // The package offer (newbie / event pack): its buy, go-to-shop and close buttons; the picture, price and time filled in by name.
+            ["ui/NewbiePackPopupUI"] = N("NewbiePackPopupUI", S("NewbiePackPopupUI"),
+                N("rootCamera", S("UICamera"), Button("buyButton", "/", "ClickBuy"), Button("shopButton", "/", "ClickGotoShop"), Button("closeButton", "/", "ClickCancel"))),
+            // The new-year fortune popup: the use button and the ticket count; the result scroll and rewards are filled in by name.
+            ["ui/NewyearEventPopupUI"] = N("NewyearEventPopupUI", S("NewyearEventPopupUI"),
+                N("Camera", S("UICamera"), Button("useFortuneButton", "/", "OnClickUseFortune"), Button("closeButton", "/", "OnClose")))
+                .Set("NewyearEventPopupUI.useFortuneButton", R("Camera/useFortuneButton")),
             // The tutorial's guide (TutorialUI): a touch anywhere on it goes to the next step; the text box, the arrow, the dim.
             ["ui/TutorialUI"] = TutorialUI(),
+            // The tutorial's reward (TutorialRewardPopupUI, from the lobby): its button asks the server for the reward (Obj_rewardPopup is filled by name).
+            ["ui/TutorialRewardPopupUI"] = N("TutorialRewardPopupUI", S("TutorialRewardPopupUI"), N("rootCamera", S("UICamera"), Button("rewardButton", "/", "OnTutorialReward"))),
             // The battle guide (GuideBattle): its three page tabs (a radio group of checkboxes) and the page's texts.
             ["ui/GuideBattle"] = GuideBattle(),
             // The chat (ChatUI.Install, from the lobby): ChatUI and ChatClient on its root; the list's rows and their parts are prefabs.
@@ -801,18 +821,20 @@ namespace UnityEngine
             ["ui/ShopItemSlot"] = N("ShopItemSlot", S("ShopItemSlot"),
                 N("slotType0", null, O("nameLabel", "UILabel")), N("slotType1", null, O("nameLabel", "UILabel")),
                 O("coin", "UISprite"), O("crystal", "UISprite"), O("friendPoint", "UISprite"), O("googlePlay", "UISprite"), O("appStore", "UISprite"), O("honor", "UISprite"),
-                N("bonus", null, O("bonusLabel", "UILabel")), Button("buyButton", "..", "Buy"), Button("giftButton", "..", "ClickGift"))
+                N("bonus", null, O("bonusLabel", "UILabel")), Button("buyButton", "..", "Buy"), Button("giftButton", "..", "ClickGift"),
+                N("discount", null, O("mark"), N("discountPrice", null, O("label", "UILabel")), N("strike", null, O("line", "UISprite"))))
+                .Set("ShopItemSlot.discount", new[] { R("discount/mark"), R("discount/discountPrice"), R("discount/strike") })
                 .Set("ShopItemSlot.slotTypeObj", new[] { R("slotType0"), R("slotType1") }).Set("ShopItemSlot.nameLabel", R("slotType0/nameLabel"))
                 .Set("ShopItemSlot.bonusLabel", R("bonus/bonusLabel"))
                 .Set("ShopItemSlot.priceTypeObjs", new[] { R("coin"), R("crystal"), R("friendPoint"), R("googlePlay"), R("appStore"), R("honor") }),
             // The character reward (RewardCharacterUI: a bought hero): its camera's buttons and price row, the 3D view, the grade gauges.
             ["ui/RewardCharacterUI"] = N("RewardCharacterUI", S("RewardCharacterUI"),
-                N("rootCamera", S("UICamera"), Button("okButton", "/", "OnClose"), Button("buyButton", "/", "ClickRebuy"), Button("closeButton", "/", "OnClose"),
-                    N("discount", null, O("mark"), N("originalPrice", null, O("label", "UILabel")), N("discountPrice", null, O("label", "UILabel")))),
+                N("rootCamera", S("UICamera"), Button("okButton", "/", "OnClose"), Button("buyButton", "/", "ClickGacha"), Button("closeButton", "/", "OnClose"),
+                    N("discount", null, Button("rebuyButton", "/", "ClickRebuy"), N("originalPrice", null, O("label", "UILabel")), N("discountPrice", null, O("label", "UILabel")))),
                 LobbyCharacterView(1, "gachaCharacterView"), GradeGauge("gachaGradeGauge"), GradeGauge("gradeGauge"))
                 .Set("RewardCharacterUI.okButton", R("rootCamera/okButton")).Set("RewardCharacterUI.buyButton", R("rootCamera/buyButton"))
                 .Set("RewardCharacterUI.closeButton", R("rootCamera/closeButton"))
-                .Set("RewardCharacterUI.discount", new[] { R("rootCamera/discount/mark"), R("rootCamera/discount/originalPrice"), R("rootCamera/discount/discountPrice") }),
+                .Set("RewardCharacterUI.discount", new[] { R("rootCamera/discount"), R("rootCamera/discount/originalPrice"), R("rootCamera/discount/discountPrice") }),
             // The crystal shop popup (ShopPopupUI: the shop's crystal tab over another screen): crystals, the slot grid, the close button.
             ["ui/ShopPopupUI"] = N("ShopPopupUI", S("ShopPopupUI"),
                 N("Camera", S("UICamera"), O("cashLabel", "UILabel"), O("grid", "UIGrid"), Button("closeButton", "/", "Hide")))

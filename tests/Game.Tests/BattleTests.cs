@@ -100,6 +100,28 @@ public class BattleTests : IDisposable
 		}
 	}
 
+	// Leaving the battle: the roots LevelBase.Awake kept over the level's load (LevelBase, LevelUIManager, HUD) go with the battle.
+	[Fact]
+	public void LeavingTheBattleRemovesItsBaseScene()
+	{
+		using (Host host = Lobby())
+		{
+			StartButton(10101);
+			host.Execute("click StartButton");
+			host.Execute("wait 4");
+			Assert.NotNull(Host.Find("LevelUIManager"));
+			host.Execute("click LevelUIManager/pauseButton");
+			host.Execute("click LevelUIManager/pausePanel/exitButton");
+			host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
+			host.Execute("wait 10");
+			Assert.Equal("lobby_main", Application.loadedLevelName);
+			Assert.Null(Host.Find("LevelBase"));
+			Assert.Null(Host.Find("LevelUIManager"));
+			Assert.Null(Host.Find("HUD"));
+			Assert.Null(LevelBase.instance);
+		}
+	}
+
 	// No heart left: startgame answers no-life, the start button's popup offers the heart shop and the lobby stays.
 	[Fact]
 	public void StageWithoutHeartsShowsTheHeartPopup()
@@ -119,7 +141,7 @@ public class BattleTests : IDisposable
 
 	// Survival (GamesMain's survival button: stage 1): the player touches the monsters (no auto play in survival); when the
 	// waves of text/level/1.txt are gone, survivallevelend finds no next theme, survivalend takes the round reached and the
-	// mode result panel shows the server's points.
+	// mode result panel shows the server's points; its OK (LevelResultUIPanel.ExitGame: friendlist, geteventreward, the fade) returns to the lobby.
 	[Fact]
 	public void SurvivalEndsWithSurvivalendAndTheModeResult()
 	{
@@ -137,6 +159,9 @@ public class BattleTests : IDisposable
 			string result = host.Execute("show LevelUIManager/levelClear/gameModeResultPanel");
 			Assert.Contains("topLabel1 label=\"100\"", result);
 			Assert.Contains("bottomLabel3 label=\"20\"", result);   // the round's coins
+			host.Execute("click LevelUIManager/levelClear/gameModeResultPanel/okButton");
+			host.Execute("wait 8");
+			Assert.Equal("lobby_main", Application.loadedLevelName);
 		}
 	}
 }

@@ -8,10 +8,9 @@ using Player;
 using Xunit;
 
 // The chat's jobs, run as the player runs them: title, lobby, the chat (ChatUI) over the ProudNet stand-in to the chat server stand-in.
-public class ChatTests : IDisposable
+public class ChatTests : DeviceTest
 {
 	private const string Chat = "ChatUI(Clone)/rootCamera/chatObject";
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "chat-test-" + Guid.NewGuid().ToString("N"));
 	private readonly Host host_;
 
 	public ChatTests()
@@ -25,10 +24,10 @@ public class ChatTests : IDisposable
 		Until(() => host_.Execute("show " + Chat + "/channelButton").Contains("label=\"Channel 1\""));
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		host_.Dispose();
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
+		base.Dispose();
 	}
 
 	private GameServer.Account Me => host_.Server.State.ByNick("Tester");

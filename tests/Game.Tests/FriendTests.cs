@@ -5,38 +5,15 @@ using Player;
 using Xunit;
 
 // Friends and messages, run as the player runs them: Tester (this device) and Ann (made by the test) on one server stand-in.
-public class FriendTests : IDisposable
+public class FriendTests : ServerTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "friend-test-" + Guid.NewGuid().ToString("N"));
-	private readonly Server server_ = Server.Start(new ServerSettings { RegisterNick = "Tester", DataFolder = DataFolder() });
-	private Host host_;
-
-	public void Dispose()
-	{
-		host_?.Dispose();
-		server_.Dispose();
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
-
-	// The repository's data folder, where the player finds it (above the program, else where the player project was built from).
-	private static string DataFolder()
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, "data", "device.json"))) return Path.Combine(dir.FullName, "data");
-		foreach (var meta in typeof(Host).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
-			if (((System.Reflection.AssemblyMetadataAttribute)meta).Key == "DataFolder") return ((System.Reflection.AssemblyMetadataAttribute)meta).Value;
-		return "data";
-	}
-
-	private Account Tester => server_.State.ByNick("Tester");
-
 	// Starts the game on this device and goes on to the lobby's sub-scene; `before` runs between a first visit
 	// (which creates Tester) and the start that reads the friend list, as for a player who played before.
 	private string Open(LobbyScene scene, Action before = null)
 	{
 		if (before != null)
 		{
-			using (Host first = Host.Start(new HostOptions { Server = server_.Url, Prefs = prefs_, StartSeconds = 6f })) { }
+			FirstVisit();
 			before();
 		}
 		host_ = Host.Start(new HostOptions { Server = server_.Url, Prefs = prefs_, StartSeconds = 0.1f });

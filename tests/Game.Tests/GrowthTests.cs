@@ -7,15 +7,14 @@ using Xunit;
 
 // Character growth and management (issue 9), run as the player runs it: title, lobby, then Manage / Enchant.
 // The --nick player has played before: GameApi.Register gives the characters and items these jobs work on.
-public class GrowthTests : IDisposable
+public class GrowthTests : DeviceTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "growth-test-" + Guid.NewGuid().ToString("N"));
 	private Host host_;
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		host_?.Dispose();
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
+		base.Dispose();
 	}
 
 	// Title to lobby, then the lobby's Manage button (LobbySceneBase.SwitchSceneAsync, as ClickToSwitchScene calls it).

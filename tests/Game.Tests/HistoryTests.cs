@@ -4,15 +4,9 @@ using Player;
 using Xunit;
 
 // The history job, run as the player runs it: a theme's monsters (met or not) and the theme's reward monster (getcharacterhistoryreward).
-public class HistoryTests : IDisposable
+public class HistoryTests : DeviceTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "history-test-" + Guid.NewGuid().ToString("N"));
 	private const string Slot = "HistoryMain/listPanel/grid/historyList/themeSlot/HistoryMonsterSlot(Clone)";
-
-	public void Dispose()
-	{
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
 
 	// A user holding these monsters opens history and the Nature theme (monsters 1, 2, 3 and the reward 6).
 	private Host OpenNature(int maxCharacters, params int[] characters)

@@ -50,6 +50,31 @@ public class LobbyTests : IDisposable
 		}
 	}
 
+	// With the new-year event on and the beginner's package offered, both entry popups show the server's data; a fortune ticket's
+	// coin reward shows in the result scroll and the server holds one ticket fewer.
+	[Fact]
+	public void PackageAndFortunePopupsShowTheServerData()
+	{
+		var settings = new GameServer.ServerSettings { FortuneEvent = true, NewbiePackDays = 3 };
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f, ServerSettings = settings }))
+		{
+			host.Execute("wait 8");
+			host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
+			host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
+			host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
+			host.Execute("click NextdayRewardPopupUI/Camera/closeButton");
+			Assert.Contains("priceLabel label=\"4.99\"", host.Execute("show NewbiePackPopupUI(Clone)"));
+			Assert.Equal("", host.Execute("click NewbiePackPopupUI(Clone)/rootCamera/closeButton"));
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int coin = account.Coin;
+			Assert.Equal("", host.Execute("click NewyearEventPopupUI/Camera/useFortuneButton"));
+			Assert.Contains("descLabel label=\"" + (account.Coin - coin) + "\"", host.Execute("show NewyearEventPopupUI/rewardGold"));
+			Assert.Contains("fortuneCountLabel label=\"" + account.FortuneQty + "\"", host.Execute("show NewyearEventPopupUI"));
+			Assert.Equal(settings.FortuneTickets - 1, account.FortuneQty);
+			Assert.Equal("", host.Execute("click NewyearEventPopupUI/Camera/closeButton"));
+		}
+	}
+
 	// The server refuses the attendance confirmation (its day was not counted): the error popup shows, attendance stays unconfirmed.
 	[Fact]
 	public void RefusedAttendanceConfirmShowsTheErrorPopup()

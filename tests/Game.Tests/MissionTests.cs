@@ -4,26 +4,15 @@ using Player;
 using Xunit;
 
 // The missions job, run as the player runs it: the lobby's mission list with each mission's progress and a finished mission's reward.
-public class MissionTests : IDisposable
+public class MissionTests : DeviceTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "mission-test-" + Guid.NewGuid().ToString("N"));
 	private const string Slots = "MissionList/achievementPanel/achievementGrid/prefab(Clone)";
-
-	public void Dispose()
-	{
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
 
 	// Lobby, entry popups closed, then the mission sub-scene (its daily tab).
 	private Host OpenMissions()
 	{
 		Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f });
-		host.Execute("wait 8");
-		host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
-		host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
-		host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
-		host.Execute("click NextdayRewardPopupUI/Camera/closeButton");
-		host.Execute("click ReviewPopupUI/Camera/laterButton");
+		Lobby.Enter(host);
 		Assert.Equal("", host.Execute("click LobbyMain/Camera/MissionButton"));
 		host.Execute("wait 3");
 		return host;

@@ -6,35 +6,12 @@ using Xunit;
 
 // Mission training, run as the player runs it: a friendship point sent to a friend reports the accomplished missions; the mission
 // success popup's button opens the training, whose list (getmissionlist) shows the current mission and receives its reward (getmissionreward).
-public class MissionTrainingTests : IDisposable
+public class MissionTrainingTests : ServerTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "training-test-" + Guid.NewGuid().ToString("N"));
-	private readonly Server server_ = Server.Start(new ServerSettings { RegisterNick = "Tester", DataFolder = DataFolder() });
-	private Host host_;
-
-	public void Dispose()
-	{
-		host_?.Dispose();
-		server_.Dispose();
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
-
-	// The repository's data folder, where the player finds it (above the program, else where the player project was built from).
-	private static string DataFolder()
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, "data", "device.json"))) return Path.Combine(dir.FullName, "data");
-		foreach (var meta in typeof(Host).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
-			if (((System.Reflection.AssemblyMetadataAttribute)meta).Key == "DataFolder") return ((System.Reflection.AssemblyMetadataAttribute)meta).Value;
-		return "data";
-	}
-
-	private Account Tester => server_.State.ByNick("Tester");
-
 	// A first visit creates Tester; Ann becomes a friend; the second start goes to the friend list and sends Ann a friendship point.
 	private string SendPointToFriend()
 	{
-		using (Host first = Host.Start(new HostOptions { Server = server_.Url, Prefs = prefs_, StartSeconds = 6f })) { }
+		FirstVisit();
 		Account ann = server_.State.CreateAccount("p-Ann", "Ann");
 		ann.LoginAt = GameState.Now - 7200;
 		Tester.Friends.Add(ann.OpenId);

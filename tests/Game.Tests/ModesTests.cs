@@ -5,15 +5,9 @@ using UnityEngine;
 using Xunit;
 
 // Game modes and dungeons (issue 10), run as the player runs them: lobby, the world or a league mode, its ranks, the start of a game.
-public class ModesTests : IDisposable
+public class ModesTests : DeviceTest
 {
 	private const string Stages = "DungeonGrowUpWorldMain/Camera/mapPanel/dragPanel/ground/buttonObject/";
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "modes-test-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
 
 	// A player who has played before (--nick), in the lobby.
 	private Host StartInLobby(GameServer.ServerSettings settings)

@@ -6,15 +6,8 @@ using com.galnevia.unityplugins;
 using Xunit;
 
 // The settings' jobs (issue 14), run as the player runs them: lobby, the Setting button, then the options, the account panel, ...
-public class SettingsTests : IDisposable
+public class SettingsTests : DeviceTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "settings-test-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
-
 	// Reaches the lobby (entry popups closed) and opens Setting.
 	private Host StartSetting(int startLife = 5)
 	{

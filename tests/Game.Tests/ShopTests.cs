@@ -109,30 +109,54 @@ public class ShopTests : IDisposable
 		Assert.Equal(3000, Tester.Coin);
 	}
 
-	// The friend list of the gift button, then buyitem for that friend: the buyer pays, the friend's message box holds the gold.
+	// The player connects Facebook (the friend screen's login button); a Facebook friend who plays is then in the gift list
+	// under the Facebook name; buyitem for that friend: the buyer pays, the friend's message box holds the gold.
 	[Fact]
-	public void GiftGoldToAFriend()
+	public void GiftGoldToAFacebookFriend()
 	{
 		Account buddy = null;
-		Open(LobbyScene.Shop, () =>
+		Open(LobbyScene.Friend, () =>
 		{
 			buddy = server_.State.CreateAccount("p-Buddy", "Buddy");
-			buddy.FacebookId = "fb-buddy";   // a real (linked) friend: the gift list shows those
-			Tester.Friends.Add(buddy.OpenId);
-			buddy.Friends.Add(Tester.OpenId);
+			buddy.FacebookId = "fb-buddy";
+			string file = Path.Combine(prefs_, "sdk_state.json");
+			var state = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+			state["FacebookFriends"] = Newtonsoft.Json.Linq.JArray.Parse("[{\"name\":\"Bud Smith\",\"channelID\":\"fb-buddy\"}]");
+			File.WriteAllText(file, state.ToString());
 		});
-		int messages = buddy.Messages.Count;
+		host_.Execute("click FriendMain/Camera/listPanel/noFriendFacebook/loginButton");
+		host_.Execute("wait 3");
+		host_.Execute("click TopBar/backButton");
+		host_.Execute("wait 1");
+		host_.Execute("click LobbyMain/Camera/ShopButton");
+		host_.Execute("wait 1");
 		host_.Execute("click " + Shop + "tabs/tab3");
 		host_.Execute("click " + Slot + "giftButton");
 		const string Friend = Shop + "giftFriendListCamera/friendList/GiftFriendListSlot(Clone)";
-		Assert.Contains("giftButton", host_.Execute("show " + Friend));
+		Assert.Contains("nameLabel label=\"Bud Smith\"", host_.Execute("show " + Friend));
 		host_.Execute("click " + Friend + "/giftButton");
 		host_.Execute("click " + Ok);
 		Assert.Equal(20, Tester.Cash);
-		Assert.Equal(messages + 1, buddy.Messages.Count);
-		Assert.Equal(1000, buddy.Messages[messages].Qty);
-		Assert.Equal(Tester.OpenId, buddy.Messages[messages].SendOpenId);
+		Assert.Single(buddy.Messages, m => m.Qty == 1000 && m.SendOpenId == Tester.OpenId);
 		Assert.Contains("cashLabel label=\"20\"", host_.Execute("show " + Shop));
+	}
+
+	// A hero for crystals, then the reward's rebuy at the cheaper price (the table's reference row): both heroes arrive.
+	[Fact]
+	public void RebuyAHeroAfterAPurchase()
+	{
+		Open(LobbyScene.Shop, () => Tester.Cash = 60);
+		int before = Tester.Characters.Count;
+		host_.Execute("click " + Shop + "tabs/tab1");
+		host_.Execute("click " + Shop + "itemList/ShopItemSlot(Clone)[2]/buyButton");
+		host_.Execute("click " + Ok);
+		const string Reward = "RewardCharacterUI(Clone)/rootCamera/discount";
+		Assert.Contains("label label=\"27\"", host_.Execute("show " + Reward));
+		host_.Execute("click " + Reward + "/rebuyButton");
+		host_.Execute("wait 1");
+		Assert.Equal(3, Tester.Cash);
+		Assert.Equal(before + 2, Tester.Characters.Count);
+		Assert.Contains("cashLabel label=\"3\"", host_.Execute("show " + Shop));
 	}
 
 	// Marks of strength for gold, from the league modes' shop button: the server takes the points and puts the goods in the

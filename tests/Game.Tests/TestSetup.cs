@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using GameServer;
+using Player;
 using Xunit;
 
 // The engine stand-in is one static world (objects, time, PlayerPrefs, the game's own statics): tests run one at a time.
@@ -14,5 +18,39 @@ public static class Lobby
 		host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
 		host.Execute("click NextdayRewardPopupUI/Camera/closeButton");
 		host.Execute("click ReviewPopupUI/Camera/laterButton");
+	}
+}
+
+// A test's own device: its PlayerPrefs folder, removed after the test.
+public abstract class DeviceTest : IDisposable
+{
+	protected readonly string prefs_ = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	public virtual void Dispose()
+	{
+		try { Directory.Delete(prefs_, true); } catch (IOException) { }
+	}
+}
+
+// A device and a server stand-in of the test's own, started before the game so that the test can put other users on it;
+// Tester (this device's player) is registered at the first login.
+public abstract class ServerTest : DeviceTest
+{
+	protected readonly Server server_ = Server.Start(new ServerSettings { RegisterNick = "Tester", DataFolder = Host.FindDataFolder() });
+	protected Host host_;
+
+	protected Account Tester => server_.State.ByNick("Tester");
+
+	// A first start of the game on this device, which creates Tester's account; the game is then left.
+	protected void FirstVisit()
+	{
+		using (Host.Start(new HostOptions { Server = server_.Url, Prefs = prefs_, StartSeconds = 6f })) { }
+	}
+
+	public override void Dispose()
+	{
+		host_?.Dispose();
+		server_.Dispose();
+		base.Dispose();
 	}
 }

@@ -6,15 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // The title's job, run as the player runs it: the server stand-in in-process, "title" loaded, then typed commands.
-public class TitleTests : IDisposable
+public class TitleTests : DeviceTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "title-test-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
-
 	// Version shown, server list read, patch downloaded, signed in, logged in (the server registers the new player), lobby loaded.
 	[Fact]
 	public void NewPlayerIsPatchedLoggedInAndReachesTheLobby()

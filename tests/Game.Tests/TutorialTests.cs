@@ -68,6 +68,71 @@ public class TutorialTests : IDisposable
 		}
 	}
 
+	// A new player from the battle and the nickname to the lobby.
+	private static void NewPlayerToLobby(Host host)
+	{
+		PlayTutorialBattle(host);
+		host.Execute("click TutorialUI(Clone)");
+		host.Execute("type TitleMain/nicknameCamera/nicknamePanel/nicknameInput Hero");
+		host.Execute("click TitleMain/nicknameCamera/nicknamePanel/createButton");
+		host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
+		host.Execute("wait 8");
+	}
+
+	// In the lobby: the tutorial's reward (granted by tutorialend), then, after the attendance reward panel, the message check step
+	// points at the mailbox; its touch reports the step (tutorialend) and opens the mailbox.
+	[Fact]
+	public void LobbyTutorialRewardThenMessageCheck()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, StartSeconds = 0.1f }))
+		{
+			NewPlayerToLobby(host);
+			GameServer.Account hero = host.Server.State.ByNick("Hero");
+			int coin = hero.Coin;
+			host.Execute("click TutorialRewardPopupUI/rootCamera/rewardButton");
+			Assert.Contains("coinLabel label=\"" + (coin + GameServer.GameApi.TutorialRewardCoin).ToString("N0") + "\"", host.Execute("show LobbyMain"));
+			Assert.Equal(GameServer.GameApi.TutorialRewardStep, hero.TutorialStep & GameServer.GameApi.TutorialRewardStep);
+
+			host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
+			host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
+			host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
+			string guide = host.Execute("show TutorialUI(Clone)");
+			Assert.Contains("textLabel label=\"You have a message. Open your mailbox!\"", guide);
+			Assert.Contains("  arrow", guide);
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Message));
+			Assert.NotEqual(0, hero.TutorialStep & (long)TUTORIAL_STEP.MESSAGE_CHECK);
+		}
+	}
+
+	// The same device signs in again: the finished steps (reward, message check) are not shown, the reward not granted twice.
+	[Fact]
+	public void FinishedTutorialStepsAreNotShownAgain()
+	{
+		using (Host first = Host.Start(new HostOptions { Prefs = prefs_, StartSeconds = 0.1f }))
+		{
+			NewPlayerToLobby(first);
+			first.Execute("click TutorialRewardPopupUI/rootCamera/rewardButton");
+			first.Execute("click LobbyNoticePopupUI/Camera/closeButton");
+			first.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
+			first.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
+			first.Execute("click TutorialUI(Clone)");
+			GameServer.Account hero = first.Server.State.ByNick("Hero");
+			int coin = hero.Coin;
+
+			using (Host again = Host.Start(new HostOptions { Prefs = prefs_, Server = first.ServerUrl, StartSeconds = 0.1f }))
+			{
+				again.Execute("wait 8");
+				Assert.Equal("lobby_main", Application.loadedLevelName);
+				Assert.StartsWith("no object", again.Execute("show TutorialRewardPopupUI"));
+				again.Execute("click LobbyNoticePopupUI/Camera/closeButton");
+				Assert.StartsWith("no object", again.Execute("show TutorialUI(Clone)"));
+				Assert.Equal(coin, hero.Coin);
+			}
+		}
+	}
+
 	// A nickname of one letter: the title says why (TITLE9) and no account is made.
 	[Fact]
 	public void TooShortNicknameIsRefused()

@@ -4,15 +4,8 @@ using Player;
 using Xunit;
 
 // The user's monster info sub-scene, run as the player runs it: it shows the user's crystals, money and friendship points.
-public class UserMonsterInfoTests : IDisposable
+public class UserMonsterInfoTests : DeviceTest
 {
-	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "monsterinfo-test-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		try { Directory.Delete(prefs_, true); } catch (IOException) { }
-	}
-
 	[Fact]
 	public void ShowsTheUsersMoney()
 	{

@@ -60,7 +60,8 @@ public abstract class AbstractPopupUI<T> : MonoBehaviour where T : AbstractPopup
 		{
 			return;
 		}
-		rootCamera_ = GetComponentInChildren<UICamera>();
+		UICamera[] cameras = GetComponentsInChildren<UICamera>(true);	// 감춰 둔 팝업에서도 찾는다
+		rootCamera_ = (cameras.Length > 0) ? cameras[0] : null;
 		if (null == rootCamera_)
 		{
 			rootCamera_ = gameObject.AddComponent<UICamera>();
@@ -136,7 +137,7 @@ public abstract class AbstractPopupUI<T> : MonoBehaviour where T : AbstractPopup
 		FindRootCamera();
 		if (false == enable)
 		{
-			cameraList_.Clear();
+			// 두 번 막아도 처음 막은 카메라들은 되돌릴 목록에 남는다.
 			UICamera[] cameras = FindObjectsOfType(typeof(UICamera)) as UICamera[];
 			foreach (UICamera camera in cameras)
 			{

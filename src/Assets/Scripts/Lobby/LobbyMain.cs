@@ -71,11 +71,19 @@ public class LobbyMain : SceneMain<LobbyMain>
 
 	#region entry popups
 
-	// 로비에 들어오면 차례로 띄우는 팝업: 이벤트 공지, 출석(닫으면 보상 창), 다음 날 접속 보상, 패키지, 신년 운세 이벤트, 리뷰.
+	// 로비에 들어오면 차례로 띄우는 팝업: 튜토리얼 보상, 이벤트 공지, 출석(닫으면 보상 창), 다음 날 접속 보상, 패키지, 신년 운세 이벤트, 리뷰.
 	// 앞의 팝업이 닫혀야 다음 팝업을 띄운다.
 	IEnumerator ShowEntryPopups()
 	{
 		MyData myData = FriendManager.myData;
+
+		// 튜토리얼 보상을 아직 안 받은 새 유저: 튜토리얼 보상 창 (받으면 재화와 읽지 않은 메시지 수가 갱신된다)
+		if (!FriendManager.IsGenericTutorialCleared())
+		{
+			GameObject popup = TutorialRewardPopupUI.instance.gameObject;
+			TutorialRewardPopupUI.Show();
+			yield return StartCoroutine(WaitForClose(popup));
+		}
 
 		EventPopupData[] notices = FriendManager.GetEventPopupData();
 		if (null != notices)
@@ -235,6 +243,13 @@ public class LobbyMain : SceneMain<LobbyMain>
 	void ClickEventPack()
 	{
 		NewbiePackPopupUI.instance.Show(FriendManager.myData.event_pack_type);
+	}
+
+	// 내 프로필: UserInfoMain 은 userData 의 프로필을 보여 준다.
+	void ClickProfile()
+	{
+		UserInfoMain.userData = FriendManager.GetMyUserData();
+		LobbySceneBase.SwitchSceneAsync(LobbyScene.UserInfo, false, null);
 	}
 
 	#endregion
