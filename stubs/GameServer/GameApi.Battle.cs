@@ -16,6 +16,7 @@ namespace GameServer
             Add("gameoverfailed", r => GameOver(r, false));
             Add("survivallevelend", SurvivalLevelEnd);
             Add("survivalend", SurvivalEnd);
+            Add("bossend", BossEnd);
             Add("geteventreward", r => Answer.Json(new Dictionary<string, object>
                 { ["list"] = r.User.EventRewards.Select(id => new Dictionary<string, object> { ["event_id"] = id }).ToList() }));
         }
@@ -124,6 +125,59 @@ namespace GameServer
             {
                 ["points"] = points, ["addcoin"] = addCoin, ["coin"] = a.Coin, ["play_cnt"] = a.SurvivalPlays,
                 ["survival_score"] = a.SurvivalScore, ["best_score"] = a.SurvivalBest, ["total_score"] = a.SurvivalScore, ["best_score_yn"] = best,
+            });
+        }
+
+        // The battle log (p=, CryptUtil.XOREncode: the UTF-8 bytes XOR the key, as hex): its entries ("K...", "D...", "B..."), '|' between.
+        private static string[] BattleLog(string p)
+        {
+            if (string.IsNullOrEmpty(p) || p.Length % 2 != 0) return new string[0];
+            byte[] key = System.Text.Encoding.ASCII.GetBytes("b4tTl3L0g");
+            var bytes = new byte[p.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                if (!byte.TryParse(p.Substring(2 * i, 2), System.Globalization.NumberStyles.HexNumber, null, out byte b)) return new string[0];
+                bytes[i] = (byte)(b ^ key[i % key.Length]);
+            }
+            return System.Text.Encoding.UTF8.GetString(bytes).Split('|', StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        // The boss game's points from its log: each hit on the boss (a D entry whose target is 6, the damage packed in 4-bit
+        // pieces as BattleLogManager.Damage packs it) and each bonus (B) counts a tenth, as LevelManager_Boss.AddScore counts it.
+        private static int BossPoints(string p)
+        {
+            int points = 0;
+            foreach (string entry in BattleLog(p))
+            {
+                if (!uint.TryParse(entry.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out uint v)) continue;
+                if (entry[0] == 'D' && (v & 7) == 6)
+                {
+                    int damage = (int)(((v >> 3) & 15) | (((v >> 10) & 15) << 4) | (((v >> 17) & 15) << 8) | (((v >> 22) & 15) << 12));
+                    points += (int)Math.Round(damage / 10.0, MidpointRounding.AwayFromZero);
+                }
+                else if (entry[0] == 'B')
+                    points += (int)Math.Round(v / 10.0, MidpointRounding.AwayFromZero);
+            }
+            return points;
+        }
+
+        // bossend?gamekey=&chestopencnt=&tagcnt=&p=: the boss game ends; its points (from the log) add to the week's total,
+        // the best game is kept. The answer: what SetBossResult reads.
+        private Answer BossEnd(Request r)
+        {
+            Account a = r.User;
+            if (a.GameKey == null || r["gamekey"] != a.GameKey) return Answer.Error("invalid-gamekey");
+            a.GameKey = null;
+            int points = BossPoints(r["p"]);
+            bool best = points > a.BossBest;
+            if (best) a.BossBest = points;
+            a.BossScore += points;
+            a.LastResult = "bossend";
+            a.LastScore = points;
+            return Answer.Json(new Dictionary<string, object>
+            {
+                ["now"] = GameState.Now, ["play_cnt"] = a.BossPlays, ["total_score"] = a.BossScore, ["points"] = points,
+                ["best_score"] = a.BossBest, ["best_score_yn"] = best,
             });
         }
 }

@@ -751,6 +751,8 @@ namespace UnityEngine
         private const string MobStates = "{'idleScript':'ChaseAttack','targetedScript':'ChaseAttack','hitScript':'Hit','dieScript':'Die','walkSpeed':1,'dashSpeed':2,'dashRange':3}";
         // Skill 0 the normal attack; an active skill has an icon (its button in the HUD).
         private const string PlayerSkills = "[{'aniName':'attack','range':2,'endFrame':15},{'aniName':'skill01','range':4,'coolTime':5,'damageMul':3,'endFrame':20,'skillIcon':'ui/skill/skill01'}]";
+        private const string BossStates = "{'idleScript':'BossAttack','targetedScript':'BossAttack','hitScript':'BossHit','dieScript':'Die','walkSpeed':0,'dashSpeed':0,'dashRange':0,'isStatic':true}";
+        private const string BossSkills = "[{'aniName':'attack','range':3,'endFrame':30},{'aniName':'skill01','range':30,'damageMul':4,'endFrame':30}]";
         private const string MobSkills = "[{'aniName':'attack','range':2,'endFrame':30}]";
 
         // Prefabs that Resources.Load builds from here (key: the Resources path without extension); any other is a blank placeholder.
@@ -770,6 +772,12 @@ namespace UnityEngine
             ["ai/pudding"] = Model("pudding"), ["ai/ai/pudding_AI"] = Brain("pudding_AI", PlayerStates, PlayerSkills),
             ["ai/ai/pudding_PartyAI"] = Brain("pudding_PartyAI", PlayerStates, PlayerSkills),
             ["ai/goblin"] = Model("goblin"), ["ai/ai/goblin_MobAI"] = Brain("goblin_MobAI", MobStates, MobSkills),
+            // The boss of the week (characterList 8001): AI_Boss, whose one phase uses its slam (BossAttack as its idle state).
+            ["ai/golem_king"] = Model("golem_king"),
+            ["ai/ai/golem_king_MobAI"] = O("golem_king_MobAI", "AI_Boss", "SkillManager").Set("AI_Boss.data", J(BossStates)).Set("SkillManager.skillList", J(BossSkills))
+                .Set("AI_Boss._bossAttackPhases", J("[{'timeCondition':0,'attackPatterns':[{'useSkillRates':[{'skillName':'skill01','rate':100}]}]}]"))
+                .Set("AI_Boss._navAgent", null).Set("AI_Boss.Controll_AI", null).Set("AI_Boss.Party_AI", null)
+                .Set("AI_Boss.hpBarPrefab", P("ui/HPBar")).Set("AI_Boss.damageTextPrefab", P("ui/DamageText")).Set("AI_Boss.linkedObjects", new SceneRef[0]),
             // The tutorial battle's party (LevelBase: characters 2 and 1) and its summoned friend (character 71).
             ["ai/mushroom"] = Model("mushroom"), ["ai/ai/mushroom_AI"] = Brain("mushroom_AI", PlayerStates, PlayerSkills),
             ["ai/ai/mushroom_PartyAI"] = Brain("mushroom_PartyAI", PlayerStates, PlayerSkills),

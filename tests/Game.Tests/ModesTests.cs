@@ -122,7 +122,7 @@ public class ModesTests : DeviceTest
 			host.Execute("wait 2");
 			Assert.Equal(settings.MaxBossLife - 1, account.BossLife);
 			Assert.Equal(settings.BossId - 8000 + 70101, account.GameStage);
-			Assert.Equal("sceneBase", Application.loadedLevelName);
+			Assert.Equal("level_nature_1", Application.loadedLevelName);   // sceneBase kept, the boss stage's level (text/level/70102.txt) loaded over it
 		}
 	}
 

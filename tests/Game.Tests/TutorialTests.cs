@@ -106,6 +106,40 @@ public class TutorialTests : IDisposable
 		}
 	}
 
+	// After the mailbox, the world map's first visit (INGROWTH_DUNGEON): the arrow on the current stage, then the hero button's word,
+	// then the stage's info; its enter goes to the ready screen and reports the step (tutorialend DUNGEON_WORLD).
+	[Fact]
+	public void WorldMapTutorialAfterTheMailbox()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, StartSeconds = 0.1f }))
+		{
+			NewPlayerToLobby(host);
+			host.Execute("click TutorialRewardPopupUI/rootCamera/rewardButton");
+			host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
+			host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
+			host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			host.Execute("click TopBar/backButton");
+			host.Execute("wait 2");
+			host.Execute("click LobbyMain/Camera/DungeonButton");
+			host.Execute("wait 2");
+			string guide = host.Execute("show TutorialUI(Clone)");
+			Assert.Contains("textLabel label=\"This is the world map. Touch the stage to start your adventure!\"", guide);
+			Assert.Contains("  arrow", guide);
+			host.Execute("click TutorialUI(Clone)");
+			Assert.Contains("textLabel label=\"Heroes you summon will join you here. Now, to the stage!\"", host.Execute("show TutorialUI(Clone)"));
+			host.Execute("click TutorialUI(Clone)");
+			Assert.Contains("textLabel label=\"Press Enter to start the stage!\"", host.Execute("show TutorialUI(Clone)"));
+			GameServer.Account hero = host.Server.State.ByNick("Hero");
+			Assert.Equal(0, hero.TutorialStep & (long)TUTORIAL_STEP.DUNGEON_WORLD);
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			Assert.Contains("label label=\"READY1\"", host.Execute("show ReadyMain"));
+			Assert.NotEqual(0, hero.TutorialStep & (long)TUTORIAL_STEP.DUNGEON_WORLD);
+		}
+	}
+
 	// The same device signs in again: the finished steps (reward, message check) are not shown, the reward not granted twice.
 	[Fact]
 	public void FinishedTutorialStepsAreNotShownAgain()
