@@ -741,6 +741,9 @@ namespace UnityEngine
         // A character's model (ai/<prefab>): its animation and the controller that sends the clips' signals.
         private static SceneObject Model(string prefab) => O(prefab, "Animation", "AnimationController");
 
+        // A model file's animation clip with its events.
+        private static AnimationClip Clip(string name, params AnimationEvent[] events) => new AnimationClip { name = name, events = events };
+
         // A character's AI prefab (ai/ai/<prefab>_AI, _PartyAI or _MobAI): the AI with its state scripts and the skills.
         private static SceneObject Brain(string name, string states, string skills) =>
             O(name, "AI", "SkillManager").Set("AI.data", J(states)).Set("SkillManager.skillList", J(skills))
@@ -773,7 +776,10 @@ namespace UnityEngine
             ["ai/ai/pudding_PartyAI"] = Brain("pudding_PartyAI", PlayerStates, PlayerSkills),
             ["ai/goblin"] = Model("goblin"), ["ai/ai/goblin_MobAI"] = Brain("goblin_MobAI", MobStates, MobSkills),
             // The boss of the week (characterList 8001): AI_Boss, whose one phase uses its slam (BossAttack as its idle state).
-            ["ai/golem_king"] = Model("golem_king"),
+            // Its model holds the animation (its slam's clip with the event that lands the hit) and the boss's attack scripts.
+            ["ai/golem_king"] = N("golem_king", S("AnimationController"), O("model", "Animation", "BossAttackEventListener", "BossAttackManager")
+                .Set("Animation.m_Animations", new[] { Clip("skill01", new AnimationEvent { time = 0.5f, functionName = "ActiveBossAttackPoint" }) })
+                .Set("BossAttackManager._attackData", J("[{'aniName':'skill01','attackType':4}]"))),
             ["ai/ai/golem_king_MobAI"] = O("golem_king_MobAI", "AI_Boss", "SkillManager").Set("AI_Boss.data", J(BossStates)).Set("SkillManager.skillList", J(BossSkills))
                 .Set("AI_Boss._bossAttackPhases", J("[{'timeCondition':0,'attackPatterns':[{'useSkillRates':[{'skillName':'skill01','rate':100}]}]}]"))
                 .Set("AI_Boss._navAgent", null).Set("AI_Boss.Controll_AI", null).Set("AI_Boss.Party_AI", null)

@@ -164,4 +164,35 @@ public class BattleTests : IDisposable
 			Assert.Equal("lobby_main", Application.loadedLevelName);
 		}
 	}
+
+	// Boss (GameModeMain's boss button: stage 70102, the golem king): its slam's clip event (BossAttackEventListener) lands its
+	// hits until the party falls; bossend reports the game, the mode result panel shows the boss and OK returns to the lobby.
+	[Fact]
+	public void BossEndsWithBossendAndTheModeResult()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f,
+			ServerSettings = new GameServer.ServerSettings { RegisterStage = 50115 } }))
+		{
+			host.Execute("wait 6");
+			foreach (string close in new[] { "LobbyNoticePopupUI/Camera/closeButton", "AttendancePopupUI(Clone)/rootCamera/okButton" })
+				if (Host.Find(close) != null && Host.Find(close).activeInHierarchy) host.Execute("click " + close);
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			host.Execute("click LobbyMain/Camera/GameModeButton");
+			host.Execute("wait 3");
+			host.Execute("click GameModeMain/Camera/ButtonBoss");
+			host.Execute("click GamesMain/Camera/readyButton");
+			host.Execute("click ReadyMain/Camera/startButton");
+			host.Execute("wait 5");
+			host.Execute("touch mobBase/golem_king(Clone)");
+			host.Execute("wait 30");
+			Assert.Equal("bossend", account.LastResult);
+			Assert.Null(account.GameKey);
+			string result = host.Execute("show LevelUIManager/levelClear/gameModeResultPanel");
+			Assert.Contains("nameLabel label=\"BOSS_NAME_8001\"", result);
+			Assert.Contains("topLabel1 label=\"" + account.LastScore + "\"", result);
+			host.Execute("click LevelUIManager/levelClear/gameModeResultPanel/okButton");
+			host.Execute("wait 8");
+			Assert.Equal("lobby_main", Application.loadedLevelName);
+		}
+	}
 }
