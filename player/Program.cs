@@ -24,7 +24,9 @@ namespace Player
                         string[] kv = (value ?? "").Split('=', 2);
                         System.Reflection.FieldInfo f = kv.Length == 2 ? typeof(GameServer.ServerSettings).GetField(kv[0]) : null;
                         if (f == null) { Console.Error.WriteLine("no server setting: " + value); return 2; }
-                        f.SetValue(options.ServerSettings, Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                        // A list field (e.g. StartCharacters=1,2,3) takes comma-separated values.
+                        f.SetValue(options.ServerSettings, f.FieldType == typeof(int[]) ? Array.ConvertAll(kv[1].Split(','), int.Parse)
+                            : Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                         i++;
                         break;
                     }

@@ -30,6 +30,32 @@ namespace GameServer
                     { ["event_dungeon"] = Settings.EventDungeon, ["weekday_dungeon"] = DailyGroups().Length > 0 }));
             // The dungeons' plays are counted before the stage's own start (startgame, GameApi.Battle.cs).
             if (paths_.TryGetValue("startgame", out Func<Request, Answer> startGame)) Add("startgame", r => DungeonStart(r, startGame));
+            // A cleared world stage may open a random event dungeon (gameover's random_dungeon, after the stage's own gameover, GameApi.Battle.cs).
+            if (paths_.TryGetValue("gameover", out Func<Request, Answer> gameOver)) Add("gameover", r => GameOverOpensRandomDungeon(r, gameOver));
+        }
+
+        // A world stage's clear (10101-69999) counts; every RandomOpenClears-th clear opens a random event dungeon of the stage's
+        // theme's dungeon group ((theme - 1) % 5 + 1) for RandomOpenSeconds, unless the user's own one is still open. It opens for
+        // the user and for the user's friends (getbuddyrandomdungeonlist); gameover's random_dungeon tells the game it opened
+        // (LevelUIManager: it then pushes to the friends who may play it).
+        private Answer GameOverOpensRandomDungeon(Request r, Func<Request, Answer> gameOver)
+        {
+            Account a = r.User;
+            int stage = a.GameStage;
+            Answer answer = gameOver(r);
+            if (IsError(answer) || stage < 10000 || stage >= 70000) return answer;
+            a.StageClears++;
+            a.RandomDungeons.RemoveAll(d => d.EndAt <= GameState.Now);
+            if (a.StageClears % Math.Max(1, Settings.RandomOpenClears) != 0 || a.RandomDungeons.Any(d => d.OpenId == a.OpenId)) return answer;
+            int group = (stage / 10000 - 1) % 5 + 1;
+            long endAt = GameState.Now + Settings.RandomOpenSeconds;
+            foreach (Account to in new[] { a }.Concat(a.Friends.Select(State.ByOpenId).Where(f => f != null)))
+            {
+                to.RandomDungeons.RemoveAll(d => d.OpenId == a.OpenId);
+                to.RandomDungeons.Add(new RandomDungeon { OpenId = a.OpenId, Group = group, EndAt = endAt });
+            }
+            var opened = new Dictionary<string, object> { ["random_dungeon_openid"] = a.OpenId, ["dungeon_group_id"] = group, ["end_dt"] = endAt };
+            return WithFields(answer, new Dictionary<string, object> { ["random_dungeon"] = new List<object> { opened } });
         }
 
         private static bool IsError(Answer answer) =>

@@ -31,6 +31,7 @@ namespace GameServer
             AddChat();
             AddBattle();
             AddModes();
+            AddPvp();
             AddGrowth();
             AddTutorial();
             AddLobby();

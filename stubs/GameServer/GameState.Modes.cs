@@ -24,9 +24,11 @@ namespace GameServer
         public int[] DailyGroups;
         // The event dungeon on now (login's event_dungeon: its first stage; 0 = none) and its plays per user.
         public int EventDungeon = 90101, EventPlayLimit = 3;
+        // A random event dungeon opens at every RandomOpenClears-th world stage clear of a user (none of the user's own open), for RandomOpenSeconds.
+        public int RandomOpenClears = 1, RandomOpenSeconds = 3600;
     }
 
-    // A random event dungeon a friend's game opened for the user: its id, dungeon group (1-based) and end time.
+    // A random event dungeon the user's or a friend's game opened for the user: its opener's open id, dungeon group (1-based) and end time.
     public sealed class RandomDungeon
     {
         public string OpenId;
@@ -44,6 +46,7 @@ namespace GameServer
         public int SurvivalPlays, PvpPlays, BossPlays;
         public int PvpWins, PvpStreak;
         public List<RandomDungeon> RandomDungeons = new List<RandomDungeon>();
+        public int StageClears;            // world stages cleared (gameover), counted for opening random event dungeons
         public int RandomFreeCnt, RandomCashCnt, DailyFreeCnt, DailyCashCnt, EventPlays;
         public long PlaysDay;              // the day (unix days) the daily and random dungeon plays above count for
     }

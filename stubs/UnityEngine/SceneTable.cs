@@ -143,7 +143,10 @@ namespace UnityEngine
             ["lobby_message"] = new[] { Message() },
             // A stage's level (StageDataManager's text/level/<stage>.txt names it): the party's start point and the monsters' regen points.
             ["level_nature_1"] = new[] { LevelCamera(), O("StartPoint"), Point("RegenPoint1", "Respawn", 1f, 5f), Point("RegenPoint2", "Respawn", -1f, 6f), Point("GimmickPoint1", "Gimmick", 0f, 2f) },
-            ["sceneBase_pvp"] = new[] { O("LevelBase_pvp", "LevelBase_pvp", "LevelLoader"), LevelUI(), O("HUD", "HUDRoot") },
+            ["sceneBase_pvp"] = new[] { O("LevelBase_pvp", "LevelBase_pvp", "LevelLoader"), LevelUI(PvpResult(), PvpCharacterView()), O("HUD", "HUDRoot") },
+            // The PVP arena (text/level/101.txt): the user's party at regen points 1-3, the opponent's at 4-6 (LevelLoader.CreatePlayersForPvP).
+            ["level_pvp_1"] = new[] { LevelCamera(), O("StartPoint"), Point("RegenPoint1", "Respawn", -1f, 0f), Point("RegenPoint2", "Respawn", 0f, 0f), Point("RegenPoint3", "Respawn", 1f, 0f),
+                Point("RegenPoint4", "Respawn", -1f, 6f), Point("RegenPoint5", "Respawn", 0f, 6f), Point("RegenPoint6", "Respawn", 1f, 6f) },
             // Game modes (issue 10): the league modes, the mode's ranks, the ready screen whose start button starts the game.
             ["lobby_dungeon"] = new[] { DungeonScene() },
             ["lobby_dailydungeon"] = new[] { DailyDungeonScene() },
@@ -694,14 +697,14 @@ namespace UnityEngine
 
         // The battle HUD (LevelUIManager): the labels in their own groups (hidden by game mode), the skill buttons' pivot, pause and
         // its panel, and the result screen (levelClear: LevelResultUIPanel with the cleared/failed StageResult panels and their buttons).
-        private static SceneObject LevelUI() =>
+        private static SceneObject LevelUI(SceneObject levelClear = null, SceneObject characterView = null) =>
             N("LevelUIManager", S("LevelUIManager"),
                 N("stage", null, O("stageLabel", "UILabel")), N("score", null, O("scoreLabel", "UILabel"), O("scoreStaticLabel", "UILabel")),
                 N("coin", null, O("coinLabel", "UILabel")), N("berserk", null, O("bossBerserkerTimer", "UILabel")),
-                O("skillButtonPivot"), O("pauseButton", "UIButton", "ClickPause"), N("autoButton", S("UIButton", "ClickAutoPlay"), O("onObject", "UISprite")),
+                characterView ?? O("pvpCharacterView", "PVPCharacterView"), O("skillButtonPivot"), O("pauseButton", "UIButton", "ClickPause"), N("autoButton", S("UIButton", "ClickAutoPlay"), O("onObject", "UISprite")),
                 N("pausePanel", S("UIPanel"), N("resumeButton", S("UIButton", "ClickPausePanelButton")).Set("ClickPausePanelButton.btnIndex", 1),
                     N("exitButton", S("UIButton", "ClickPausePanelButton")).Set("ClickPausePanelButton.btnIndex", 3)),
-                N("levelClear", S("Camera", "UICamera", "LevelResultUIPanel"),
+                levelClear ?? N("levelClear", S("Camera", "UICamera", "LevelResultUIPanel"),
                     N("stageClearPanel", S("UIPanel"), O("game_clear", "UISprite"), O("clearEffect", "CustomEffectComponent")),
                     StageResultPanel("clearedResult").Inactive(), StageResultPanel("failedResult").Inactive(),
                     // The survival and boss result (GameModeResultPanel; its labels are made from its fields) and its OK button.
@@ -709,6 +712,27 @@ namespace UnityEngine
             .Set("LevelUIManager.stageLabel", R("stage/stageLabel")).Set("LevelUIManager.scoreLabel", R("score/scoreLabel"))
             .Set("LevelUIManager.scoreStaticLabel", R("score/scoreStaticLabel")).Set("LevelUIManager.coinLabel", R("coin/coinLabel"))
             .Set("LevelUIManager.bossBerserkerTimer", R("berserk/bossBerserkerTimer"));
+
+        // The PVP characters' view (LevelUIManager.InitPvPCharacterView): a camera over each character's regen point.
+        private static SceneObject PvpCharacterView() =>
+            N("pvpCharacterView", S("PVPCharacterView"), O("ally1"), O("ally2"), O("ally3"), O("enemy1"), O("enemy2"), O("enemy3"))
+            .Set("PVPCharacterView._transAllyCharacter", new[] { R("ally1"), R("ally2"), R("ally3") })
+            .Set("PVPCharacterView._transEnemyCharacter", new[] { R("enemy1"), R("enemy2"), R("enemy3") })
+            .Set("PVPCharacterView._moveUpFromTarget", new[] { 1f, 1f, 1f }).Set("PVPCharacterView._rotateFromTarget", new[] { 0f, 0f, 0f });
+
+        // The PVP result (levelClear in sceneBase_pvp: LevelResultUIPanel_pvp): the finish banner (its text and background slide by
+        // their tweens) and the result panel with the ratings, the trophy, the result text and its OK button (ExitGame).
+        private static SceneObject PvpResult() =>
+            N("levelClear", S("Camera", "UICamera", "LevelResultUIPanel_pvp"),
+                N("pvpFinishPanel", S("UIPanel"), O("pvpFinishTextSprite", "LevelResultTextObject", "TweenPosition"), O("pvpFinishBGSprite", "UISprite", "TweenPosition"),
+                    O("clearEffect", "CustomEffectComponent")),
+                N("pvpResultPanel", S("UIPanel"), O("prevRatingLabel", "UILabel"), O("addRatingLabel", "UILabel"), O("currRatingLabel", "UILabel"),
+                    O("curWinLabel", "UILabel"), O("resultTrophy", "UISprite"), O("pvpResultObject", "GameResultTextObject"), Button("okButton", "../..", "ExitGame")))
+            .Set("LevelResultUIPanel_pvp.pvpFinishPanel", R("pvpFinishPanel")).Set("LevelResultUIPanel_pvp.pvpResultPanel", R("pvpResultPanel"))
+            .Set("LevelResultUIPanel_pvp.pvpFinishTextSprite", R("pvpFinishPanel/pvpFinishTextSprite")).Set("LevelResultUIPanel_pvp.pvpFinishBGSprite", R("pvpFinishPanel/pvpFinishBGSprite"))
+            .Set("LevelResultUIPanel_pvp.prevRatingLabel", R("pvpResultPanel/prevRatingLabel")).Set("LevelResultUIPanel_pvp.addRatingLabel", R("pvpResultPanel/addRatingLabel"))
+            .Set("LevelResultUIPanel_pvp.currRatingLabel", R("pvpResultPanel/currRatingLabel")).Set("LevelResultUIPanel_pvp.curWinLabel", R("pvpResultPanel/curWinLabel"))
+            .Set("LevelResultUIPanel_pvp.resultTrophy", R("pvpResultPanel/resultTrophy")).Set("LevelResultUIPanel_pvp.pvpResultObject", R("pvpResultPanel/pvpResultObject"));
 
         // A stage result panel (StageResult): time and coin, the party's exp slots, the rewards, and its buttons (to LevelResultUIPanel).
         private static SceneObject StageResultPanel(string name) =>

@@ -195,4 +195,30 @@ public class BattleTests : IDisposable
 			Assert.Equal("lobby_main", Application.loadedLevelName);
 		}
 	}
+	// PVP (a full team: slots 2 and 3): pvpstart's match_data is the opponent's party; sceneBase_pvp loads the arena (text/level/101.txt)
+	// and places the user's party and the opponent's, and the battle's clock runs.
+	[Fact]
+	public void PvpPlacesTheOpponentsPartyFromPvpstart()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f,
+			ServerSettings = new GameServer.ServerSettings { RegisterStage = 50115, StartCharacters = new[] { 1, 2, 1 } } }))
+		{
+			host.Execute("wait 6");
+			foreach (string close in new[] { "LobbyNoticePopupUI/Camera/closeButton", "AttendancePopupUI(Clone)/rootCamera/okButton" })
+				if (Host.Find(close) != null && Host.Find(close).activeInHierarchy) host.Execute("click " + close);
+			host.Execute("click LobbyMain/Camera/GameModeButton");
+			host.Execute("wait 2");
+			host.Execute("click GameModeMain/Camera/ButtonPVP");
+			host.Execute("click GamesMain/Camera/readyButton");
+			host.Execute("click ReadyMain/Camera/startButton");
+			host.Execute("wait 12");
+			Assert.Equal("level_pvp_1", Application.loadedLevelName);
+			Assert.Equal("Tester", FriendManager.enemyData.nick);   // the only other player: the user's own team
+			AI[] enemies = LevelManager.instance.GetEnemyAIList();
+			Assert.Equal(new[] { 1, 2, 1 }, System.Array.ConvertAll(enemies, ai => ai.characterId));
+			Assert.Equal(3, LevelManager.instance.GetPvPAIList().Length);
+			Assert.Contains("mushroom(Clone)", host.Execute("show mobBase"));
+			Assert.Contains("timerLabel label=\"4:5", host.Execute("show LevelUIManager/timerLabel"));
+		}
+	}
 }

@@ -110,7 +110,7 @@ public class ModesTests : DeviceTest
 			host.Execute("click ReadyMain/Camera/startButton");
 			host.Execute("wait 2");
 			Assert.Equal(settings.MaxPvpLife - 1, account.PvpLife);
-			Assert.Equal("sceneBase_pvp", Application.loadedLevelName);
+			Assert.Equal("level_pvp_1", Application.loadedLevelName);   // sceneBase_pvp kept, the arena (text/level/101.txt) loaded over it
 		}
 		using (Host host = StartInLobby(settings))
 		{
@@ -170,25 +170,40 @@ public class ModesTests : DeviceTest
 		}
 	}
 
-	// A random event dungeon the user's game opened: listed with its time left; chosen, its dungeons; started: a free play counted.
+	// A cleared world stage opens a random event dungeon (gameover's random_dungeon): listed with its time left; chosen, its dungeons;
+	// no free play left: the game asks with its price, the server takes it.
 	[Fact]
-	public void RandomEventDungeonIsListedAndStarts()
+	public void ClearedStageOpensARandomEventDungeonThatStartsForItsPrice()
 	{
-		using (Host host = StartInLobby(new GameServer.ServerSettings()))
+		using (Host host = StartInLobby(new GameServer.ServerSettings { RegisterStage = 10101, RandomFreeLimit = 0, StartCash = 30 }))
 		{
 			GameServer.Account account = host.Server.State.ByNick("Tester");
-			account.RandomDungeons.Add(new GameServer.RandomDungeon { OpenId = account.OpenId, Group = 2, EndAt = GameServer.GameState.Now + 3600 });
-			string list = Open(host, LobbyScene.RandomEventDungeon, "RandomEventDungeonMain");
-			Assert.Contains("label label=\"Free plays today: 1/1\"", list);
-			Assert.Matches("label_friend_name label=\"RANDOMEVENTDUNGEON7\"\\n.*label_remaintime label=\"(01:00:00|00:59:..)\"", list);
+			Open(host, LobbyScene.Dungeon, "DungeonGrowUpWorldMain");
+			host.Execute("click EventDungeonIntroPopupUI/rootCamera/closeButton");
+			host.Execute("click " + Stages + "stage10101");
+			host.Execute("click DungeonGrowUpWorldMain/infoPanel/rootCamera/enterButton");
+			host.Execute("click ReadyMain/Camera/startButton");
+			host.Execute("wait 4");
+			host.Execute("click LevelUIManager/autoButton");
+			host.Execute("click LevelUIManager/skillButtonPivot/SkillButton(Clone)");
+			host.Execute("wait 60");
+			host.Execute("click LevelUIManager/levelClear/clearedResult/bottomButtons/okButton");
+			host.Execute("wait 8");
+			Assert.Single(account.RandomDungeons);
 
+			string list = Open(host, LobbyScene.RandomEventDungeon, "RandomEventDungeonMain");
+			Assert.Contains("label label=\"Paid plays today: 2/2\"", list);
+			Assert.Matches("label_dungeon_name label=\"DAILYDUNGEONSTATIC1\"\\n.*label_friend_name label=\"RANDOMEVENTDUNGEON7\"\\n.*label_remaintime label=\"(59:..|01:00:00)\"", list);
 			host.Execute("click RandomEventDungeonMain/Camera/listPanel/list/prefab(Clone)/goButton");
 			host.Execute("click RandomEventDungeonMain/Camera/ObjDungeonList/slot1/buttonGo");
 			host.Execute("click ReadyMain/Camera/startButton");
+			Assert.Contains("msgLabel label=\"Play for 5 crystals? (2/2 paid plays left)\"", host.Execute("show PopupUI(Clone)"));
+			host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
 			host.Execute("wait 2");
-			Assert.Equal(1, account.RandomFreeCnt);
-			Assert.Equal(85201, account.GameStage);
-			Assert.Equal("sceneBase", Application.loadedLevelName);
+			Assert.Equal(1, account.RandomCashCnt);
+			Assert.Equal(25, account.Cash);
+			Assert.Equal(85101, account.GameStage);
+			Assert.Equal("level_nature_1", Application.loadedLevelName);
 		}
 	}
 
