@@ -173,9 +173,7 @@ public class BattleTests : IDisposable
 		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f,
 			ServerSettings = new GameServer.ServerSettings { RegisterStage = 50115 } }))
 		{
-			host.Execute("wait 6");
-			foreach (string close in new[] { "LobbyNoticePopupUI/Camera/closeButton", "AttendancePopupUI(Clone)/rootCamera/okButton" })
-				if (Host.Find(close) != null && Host.Find(close).activeInHierarchy) host.Execute("click " + close);
+			global::Lobby.Enter(host);
 			GameServer.Account account = host.Server.State.ByNick("Tester");
 			host.Execute("click LobbyMain/Camera/GameModeButton");
 			host.Execute("wait 3");
@@ -203,9 +201,7 @@ public class BattleTests : IDisposable
 		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f,
 			ServerSettings = new GameServer.ServerSettings { RegisterStage = 50115, StartCharacters = new[] { 1, 2, 1 } } }))
 		{
-			host.Execute("wait 6");
-			foreach (string close in new[] { "LobbyNoticePopupUI/Camera/closeButton", "AttendancePopupUI(Clone)/rootCamera/okButton" })
-				if (Host.Find(close) != null && Host.Find(close).activeInHierarchy) host.Execute("click " + close);
+			global::Lobby.Enter(host);
 			host.Execute("click LobbyMain/Camera/GameModeButton");
 			host.Execute("wait 2");
 			host.Execute("click GameModeMain/Camera/ButtonPVP");

@@ -13,14 +13,8 @@ public class ModesTests : DeviceTest
 	private Host StartInLobby(GameServer.ServerSettings settings)
 	{
 		Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", ServerSettings = settings, StartSeconds = 0.1f });
-		host.Execute("wait 6");
+		Lobby.Enter(host);
 		Assert.Equal("lobby_main", Application.loadedLevelName);
-		// The lobby's entry popups (notice, attendance), dismissed as a player does.
-		foreach (string close in new[] { "LobbyNoticePopupUI/Camera/closeButton", "AttendancePopupUI(Clone)/rootCamera/okButton" })
-		{
-			GameObject button = Host.Find(close);
-			if (button != null && button.activeInHierarchy) host.Execute("click " + close);
-		}
 		return host;
 	}
 
