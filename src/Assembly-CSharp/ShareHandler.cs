@@ -4,6 +4,7 @@ public class ShareHandler : UnityEngine.MonoBehaviour
 	public UnityEngine.GameObject callbackHandler;
 
 	private UnityEngine.GameObject caller_;
+	private string msg_, picture_;
 
 	private void onShareToFriend(UnityEngine.GameObject caller)
 	{
@@ -25,6 +26,8 @@ public class ShareHandler : UnityEngine.MonoBehaviour
 
 	public void onShareCallback(string msg, string picture = "")
 	{
+		msg_ = msg;
+		picture_ = picture;
 		if(!Plugins.FenretoS.isFacebookConnected)
 		{
 			Plugins.FenretoS.ConnectToChannel(PluginsFenretoS.Channel.Facebook, this.gameObject);
@@ -37,6 +40,7 @@ public class ShareHandler : UnityEngine.MonoBehaviour
 
 	private void OnConnectToChannel()
 	{
+		Plugins.FenretoS.FacebookFeed(msg_, picture_, this.gameObject);
 	}
 
 	//Facebook feed

@@ -62,6 +62,12 @@ public class PluginsFenretoSForAndroid : PluginsFenretoS
 		android_jo.CallStatic("inviteFacebookFriends", new object[] { title, message });
 	}
 
+	public override void FacebookFeed(string message, string picture, GameObject listener)
+	{
+		callback.eventReceiver = listener;
+		android_jo.CallStatic("facebookFeed", new object[] { message, picture });
+	}
+
 	public override void GetUsePushNotification(GameObject listener)
 	{
         Debug.Log("[ProgressUI] show GetUsePushNotification");

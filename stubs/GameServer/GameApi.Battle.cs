@@ -60,6 +60,18 @@ namespace GameServer
                                     yield return (mob.TryGetProperty("level", out JsonElement l) ? l.GetInt32() : 1, mob.TryGetProperty("coin", out JsonElement c) ? c.GetInt32() : 0);
         }
 
+        // The stage's drops (text/data/stageDropInfo.txt, as DailyDungeonMain reads it): each one's reward type and id.
+        private IEnumerable<(int type, int id)> StageDrops(int stage)
+        {
+            string file = Path.Combine(Settings.DataFolder, "text", "data", "stageDropInfo.txt");
+            if (!File.Exists(file)) yield break;
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+                foreach (JsonElement row in doc.RootElement.EnumerateArray())
+                    if (row.GetProperty("stage").GetInt32() == stage)
+                        foreach (JsonElement d in row.GetProperty("drop").EnumerateArray())
+                            yield return (d.GetProperty("type").GetInt32(), d.GetProperty("id").GetInt32());
+        }
+
         // gameover?gamekey=&chestopencnt=&tagcnt=&autoplay=&continue_cash=&p= (cleared) and gameoverfailed? (given up or fallen):
         // the open game ends. A cleared stage pays its monsters' coins and gives the party exp (10 per monster level), and opens
         // the next stage; a failed one pays nothing. The answer: what the user holds now and each party character's exp.
@@ -70,8 +82,14 @@ namespace GameServer
             int stage = a.GameStage;
             a.GameKey = null;
             int addCoin = 0, exp = 0;
+            var drops = new List<Dictionary<string, object>>();
+            if (int.TryParse(r["continue_cash"], out int continueCash) && continueCash > 0) a.Cash = Math.Max(0, a.Cash - continueCash);   // the revivals' crystals
             if (cleared)
             {
+                // The stage's drops go to the user (a character: type 1, csn; an equipment: type 3, isn), listed as StageResultRewardMain reads them.
+                foreach (var drop in StageDrops(stage))
+                    if (drop.type == 1) drops.Add(new Dictionary<string, object> { ["type"] = 1, ["id"] = drop.id, ["csn"] = a.AddCharacter(drop.id).Csn });
+                    else if (drop.type == 3) drops.Add(new Dictionary<string, object> { ["type"] = 3, ["id"] = drop.id, ["isn"] = a.AddItem(drop.id).Isn });
                 foreach (var mob in StageMobs(stage)) { addCoin += mob.coin; exp += 10 * mob.level; }
                 a.Coin += addCoin;
                 if (stage > a.Stage) a.Stage = stage;
@@ -90,7 +108,7 @@ namespace GameServer
             return Answer.Json(new Dictionary<string, object>
             {
                 ["addcoin"] = addCoin, ["coin"] = a.Coin, ["cash"] = a.Cash, ["life"] = a.Life, ["max_life"] = a.MaxLife,
-                ["now"] = GameState.Now, ["lifecharge"] = a.LifeChargeAt, ["updatecharacter"] = party, ["dropitemlist"] = new object[0],
+                ["now"] = GameState.Now, ["lifecharge"] = a.LifeChargeAt, ["updatecharacter"] = party, ["dropitemlist"] = drops,
             });
         }
     

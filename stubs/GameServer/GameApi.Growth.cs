@@ -24,10 +24,13 @@ namespace GameServer
             Add("sellitem", SellItem);
             Add("sellcharacter", SellCharacter);
             Add("selectchar", SelectChar);
+            Add("extendslot", ExtendSlot);
             LoginFields.Add((a, answer) =>
             {
                 answer["char_summon_list"] = SummonList(a.CharSummons, "charid");
                 answer["item_summon_list"] = SummonList(a.ItemSummons, "itemid");
+                answer["char_inven_cnt"] = CharSlots(a);
+                answer["item_inven_cnt"] = ItemSlots(a);
             });
         }
 
@@ -194,6 +197,25 @@ namespace GameServer
             return Answer.Json(new Dictionary<string, object> { ["csn"] = a.Csn, ["slot2csn"] = a.Slot2Csn, ["slot3csn"] = a.Slot3Csn });
         }
 
+        // The user's character / item slots.
+        private int CharSlots(Account a) => a.CharInvenCnt > 0 ? a.CharInvenCnt : Settings.MaxCharacters;
+        private int ItemSlots(Account a) => a.ItemInvenCnt > 0 ? a.ItemInvenCnt : Settings.MaxItems;
+
+        // extendslot?type=0 (characters) | 1 (items): crystals for InvenExtendCount more slots, up to InvenExtendMax.
+        private Answer ExtendSlot(Request r)
+        {
+            Account a = r.User;
+            string type = r["type"];
+            if (type != "0" && type != "1") return Answer.Error("invalid-type");
+            int slots = type == "0" ? CharSlots(a) : ItemSlots(a);
+            if (slots >= Settings.InvenExtendMax) return Answer.Error("max-inven-slot");
+            if (a.Cash < Settings.InvenExtendCost) return Answer.Error("not-enough-cash");
+            a.Cash -= Settings.InvenExtendCost;
+            slots = Math.Min(slots + Settings.InvenExtendCount, Settings.InvenExtendMax);
+            if (type == "0") a.CharInvenCnt = slots; else a.ItemInvenCnt = slots;
+            return Answer.Json(new Dictionary<string, object> { [type == "0" ? "char_inven_cnt" : "item_inven_cnt"] = slots, ["cash"] = a.Cash });
+        }
+
         // summonchar?charid=: the character whose summon pieces are complete (summonCharacterData.txt's need_cnt).
         private Answer SummonChar(Request r)
         {
@@ -204,7 +226,7 @@ namespace GameServer
             a.CharSummons.TryGetValue(id, out int have);
             int need = row.Value.GetProperty("need_cnt").GetInt32();
             if (have < need) return Answer.Error("not-enough-summon-char");
-            if (a.Characters.Count >= Settings.MaxCharacters) return Answer.Error("not-enough-character-slot");
+            if (a.Characters.Count >= CharSlots(a)) return Answer.Error("not-enough-character-slot");
             bool isNew = !a.Characters.Exists(c => c.Ctype == id);
             a.CharSummons[id] = have - need;
             a.CharSummonCount++;
@@ -224,7 +246,7 @@ namespace GameServer
             a.ItemSummons.TryGetValue(id, out int have);
             int need = row.Value.GetProperty("need_cnt").GetInt32();
             if (have < need) return Answer.Error("not-enough-summon-item");
-            if (a.Inventory.Count >= Settings.MaxItems) return Answer.Error("not-enough-inventory-slot");
+            if (a.Inventory.Count >= ItemSlots(a)) return Answer.Error("not-enough-inventory-slot");
             a.ItemSummons[id] = have - need;
             a.ItemSummonCount++;
             Item item = a.AddItem(id);

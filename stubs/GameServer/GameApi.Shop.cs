@@ -92,6 +92,7 @@ namespace GameServer
                 if (Int(row, "grant_coin") == 0 && Int(row, "grant_cash") == 0) return Answer.Error("not-gift-item");
             }
             int price = Int(row, "price");
+            if (Int(row, "grant_ctype") != 0 && friend == null && (a.TutorialStep & TutorialGachaStep) == 0) price = 0;   // the tutorial's summon (ShopItemSlot.CheckPrice) is free
             switch (Int(row, "pricetype"))
             {
                 case PriceCoin: if (a.Coin < price) return Answer.Error("not-enough-coin"); break;

@@ -7,6 +7,8 @@ namespace GameServer
     {
         // TUTORIAL_STEP.TUTORIAL_REWARD: the bit whose first report grants the tutorial's reward.
         public const long TutorialRewardStep = 0x400;
+        // TUTORIAL_STEP.GATCHA: until it is reported, the user's hero summon in the shop is the tutorial's, free.
+        public const long TutorialGachaStep = 0x2;
         public const int TutorialRewardCoin = 3000, TutorialRewardCash = 20, TutorialRewardLife = 5;
 
         private void AddTutorial()

@@ -11,6 +11,7 @@ namespace GameServer
         public int EnhanceCount, EvolveComposeCount, CharSummonCount, ItemSummonCount;
         public int ComposeCsn;                                                  // the composed character awaiting confirmation (0: none)
         public int RandomItemId;                                                // the random one-shot item bought for the next game
+        public int CharInvenCnt, ItemInvenCnt;                                  // character / item slots extended (0: ServerSettings.MaxCharacters / MaxItems)
     }
 
     public sealed partial class ServerSettings
@@ -23,5 +24,7 @@ namespace GameServer
         public Dictionary<int, int> RegisterItemSummons = new Dictionary<int, int> { [301] = 3 };
         public int RandomItemCoin = 1000;
         public int[] RandomItemIds = { 1, 2, 3, 4, 5 };
+        // extendslot: crystals per extension, slots it adds, and the most slots there can be (the game's CommonUtil.*InvenExtend*).
+        public int InvenExtendCost = 10, InvenExtendCount = 5, InvenExtendMax = 200;
     }
 }

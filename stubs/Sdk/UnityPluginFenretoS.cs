@@ -94,6 +94,17 @@ namespace com.galnevia.unityplugins
             AndroidDevice.SendToGame("OnFacebookRequest", AndroidDevice.Json(new { result = 0, to = fbid }));
         }
 
+        // The Facebook feed (message and picture URL) as the share dialog posts it: kept in the device's list of shares and logged; no service is asked.
+        static readonly List<KeyValuePair<string, string>> feeds = new List<KeyValuePair<string, string>>();
+        public static IReadOnlyList<KeyValuePair<string, string>> Feeds => feeds;
+
+        public static void facebookFeed(string message, string picture)
+        {
+            feeds.Add(new KeyValuePair<string, string>(message, picture));
+            Debug.Log("[FenretoS] facebook feed: " + message + " / " + picture);
+            AndroidDevice.SendToGame("OnFacebookFeed", AndroidDevice.Json(new { result = 0, message, picture }));
+        }
+
         public static void getUsePushNotification() =>
             AndroidDevice.SendToGame("OnGetUsePushNotification", AndroidDevice.LoadState().PushEnabled ? "1" : "0");
 

@@ -170,7 +170,7 @@ namespace UnityEngine
             N("DungeonGrowUpWorldMain", S("DungeonGrowUpWorldMain", "UIRoot"),
                 N("Camera", S("UICamera"),
                     N("mapPanel", S("UIPanel"), N("dragPanel", S("UIPanel", "UIDraggablePanel", "PinchToZoomPanel"), N("ground", S("UIDragPanelContents", "BoxCollider"),
-                        N("buttonObject", null, StageButton(10101), StageButton(10102), StageButton(10103), StageButton(20101), StageButton(30115), StageButton(40101), StageButton(40102))))
+                        N("buttonObject", null, StageButton(10101), StageButton(10102), StageButton(10103), StageButton(10115), StageButton(20101), StageButton(30115), StageButton(40101), StageButton(40102))))
                         .Set("PinchToZoomPanel.groundPanel", R(".")).Set("PinchToZoomPanel.zoomObject", new[] { R("ground") })),
                     N("sideButtons", null, O("heroButton"), SwitchButton("dailyButton", "DailyDungeon"), SwitchButton("eventButton", "EventDungeon")),
                     SwitchButton("randomEventButton", "RandomEventDungeon"), O("_cloud", "UISprite")),
@@ -178,7 +178,10 @@ namespace UnityEngine
                     N("monsters", null, O("monster1", "DungeonMonsterInfo"), O("monster2", "DungeonMonsterInfo"), O("monster3", "DungeonMonsterInfo")),
                     N("dropPanel", S("UIPanel", "UIDraggablePanel"), O("itemDroplist", "DropList")))
                     .Set("WorldDungeonInfo.monsterInfo", new[] { R("monsters/monster1"), R("monsters/monster2"), R("monsters/monster3") })
-                    .Set("WorldDungeonInfo.itemDroplist", R("dropPanel/itemDroplist")).Inactive())
+                    .Set("WorldDungeonInfo.itemDroplist", R("dropPanel/itemDroplist")).Inactive(),
+                N("unlockPanel", S("DungeonUnlockPanel"), N("rootCamera", S("UICamera"), Button("okButton", "../..", "OnCloseRewardPopup")),
+                    O("_ThemeInfoObj", "TweenScale").Set("TweenScale.eventReceiver", R("..")).Set("TweenScale.callWhenFinished", "OnEnd"))
+                    .Set("DungeonUnlockPanel.okButton", R("rootCamera/okButton")).Inactive())
             .Set("DungeonGrowUpWorldMain.mapPanel", R("Camera/mapPanel")).Set("DungeonGrowUpWorldMain.buttonObject", R("Camera/mapPanel/dragPanel/ground/buttonObject"))
             .Set("DungeonGrowUpWorldMain._sideButton", new[] { R("Camera/sideButtons/heroButton"), R("Camera/sideButtons/dailyButton"), R("Camera/sideButtons/eventButton") })
             .Set("DungeonGrowUpWorldMain._cloud", R("Camera/_cloud")).Set("DungeonGrowUpWorldMain.randomEventButton", R("Camera/randomEventButton"));
@@ -529,7 +532,8 @@ namespace UnityEngine
             N("ManageMain", S("ManageMain"),
                 N("Camera", S("UICamera", "ManageCharacterList"),
                     N("characterPanel", S("UIDraggablePanel"),
-                        N("characterList", S("UIGrid", "MyCharacterList"), O("countLabel", "UILabel")).Set("MyCharacterList.prefab", R("/prefabs/characterSlot"))),
+                        N("characterList", S("UIGrid", "MyCharacterList")).Set("MyCharacterList.prefab", R("/prefabs/characterSlot")).Set("MyCharacterList.countLabel", R("../countLabel")),
+                        O("countLabel", "UILabel"), Button("extendButton", "../characterList", "ClickExtend")),
                     N("teamPanel", S("MyTeamPanel"),
                         CharacterSlot("slot1", "TagCharacterSlot", "enchantLabel"), CharacterSlot("slot2", "TagCharacterSlot", "enchantLabel").Set("TagCharacterSlot.slotIndex", 2),
                         CharacterSlot("slot3", "TagCharacterSlot", "enchantLabel").Set("TagCharacterSlot.slotIndex", 3),
@@ -554,7 +558,12 @@ namespace UnityEngine
                         N("summonsInfo", S("SummonsInfo"), Button("charsummonButton", "/Camera", "RunSummonCharacter"), Button("equipsummonButton", "/Camera", "RunSummonEquipment"),
                             Gauge("gradeGauge"), Gauge("equipGrade"), CharacterView("characterView"))).Inactive(),
                     // All items (ManageEquipmentList): each with its sell, set and enhance buttons.
-                    N("itemPanel", S("UIDraggablePanel"), N("itemList", S("UICustomGrid", "ManageEquipmentList"), O("countLabel", "UILabel")).Set("ManageEquipmentList.prefab", R("/prefabs/itemSlot"))),
+                    N("itemPanel", S("UIDraggablePanel"), N("itemList", S("UICustomGrid", "ManageEquipmentList"), O("countLabel", "UILabel")).Set("ManageEquipmentList.prefab", R("/prefabs/itemSlot")),
+                        Button("extendButton", "../itemList", "ClickExtend")),
+                    // The set's items (SetItemList, opened by a slot's set button; its items draw themselves when shown, "OnVisible"), closed by its close button.
+                    N("setCamera", S("UICamera"), N("setPanel", S("UIDraggablePanel"), N("setItemList", S("UIGrid", "SetItemList")).Set("UIGrid.usePrefabPool", true)
+                        .Set("SetItemList.prefab", R("/prefabs/setItemSlot")).Set("SetItemList.setDesc", R("../../setDesc")).Set("SetItemList.equipmentList", R("/Camera/equipCamera/equipPanel/equipmentList"))),
+                        O("setDesc", "UILabel"), N("closeButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("..")).Set("UIButtonActivate.state", false)).Inactive(),
                     // The character's equipment and the items to equip (EquipmentListSlot items with their equip/sell/set/enhance buttons).
                     N("equipCamera", S("UICamera"),
                         N("equipPanel", S("UIDraggablePanel"),
@@ -563,7 +572,7 @@ namespace UnityEngine
                                 N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")))
                                 .Set("EquipmentList.prefab", R("/prefabs/equipmentSlot")).Set("EquipmentList.characterList", R("/Camera"))
                                 .Set("EquipmentList.equipPopup", R("/Camera/equipCamera")))).Inactive()),
-                N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"),
+                N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"), O("setItemSlot", "SetItemListSlot"),
                     N("summonCharSlot", S("SummonsCharacterSlot"), Gauge("gradeGauge")), N("summonItemSlot", S("SummonsEquipmentSlot"), Button("summonButton", "..", "OnSummonsButton")),
                     N("equipmentSlot", S("EquipmentListSlot"), Button("equipButton", "..", "ClickEquip"), Button("sellButton", "..", "ClickSell"),
                         Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.bEquipPopup", true),
@@ -704,9 +713,15 @@ namespace UnityEngine
                 characterView ?? O("pvpCharacterView", "PVPCharacterView"), O("skillButtonPivot"), O("pauseButton", "UIButton", "ClickPause"), N("autoButton", S("UIButton", "ClickAutoPlay"), O("onObject", "UISprite")),
                 N("pausePanel", S("UIPanel"), N("resumeButton", S("UIButton", "ClickPausePanelButton")).Set("ClickPausePanelButton.btnIndex", 1),
                     N("exitButton", S("UIButton", "ClickPausePanelButton")).Set("ClickPausePanelButton.btnIndex", 3)),
+                // The revival panel (StageRevivalUIPanel, when the user's character falls): revive for crystals or give up.
+                N("revivalPanel", S("StageRevivalUIPanel"), Button("revivalButton", "..", "ClickRevival"), Button("giveUpButton", "..", "ClickGiveUp")),
                 levelClear ?? N("levelClear", S("Camera", "UICamera", "LevelResultUIPanel"),
                     N("stageClearPanel", S("UIPanel"), O("game_clear", "UISprite"), O("clearEffect", "CustomEffectComponent")),
                     StageResultPanel("clearedResult").Inactive(), StageResultPanel("failedResult").Inactive(),
+                    // The reward boxes of a cleared stage (StageResultRewardMain: one opens per dropped reward; a box's click goes to its parent).
+                    N("stageRewardPanel", S("StageResultRewardMain"), O("box1", "StageResultRewardBox"), O("box2", "StageResultRewardBox"), O("box3", "StageResultRewardBox"),
+                        N("rewardItem", S("StageResultRewardItem"), GradeGauge("gradeGauge")))
+                        .Set("StageResultRewardMain.boxes", new[] { R("box1"), R("box2"), R("box3") }).Inactive(),
                     // The survival and boss result (GameModeResultPanel; its labels are made from its fields) and its OK button.
                     N("gameModeResultPanel", S("GameModeResultPanel"), Button("okButton", "../..", "ExitGame")).Inactive()))
             .Set("LevelUIManager.stageLabel", R("stage/stageLabel")).Set("LevelUIManager.scoreLabel", R("score/scoreLabel"))
@@ -739,7 +754,7 @@ namespace UnityEngine
             N(name, S("StageResult"),
                 N("resultInfo", null, O("timeLabel", "UILabel"), O("coinLabel", "UILabel"),
                     O("slot1", "StageResultCharacterSlot"), O("slot2", "StageResultCharacterSlot"), O("slot3", "StageResultCharacterSlot")),
-                N("rewards", null, O("reward1", "StageResultCharacterInfo"), O("reward2", "StageResultCharacterInfo"), O("reward3", "StageResultCharacterInfo")),
+                N("rewards", null, Reward("reward1"), Reward("reward2"), Reward("reward3")),
                 N("bottomButtons", null, Button("nextStageButton", "../../..", "ClickNext"), Button("retryButton", "../../..", "ClickReplay"),
                     Button("okButton", "../../..", "MoveToLobby")),
                 N("tips", null, O("tip1"), O("tip2"), O("tip3")),
@@ -752,6 +767,10 @@ namespace UnityEngine
             .Set("StageResult.buttonTooltipList", new[] { R("tips/tip1"), R("tips/tip2"), R("tips/tip3") })
             .Set("StageResult.failTipExp", new[] { R("failObj/failTipExp/exp1"), R("failObj/failTipExp/exp2"), R("failObj/failTipExp/exp3"),
                 R("failObj/failTipExp/exp4"), R("failObj/failTipExp/exp5"), R("failObj/failTipExp/exp6") });
+
+        // A reward of the stage result (StageResultCharacterInfo): the reward's picture, name and grade, and an equipment's text.
+        private static SceneObject Reward(string name) =>
+            N(name, S("StageResultCharacterInfo"), N("rewardItem", S("StageResultRewardItem"), GradeGauge("gradeGauge")), N("itemDesc", null, O("label", "UILabel")));
 
         // A level's camera (the main one): above the start point, looking down the field over the monsters' points.
         private static SceneObject LevelCamera() =>
@@ -774,7 +793,7 @@ namespace UnityEngine
                 .Set("AI._navAgent", null).Set("AI.Controll_AI", null).Set("AI.Party_AI", null)
                 .Set("AI.hpBarPrefab", P("ui/HPBar")).Set("AI.damageTextPrefab", P("ui/DamageText")).Set("AI.linkedObjects", new SceneRef[0]);
 
-        private const string PlayerStates = "{'idleScript':'FreeMove','targetedScript':'ChaseAttack','hitScript':'Hit','dieScript':'Die','walkSpeed':3,'dashSpeed':4,'dashRange':4}";
+        private const string PlayerStates = "{'idleScript':'FreeMove','targetedScript':'FreeMove','hitScript':'Hit','dieScript':'Die','walkSpeed':3,'dashSpeed':4,'dashRange':4}";
         private const string MobStates = "{'idleScript':'ChaseAttack','targetedScript':'ChaseAttack','hitScript':'Hit','dieScript':'Die','walkSpeed':1,'dashSpeed':2,'dashRange':3}";
         // Skill 0 the normal attack; an active skill has an icon (its button in the HUD).
         private const string PlayerSkills = "[{'aniName':'attack','range':2,'endFrame':15},{'aniName':'skill01','range':4,'coolTime':5,'damageMul':3,'endFrame':20,'skillIcon':'ui/skill/skill01'}]";
@@ -790,6 +809,8 @@ namespace UnityEngine
             // The generic popup: its camera holds the message and the two- and three-button rows.
             ["ui/PopupUI"] = PopupUI(),
             // The summon result (SummonsUI): the drawn character's view and grade, or the item's picture, with its name.
+            // The inventory extension (InvenExtendPopupUI): its labels by name, extend and close.
+            ["ui/InvenExtendPopupUI"] = N("InvenExtendPopupUI", S("InvenExtendPopupUI"), N("rootCamera", S("UICamera"), Button("extendButton", "/", "OnClickExtend"), Button("closeButton", "/", "OnClose"))),
             ["ui/SummonsUI"] = N("SummonsUI", S("SummonsUI"), N("Camera", S("UICamera"), Button("closeButton", "/", "OnClose")), CharacterView("characterView"), Gauge("characterGradeUI")),
             // The event dungeon's intro popup (the world screen shows it once): its text, close and go buttons.
             ["ui/EventDungeonIntroPopupUI"] = N("EventDungeonIntroPopupUI", S("EventDungeonIntroPopupUI"),
@@ -860,6 +881,7 @@ namespace UnityEngine
                 N("slotType0", null, O("nameLabel", "UILabel")), N("slotType1", null, O("nameLabel", "UILabel")),
                 O("coin", "UISprite"), O("crystal", "UISprite"), O("friendPoint", "UISprite"), O("googlePlay", "UISprite"), O("appStore", "UISprite"), O("honor", "UISprite"),
                 N("bonus", null, O("bonusLabel", "UILabel")), Button("buyButton", "..", "Buy"), Button("giftButton", "..", "ClickGift"),
+                N("Default", null, O("BgSprite", "UISprite")),   // the tutorial's summon step (ShopItemList GACHA_DIM) cuts out the first slot's background
                 N("discount", null, O("mark"), N("discountPrice", null, O("label", "UILabel")), N("strike", null, O("line", "UISprite"))))
                 .Set("ShopItemSlot.discount", new[] { R("discount/mark"), R("discount/discountPrice"), R("discount/strike") })
                 .Set("ShopItemSlot.slotTypeObj", new[] { R("slotType0"), R("slotType1") }).Set("ShopItemSlot.nameLabel", R("slotType0/nameLabel"))
@@ -877,6 +899,12 @@ namespace UnityEngine
             ["ui/ShopPopupUI"] = N("ShopPopupUI", S("ShopPopupUI"),
                 N("Camera", S("UICamera"), O("cashLabel", "UILabel"), O("grid", "UIGrid"), Button("closeButton", "/", "Hide")))
                 .Set("ShopPopupUI.cashLabel", R("Camera/cashLabel")).Set("ShopPopupUI.prefab", P("ui/ShopItemSlot")),
+            // The cleared theme's share popup (ShareThemeClearPopupUI): the theme's picture, the share button through its ShareHandler, the close button.
+            ["ui/ShareThemeClearPopupUI"] = N("ShareThemeClearPopupUI", S("ShareThemeClearPopupUI"),
+                N("Camera", S("UICamera"), O("themeSprite", "UISprite"), Button("closeButton", "/", "OnClose"),
+                    O("shareButton", "UIButton", "ShareButton").Set("ShareButton.callbackHandler", R("/shareHandler")).Set("ShareButton.mode", "ToMyStroy")),
+                O("shareHandler", "ShareHandler").Set("ShareHandler.callbackHandler", R("/")).Set("ShareHandler.rootCamera", R("/Camera")))
+                .Set("ShareThemeClearPopupUI.themeSprite", R("Camera/themeSprite")),
             ["ui/GiftFriendListSlot"] = N("GiftFriendListSlot", S("GiftFriendListSlot"), O("nameLabel", "UILabel"), Button("giftButton", "..", "ClickGift")),
             // Missions (issue 8): the reward icon, the training's cell, the mission success popup (its button goes to the mission's screen).
             ["ui/SpriteRewardIcon"] = SpriteRewardIcon(),
@@ -966,7 +994,8 @@ namespace UnityEngine
                     N("textObject", null, O("textLabel", "UILabel"), O("characterSprite", "UISprite")),
                     N("text_leftObject", null, O("text_leftLabel", "UILabel"), O("character_leftSprite", "UISprite")),
                     N("descObject", null, O("label", "UILabel"), O("bg", "UISprite")),
-                    O("dim", "BoxCollider")))
+                    O("dim", "BoxCollider"), O("cutOut0", "UITexture").Inactive(), O("cutOut1", "UITexture").Inactive()))   // the cut-outs over the target
+            .Set("TutorialUI.cutOut0", R("rootCamera/cutOut0")).Set("TutorialUI.cutOut1", R("rootCamera/cutOut1"))
             .Set("TutorialUI.rootCamera", R("rootCamera")).Set("TutorialUI.textObject", R("rootCamera/textObject"))
             .Set("TutorialUI.textLabel", R("rootCamera/textObject/textLabel")).Set("TutorialUI.characterSprite", R("rootCamera/textObject/characterSprite"))
             .Set("TutorialUI.text_leftObject", R("rootCamera/text_leftObject")).Set("TutorialUI.text_leftLabel", R("rootCamera/text_leftObject/text_leftLabel"))

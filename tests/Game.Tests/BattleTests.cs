@@ -50,8 +50,9 @@ public class BattleTests : IDisposable
 		}
 	}
 
-	// The stage's battle: the auto button and the skill button set the party's AI on the monsters; when they are gone the stage
-	// is cleared, gameover reports it, the result panel counts the server's coins and its OK button returns to the lobby.
+	// The stage's battle (stage 1-2: 10101's monsters and a drop): the auto button and the skill button set the party's AI on the monsters; when they are gone the stage
+	// is cleared, gameover reports it with the stage's drop, whose box opens; the result panel counts the server's coins and shows
+	// the drop, and its OK button returns to the lobby.
 	[Fact]
 	public void StageClearedReportsGameoverAndReturnsToTheLobby()
 	{
@@ -59,17 +60,22 @@ public class BattleTests : IDisposable
 		{
 			GameServer.Account account = host.Server.State.ByNick("Tester");
 			int coin = account.Coin;
-			StartButton(10101);
+			StartButton(10102);
 			host.Execute("click StartButton");
 			host.Execute("wait 4");
 			host.Execute("click LevelUIManager/autoButton");
 			host.Execute("click LevelUIManager/skillButtonPivot/SkillButton(Clone)");
+			int items = account.Inventory.Count;
 			host.Execute("wait 60");
+			host.Execute("click LevelUIManager/levelClear/stageRewardPanel/box2");   // the stage's drop (stageDropInfo.txt) in its box
+			host.Execute("wait 15");
 			Assert.Null(account.GameKey);
 			Assert.Equal("gameover", account.LastResult);
-			Assert.Equal(coin + 20, account.Coin);   // the two goblins' coins (text/level/10101.txt)
+			Assert.Equal(items + 1, account.Inventory.Count);
+			Assert.Equal(coin + 20, account.Coin);   // the two goblins' coins (text/level/10102.txt)
 			string result = host.Execute("show LevelUIManager/levelClear/clearedResult");
 			Assert.Contains("coinLabel label=\"20\"", result);
+			Assert.Contains("nameLabel label=\"Wooden Sword\"", result);
 			host.Execute("click LevelUIManager/levelClear/clearedResult/bottomButtons/okButton");
 			host.Execute("wait 8");
 			Assert.Equal("lobby_main", Application.loadedLevelName);
@@ -194,9 +200,10 @@ public class BattleTests : IDisposable
 		}
 	}
 	// PVP (a full team: slots 2 and 3): pvpstart's match_data is the opponent's party; sceneBase_pvp loads the arena (text/level/101.txt)
-	// and places the user's party and the opponent's, and the battle's clock runs.
+	// and places the user's party and the opponent's; both parties chase and fight, pvpend takes the win and the result panel
+	// shows the server's new rating.
 	[Fact]
-	public void PvpPlacesTheOpponentsPartyFromPvpstart()
+	public void PvpFightsTheOpponentsPartyFromPvpstartToPvpend()
 	{
 		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f,
 			ServerSettings = new GameServer.ServerSettings { RegisterStage = 50115, StartCharacters = new[] { 1, 2, 1 } } }))
@@ -215,6 +222,14 @@ public class BattleTests : IDisposable
 			Assert.Equal(3, LevelManager.instance.GetPvPAIList().Length);
 			Assert.Contains("mushroom(Clone)", host.Execute("show mobBase"));
 			Assert.Contains("timerLabel label=\"4:5", host.Execute("show LevelUIManager/timerLabel"));
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int rating = account.PvpRating;
+			host.Execute("wait 15");
+			Assert.Equal("pvpend", account.LastResult);
+			Assert.Equal(rating + 20, account.PvpRating);
+			string result = host.Execute("show LevelUIManager/levelClear/pvpResultPanel");
+			Assert.Contains("prevRatingLabel label=\"" + rating.ToString("N0") + "\"", result);
+			Assert.Contains("currRatingLabel label=\"" + account.PvpRating.ToString("N0") + "\"", result);
 		}
 	}
 }

@@ -240,6 +240,43 @@ public class GrowthTests : DeviceTest
 		Assert.Contains("descLabel label=\"ITEMDESC" + a.RandomItemId + "\"", Run("show ReadyMain/Camera/itemPanel"));
 	}
 
+	// Manage's item list: the Iron Sword's set button: the set popup lists the Knight Set's items (equipSetList.txt) and its ability.
+	[Fact]
+	public void SetButtonListsTheSetItems()
+	{
+		StartInManage(new GameServer.ServerSettings { RegisterItems = new[] { 102, 101 } });
+		Run("click ManageMain/Camera/itemPanel/itemList/itemSlot(Clone)[1]/setButton", "wait 1");
+		string set = Run("show ManageMain/Camera/setCamera");
+		Assert.Contains("nameLabel label=\"Iron Sword\"", set);
+		Assert.Contains("nameLabel label=\"Chain Mail\"", set);
+		Assert.Contains("setDesc label=\"EQUIPABIL11 / EQUIPABIL12\"", set);
+	}
+
+	// Manage: the character count's extend button, Extend: 5 more slots for 10 crystals, on the count label and the server.
+	[Fact]
+	public void ExtendCharacterSlotsForCrystals()
+	{
+		GameServer.Account a = StartInManage();
+		int cash = a.Cash;
+		Run("click ManageMain/Camera/characterPanel/extendButton");
+		Assert.Contains("uiLabelNextCount label=\"55\"", Run("show InvenExtendPopupUI"));
+		Run("click InvenExtendPopupUI/rootCamera/extendButton", "wait 2");
+		Assert.Equal(cash - 10, a.Cash);
+		Assert.Equal(55, a.CharInvenCnt);
+		Assert.Contains("countLabel label=\"5/55\"", Run("show ManageMain/Camera/characterPanel/countLabel"));
+	}
+
+	// The item count's extend with too few crystals: the game's error popup, the count and the crystals unchanged.
+	[Fact]
+	public void ExtendItemSlotsWithTooFewCrystalsFails()
+	{
+		GameServer.Account a = StartInManage(new GameServer.ServerSettings { StartCash = 5 });
+		Run("click ManageMain/Camera/itemPanel/extendButton", "click InvenExtendPopupUI/rootCamera/extendButton", "wait 2");
+		Assert.Contains("msgLabel label=\"ERROR_COMMENT", Run("show PopupUI(Clone)"));
+		Assert.Equal(5, a.Cash);
+		Assert.Contains("countLabel label=\"4/50\"", Run("show ManageMain/Camera/itemPanel/itemList/countLabel"));
+	}
+
 	private static int Count(string text, string what)
 	{
 		int n = 0;

@@ -172,4 +172,38 @@ public class SettingsTests : DeviceTest
 			Assert.Equal("lobby_main", Application.loadedLevelName);
 		}
 	}
+
+	// The nature theme's last stage (1-15) cleared and "next stage": the world map shows the share popup of the cleared theme; share
+	// connects Facebook on the device and posts the theme's photo there (the button is then done); closing it shows the swamp's unlock panel.
+	[Fact]
+	public void ClearedThemeIsSharedThenItsUnlockPanelShows()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f,
+			ServerSettings = new GameServer.ServerSettings { RegisterStage = 10114 } }))
+		{
+			Lobby.Enter(host);
+			host.Execute("click LobbyMain/Camera/DungeonButton");
+			host.Execute("wait 3");
+			host.Execute("click EventDungeonIntroPopupUI/rootCamera/closeButton");
+			host.Execute("click DungeonGrowUpWorldMain/Camera/mapPanel/dragPanel/ground/buttonObject/stage10115");
+			host.Execute("click DungeonGrowUpWorldMain/infoPanel/rootCamera/enterButton");
+			host.Execute("click ReadyMain/Camera/startButton");
+			host.Execute("wait 4");
+			host.Execute("click LevelUIManager/autoButton");
+			host.Execute("wait 60");
+			host.Execute("click LevelUIManager/levelClear/clearedResult/bottomButtons/nextStageButton");
+			host.Execute("wait 10");
+			Assert.Contains("themeSprite sprite=ico_theme_nature", host.Execute("show ShareThemeClearPopupUI"));
+			int shares = UnityPluginFenretoS.Feeds.Count;
+			Assert.Equal("", host.Execute("click ShareThemeClearPopupUI/Camera/shareButton"));
+			Assert.Equal(shares + 1, UnityPluginFenretoS.Feeds.Count);
+			Assert.Equal(host.Server.Url + "SNS/theme/2.png", UnityPluginFenretoS.Feeds[shares].Value);
+			Assert.Contains("shareButton (disabled)", host.Execute("show ShareThemeClearPopupUI"));
+			Assert.DoesNotContain("unlockPanel", host.Execute("show DungeonGrowUpWorldMain"));
+			Assert.Equal("", host.Execute("click ShareThemeClearPopupUI/Camera/closeButton"));
+			host.Execute("wait 2");
+			Assert.Null(Host.Find("ShareThemeClearPopupUI"));
+			Assert.Contains("_themeIcon sprite=ico_theme_swamp", host.Execute("show DungeonGrowUpWorldMain/unlockPanel"));
+		}
+	}
 }

@@ -79,26 +79,71 @@ public class TutorialTests : IDisposable
 		host.Execute("wait 8");
 	}
 
-	// In the lobby: the tutorial's reward (granted by tutorialend), then, after the attendance reward panel, the message check step
-	// points at the mailbox; its touch reports the step (tutorialend) and opens the mailbox.
+	// The lobby's tutorial steps before the reward: the shop's free hero summon, back, then Manage's team.
+	private static void LobbySteps(Host host)
+	{
+		host.Execute("click TutorialUI(Clone)");                // 2800: to the shop's summon tab
+		host.Execute("wait 2");
+		host.Execute("click TutorialUI(Clone)");                // 2801 -> 2802: the summon
+		host.Execute("wait 2");
+		host.Execute("click RewardCharacterUI(Clone)/rootCamera/okButton");
+		host.Execute("click TutorialUI(Clone)");                // 2805 -> 2806: back to the lobby
+		host.Execute("click TutorialUI(Clone)");
+		host.Execute("wait 2");
+		host.Execute("click TutorialUI(Clone)");                // 500: to Manage
+		host.Execute("wait 2");
+		host.Execute("click ManageMain/Camera/characterPanel/characterList/characterSlot(Clone)[2]");
+		host.Execute("click ManageMain/Camera/infoCamera/characterInfo/selectBtn");
+		host.Execute("click ManageMain/Camera/teamPanel/selectButton1");
+		host.Execute("wait 1");
+		host.Execute("click TutorialUI(Clone)");                // 4: the hero joined the team
+		host.Execute("click TopBar/backButton");
+		host.Execute("wait 2");
+	}
+
+	// A new user in the lobby: the arrow at the shop, the free summon (its card shows the hero the server granted), back, the arrow at
+	// Manage, the hero into the team; each step reported (tutorialend). Only then the tutorial's reward, then the message check step.
 	[Fact]
-	public void LobbyTutorialRewardThenMessageCheck()
+	public void LobbyStepsThenRewardThenMessageCheck()
 	{
 		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, StartSeconds = 0.1f }))
 		{
 			NewPlayerToLobby(host);
 			GameServer.Account hero = host.Server.State.ByNick("Hero");
+			Assert.Contains("textLabel label=\"Let's summon your first hero! Touch the Shop.\"", host.Execute("show TutorialUI(Clone)"));
+			Assert.StartsWith("no object", host.Execute("show TutorialRewardPopupUI"));
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			Assert.Contains("gachaNameLabel label=\"Pudding\"", host.Execute("show RewardCharacterUI(Clone)"));
+			Assert.Equal(2, hero.Characters.Count);
+			Assert.NotEqual(0, hero.TutorialStep & (long)TUTORIAL_STEP.GATCHA);
+			host.Execute("click RewardCharacterUI(Clone)/rootCamera/okButton");
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			Assert.Contains("textLabel label=\"Put your new hero in your team. Touch Manage!\"", host.Execute("show TutorialUI(Clone)"));
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("wait 2");
+			host.Execute("click ManageMain/Camera/characterPanel/characterList/characterSlot(Clone)[2]");
+			host.Execute("click ManageMain/Camera/infoCamera/characterInfo/selectBtn");
+			host.Execute("click ManageMain/Camera/teamPanel/selectButton1");
+			host.Execute("wait 1");
+			Assert.Contains("textLabel label=\"Your new hero joined your team!\"", host.Execute("show TutorialUI(Clone)"));
+			Assert.NotEqual(0, hero.TutorialStep & (long)TUTORIAL_STEP.CHARACTER);
+			host.Execute("click TutorialUI(Clone)");
+			host.Execute("click TopBar/backButton");
+			host.Execute("wait 2");
+
 			int coin = hero.Coin;
 			host.Execute("click TutorialRewardPopupUI/rootCamera/rewardButton");
 			Assert.Contains("coinLabel label=\"" + (coin + GameServer.GameApi.TutorialRewardCoin).ToString("N0") + "\"", host.Execute("show LobbyMain"));
 			Assert.Equal(GameServer.GameApi.TutorialRewardStep, hero.TutorialStep & GameServer.GameApi.TutorialRewardStep);
-
 			host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
 			host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
 			host.Execute("click LobbyMain/Camera/rewardPanel/closeButton");
-			string guide = host.Execute("show TutorialUI(Clone)");
-			Assert.Contains("textLabel label=\"You have a message. Open your mailbox!\"", guide);
-			Assert.Contains("  arrow", guide);
+			Assert.Contains("textLabel label=\"You have a message. Open your mailbox!\"", host.Execute("show TutorialUI(Clone)"));
 			host.Execute("click TutorialUI(Clone)");
 			host.Execute("wait 2");
 			Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Message));
@@ -106,14 +151,15 @@ public class TutorialTests : IDisposable
 		}
 	}
 
-	// After the mailbox, the world map's first visit (INGROWTH_DUNGEON): the arrow on the current stage, then the hero button's word,
-	// then the stage's info; its enter goes to the ready screen and reports the step (tutorialend DUNGEON_WORLD).
+	// After the summon, the world map's first visit (DUNGEON_WORLD): the arrow on the current stage, then the stage's info;
+	// its enter goes to the ready screen and reports the step (tutorialend DUNGEON_WORLD).
 	[Fact]
-	public void WorldMapTutorialAfterTheMailbox()
+	public void WorldMapTutorialAfterTheSummon()
 	{
 		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, StartSeconds = 0.1f }))
 		{
 			NewPlayerToLobby(host);
+			LobbySteps(host);
 			host.Execute("click TutorialRewardPopupUI/rootCamera/rewardButton");
 			host.Execute("click LobbyNoticePopupUI/Camera/closeButton");
 			host.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");
@@ -125,10 +171,8 @@ public class TutorialTests : IDisposable
 			host.Execute("click LobbyMain/Camera/DungeonButton");
 			host.Execute("wait 2");
 			string guide = host.Execute("show TutorialUI(Clone)");
-			Assert.Contains("textLabel label=\"This is the world map. Touch the stage to start your adventure!\"", guide);
+			Assert.Contains("textLabel label=\"This is the world map. Touch the stage to go on with your adventure!\"", guide);
 			Assert.Contains("  arrow", guide);
-			host.Execute("click TutorialUI(Clone)");
-			Assert.Contains("textLabel label=\"Heroes you summon will join you here. Now, to the stage!\"", host.Execute("show TutorialUI(Clone)"));
 			host.Execute("click TutorialUI(Clone)");
 			Assert.Contains("textLabel label=\"Press Enter to start the stage!\"", host.Execute("show TutorialUI(Clone)"));
 			GameServer.Account hero = host.Server.State.ByNick("Hero");
@@ -140,13 +184,14 @@ public class TutorialTests : IDisposable
 		}
 	}
 
-	// The same device signs in again: the finished steps (reward, message check) are not shown, the reward not granted twice.
+	// The same device signs in again: the finished steps (summon, team, reward, message check) are not shown, the reward not granted twice.
 	[Fact]
 	public void FinishedTutorialStepsAreNotShownAgain()
 	{
 		using (Host first = Host.Start(new HostOptions { Prefs = prefs_, StartSeconds = 0.1f }))
 		{
 			NewPlayerToLobby(first);
+			LobbySteps(first);
 			first.Execute("click TutorialRewardPopupUI/rootCamera/rewardButton");
 			first.Execute("click LobbyNoticePopupUI/Camera/closeButton");
 			first.Execute("click AttendancePopupUI(Clone)/rootCamera/okButton");

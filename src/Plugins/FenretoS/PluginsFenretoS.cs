@@ -101,6 +101,11 @@ public abstract class PluginsFenretoS
     public abstract void InviteFacebookFriends(string title, string message, GameObject listener);
 
     /// <summary>
+    /// 페이스북 피드 올리기 (글과 사진 URL). 끝나면 listener 에 OnFacebookFeed.
+    /// </summary>
+    public abstract void FacebookFeed(string message, string picture, GameObject listener);
+
+    /// <summary>
     /// 페이스북 친구 대전 요청
     /// </summary>
     public virtual void FacebookRequest(string strFbid, string strTitle, string strMessage) { }

@@ -15,6 +15,9 @@ public class LobbyMain : SceneMain<LobbyMain>
 
 	// 메시지 확인 튜토리얼의 첫 단계 (tutorialData.txt 의 step)
 	public const int MESSAGE_TUTORIAL_STEP = 1100;
+	// 튜토리얼 보상 전의 로비 단계: 상점 버튼(뽑기, 다음은 ShopItemList 의 GACHA_DIM..GACHA_END), 관리 버튼(팀, 다음은 MyTeamPanel 의 CHARACTER)
+	public const int GACHA_TUTORIAL_STEP = 2800;
+	public const int TEAM_TUTORIAL_STEP = 500;
 
 	public static LobbyMain instance { get; private set; }
 
@@ -61,12 +64,39 @@ public class LobbyMain : SceneMain<LobbyMain>
 	{
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_UPDATE, gameObject, "UpdateTopUI");
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_MSG_NEW_UPDATE, gameObject, "UpdateTopUI");
+	}
 
-		if (null != FriendManager.myData && entryPopupSid_ != FriendManager.myData.sid)
+	// 로비 첫 화면에 올 때마다: 튜토리얼의 로비 단계가 남았으면 그 버튼을 가리키고, 다 했으면 (로그인마다 한 번) 입장 팝업을 띄운다.
+	void CheckEntryPopups()
+	{
+		if (null == FriendManager.myData || entryPopupSid_ == FriendManager.myData.sid || ShowLobbyTutorial())
 		{
-			entryPopupSid_ = FriendManager.myData.sid;
-			StartCoroutine(ShowEntryPopups());
+			return;
 		}
+		entryPopupSid_ = FriendManager.myData.sid;
+		StartCoroutine(ShowEntryPopups());
+	}
+
+	// 튜토리얼 보상은 뽑기(GATCHA)와 팀(CHARACTER) 단계가 끝나야 받는다: 남은 단계의 버튼을 가리킨다.
+	bool ShowLobbyTutorial()
+	{
+		if (FriendManager.IsGenericTutorialCleared())
+		{
+			return false;
+		}
+		if (!FriendManager.CheckTutorialCleared(TUTORIAL_STEP.GATCHA))
+		{
+			FriendManager.SetTutorialPlay(TUTORIAL_STEP.GATCHA);
+			TutorialUI.Show(GACHA_TUTORIAL_STEP, gameObject);
+			return true;
+		}
+		if (!FriendManager.CheckTutorialCleared(TUTORIAL_STEP.CHARACTER))
+		{
+			FriendManager.SetTutorialPlay(TUTORIAL_STEP.CHARACTER);
+			TutorialUI.Show(TEAM_TUTORIAL_STEP, gameObject);
+			return true;
+		}
+		return false;
 	}
 
 	#region entry popups
@@ -159,6 +189,8 @@ public class LobbyMain : SceneMain<LobbyMain>
 			newbieEventTriger = false;
 			NewbiePackPopupUI.instance.Show(FriendManager.myData.newbie_pack_type);
 		}
+
+		CheckEntryPopups();
 	}
 
 	void Update()
@@ -286,8 +318,24 @@ public class LobbyMain : SceneMain<LobbyMain>
 	}
 
 	// 메시지 확인 튜토리얼이 끝나면 (다음 단계로 넘어가지 않는 단계) 기록하고 메시지함으로 간다.
+	// 뽑기 단계는 상점의 뽑기 탭으로 (OpenShopTab 처럼), 팀 단계는 관리 화면으로 간다.
 	void OnStepEnd(TutorialData data)
 	{
+		if (data.step == GACHA_TUTORIAL_STEP)
+		{
+			LobbySceneBase.SwitchSceneAsync(LobbyScene.Shop, false, delegate()
+			{
+				CustomEventObj customEventObj = new CustomEventObj(CustomEventObj.UI_OPEN_SHOP);
+				customEventObj.arguments.Add("param", SHOP_TAB.GACHA);
+				EventManager.Instance.dispatchEvent(customEventObj);
+			});
+			return;
+		}
+		if (data.step == TEAM_TUTORIAL_STEP)
+		{
+			LobbySceneBase.SwitchSceneAsync(LobbyScene.Manage, false, null);
+			return;
+		}
 		if (!FriendManager.IsTutorialPlaying(TUTORIAL_STEP.MESSAGE_CHECK) || data.action == TUTORIAL_TYPE.MOVE)
 		{
 			return;

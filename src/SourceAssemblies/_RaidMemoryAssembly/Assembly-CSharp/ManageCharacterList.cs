@@ -9,6 +9,8 @@ public class ManageCharacterList : MonoBehaviour
 
 	public UICamera infoSummonCamera;
 
+	public UICamera setCamera;
+
 	public UICustomCheckbox[] sortCheckBoxes;
 
 	private CharacterData data_;
@@ -34,6 +36,7 @@ public class ManageCharacterList : MonoBehaviour
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_SUMMONS_CHARACTER_CLICK, base.gameObject, "ClickSummonCharacter");
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_SUMMONS_EQUIPMENT_CLICK, base.gameObject, "ClickSummonEquipment");
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_CLOSE_CHARINFO, base.gameObject, "CloseCharacterInfo");
+		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_OPEN_SET_POPUP, base.gameObject, "OpenSetPopup");
 	}
 
 	private void OnEnable()
@@ -77,6 +80,12 @@ public class ManageCharacterList : MonoBehaviour
 	{
 		equipmentSummonIdx_ = (int)evt.arguments["equipment"];
 		RunSummonEquipmentInfo();
+	}
+
+	private void OpenSetPopup(CustomEventObj evt)
+	{
+		setCamera.gameObject.SetActive(true);
+		setCamera.GetComponentInChildren<SetItemList>().setItemId = (int)evt.arguments["item"];
 	}
 
 	private void CloseCharacterInfo()

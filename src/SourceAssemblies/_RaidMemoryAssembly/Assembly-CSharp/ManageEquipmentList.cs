@@ -57,6 +57,23 @@ public class ManageEquipmentList : MonoBehaviour
 		UpdateCount();
 	}
 
+	// 장비 칸 확장: 팝업의 확장 버튼이 SendExtendSlot 을 부른다.
+	private void ClickExtend()
+	{
+		InvenExtendPopupUI.Show(InvenExtendPopupUI.eTYPE.Equip, base.gameObject, "SendExtendSlot");
+	}
+
+	private void SendExtendSlot()
+	{
+		WWWUtil.instance.Get("extendslot?type=" + (int)InvenExtendPopupUI.eTYPE.Equip, base.gameObject, "onSuccessExtendSlot");
+	}
+
+	private void onSuccessExtendSlot(string text)
+	{
+		FriendManager.ParseExtendSlot(text);
+		UpdateCount();
+	}
+
 	private void UpdateCount()
 	{
 		int num = 0;

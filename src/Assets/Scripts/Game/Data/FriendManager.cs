@@ -1683,6 +1683,19 @@ public static class FriendManager
 	{
 		return myData.character_list.Count >= CommonUtil.MaxCharacterCount;
 	}
+
+	// 인벤토리 확장(extendslot)의 응답: 늘어난 칸 수와 남은 크리스탈
+	public static void ParseExtendSlot( string text )
+	{
+		JsonReader reader = new JsonReader( text );
+		while( reader.Read() )
+		{
+			if( JsonUtil.IsPropertyName( reader, "char_inven_cnt" ) )			CommonUtil.MaxCharacterCount = JsonUtil.GetValueInt( reader );
+			else if( JsonUtil.IsPropertyName( reader, "item_inven_cnt" ) )	CommonUtil.MaxEquipmentCount = JsonUtil.GetValueInt( reader );
+			else if( JsonUtil.IsPropertyName( reader, "cash" ) )				myData.cash = JsonUtil.GetValueInt( reader );
+		}
+		SingletonMono<EventManager>.Instance.dispatchEvent( new CustomEventObj( CustomEventObj.UI_UPDATE ) );
+	}
 	
 	// 친구목록 갱신
 	public static void SendUpdateFriendList(GameObject listener, string methodName, bool updateFriend = true)

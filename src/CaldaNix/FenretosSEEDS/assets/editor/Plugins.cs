@@ -640,6 +640,13 @@ public class PluginsCallback : MonoBehaviour
 	{
 		Debug.Log("OnFacebookRequest");
 	}
+
+	void OnFacebookFeed(string result)
+	{
+		Debug.Log("[FENRETOS] OnFacebookFeed : " + result);
+		if(null != eventReceiver)
+			eventReceiver.SendMessage("OnFacebookFeed", SendMessageOptions.DontRequireReceiver);
+	}
 	
 	void OnApplicationPause(bool pause)
 	{

@@ -112,6 +112,23 @@ public class MyCharacterList : MonoBehaviour
 		}
     }
     
+	// 캐릭터 칸 확장: 팝업의 확장 버튼이 SendExtendSlot 을 부른다.
+	void ClickExtend()
+	{
+		InvenExtendPopupUI.Show(InvenExtendPopupUI.eTYPE.Character, gameObject, "SendExtendSlot");
+	}
+
+	void SendExtendSlot()
+	{
+		WWWUtil.instance.Get("extendslot?type=" + (int)InvenExtendPopupUI.eTYPE.Character, gameObject, "onSuccessExtendSlot");
+	}
+
+	void onSuccessExtendSlot(string text)
+	{
+		FriendManager.ParseExtendSlot(text);
+		UpdateCount();
+	}
+
 	private void UpdateCount()
 	{
 		if(null != countLabel){

@@ -907,7 +907,7 @@ public class DungeonGrowUpWorldMain : SceneMain<DungeonGrowUpWorldMain>
 	{	
 		DungeonUnlockPanel _unlockPanel = unlockPanel.GetComponent<DungeonUnlockPanel>();
 		_unlockPanel._openedTheme = SharedData.unlockedStageTheme;
-		unlockPanel.SetActive(true);
+		ShareThemeClearPopupUI.Show(SharedData.unlockedStageTheme, _unlockPanel);
 		SharedData.unlockedStageTheme = StageTheme.None;
 	}
 
