@@ -548,7 +548,8 @@ namespace UnityEngine
                             Button("sellButton", "/Camera", "RunSell", O("Label", "UILabel")), Button("selectBtn", "..", "ClickSelect"),
                             Button("changeBtn", "..", "ClickSelect"), Button("unselectBtn", "..", "ClickUnselect"), Button("closeButton", "..", "Close"), Gauge("gradeGauge"), Badge("enchantLabel"),
                             N("weaponSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("armorSlot", S("EquipmentSlot"), Gauge("gradeGauge")),
-                            N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")), CharacterView("characterView"))
+                            N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")), CharacterView("characterView"),
+                            N("skillIcons", S("MyCharacterSkillIcons")).Set("MyCharacterSkillIcons.prefab", R("/prefabs/skillIcon")))
                             .Set("MyCharacterInfo.teamPanel", R("/Camera/teamPanel")).Set("MyCharacterInfo.enchantLabel", R("enchantLabelBox/enchantLabel"))).Inactive(),
                     // The summons: characters and items whose pieces are collected (SummonsCharacterSlot / SummonsEquipmentSlot items) and the summon info.
                     N("summonPanel", S("UIDraggablePanel"),
@@ -572,7 +573,7 @@ namespace UnityEngine
                                 N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")))
                                 .Set("EquipmentList.prefab", R("/prefabs/equipmentSlot")).Set("EquipmentList.characterList", R("/Camera"))
                                 .Set("EquipmentList.equipPopup", R("/Camera/equipCamera")))).Inactive()),
-                N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"), O("setItemSlot", "SetItemListSlot"),
+                N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"), O("setItemSlot", "SetItemListSlot"), O("skillIcon", "MyCharacterSkillIcon"),
                     N("summonCharSlot", S("SummonsCharacterSlot"), Gauge("gradeGauge")), N("summonItemSlot", S("SummonsEquipmentSlot"), Button("summonButton", "..", "OnSummonsButton")),
                     N("equipmentSlot", S("EquipmentListSlot"), Button("equipButton", "..", "ClickEquip"), Button("sellButton", "..", "ClickSell"),
                         Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.bEquipPopup", true),
@@ -781,8 +782,10 @@ namespace UnityEngine
         private static SceneObject Point(string name, string tag, float x, float z) =>
             O(name).Set("GameObject.tag", tag).Set("Transform.position", new Vector3(x, 0f, z));
 
-        // A character's model (ai/<prefab>): its animation and the controller that sends the clips' signals.
-        private static SceneObject Model(string prefab) => O(prefab, "Animation", "AnimationController");
+        // A character's model (ai/<prefab>): its animation and the controller that sends the clips' signals;
+        // a player character's model also holds its skills (inactive), which the skill icons read.
+        private static SceneObject Model(string prefab, string skills = null) => skills == null ? O(prefab, "Animation", "AnimationController")
+            : N(prefab, S("Animation", "AnimationController"), O("skills", "SkillManager").Set("SkillManager.skillList", J(skills)).Inactive());
 
         // A model file's animation clip with its events.
         private static AnimationClip Clip(string name, params AnimationEvent[] events) => new AnimationClip { name = name, events = events };
@@ -817,7 +820,7 @@ namespace UnityEngine
                 N("rootCamera", S("UICamera"), O("descLabel", "UILabel"), Button("closeButton", "/", "ClickClose"), Button("goButton", "/", "ClickGo")))
                 .Set("EventDungeonIntroPopupUI.descLabel", R("rootCamera/descLabel")),
             // The characters of the battles (characterList.txt's prefab names): models and AI prefabs.
-            ["ai/pudding"] = Model("pudding"), ["ai/ai/pudding_AI"] = Brain("pudding_AI", PlayerStates, PlayerSkills),
+            ["ai/pudding"] = Model("pudding", PlayerSkills), ["ai/ai/pudding_AI"] = Brain("pudding_AI", PlayerStates, PlayerSkills),
             ["ai/ai/pudding_PartyAI"] = Brain("pudding_PartyAI", PlayerStates, PlayerSkills),
             ["ai/goblin"] = Model("goblin"), ["ai/ai/goblin_MobAI"] = Brain("goblin_MobAI", MobStates, MobSkills),
             // The boss of the week (characterList 8001): AI_Boss, whose one phase uses its slam (BossAttack as its idle state).
@@ -830,9 +833,9 @@ namespace UnityEngine
                 .Set("AI_Boss._navAgent", null).Set("AI_Boss.Controll_AI", null).Set("AI_Boss.Party_AI", null)
                 .Set("AI_Boss.hpBarPrefab", P("ui/HPBar")).Set("AI_Boss.damageTextPrefab", P("ui/DamageText")).Set("AI_Boss.linkedObjects", new SceneRef[0]),
             // The tutorial battle's party (LevelBase: characters 2 and 1) and its summoned friend (character 71).
-            ["ai/mushroom"] = Model("mushroom"), ["ai/ai/mushroom_AI"] = Brain("mushroom_AI", PlayerStates, PlayerSkills),
+            ["ai/mushroom"] = Model("mushroom", PlayerSkills), ["ai/ai/mushroom_AI"] = Brain("mushroom_AI", PlayerStates, PlayerSkills),
             ["ai/ai/mushroom_PartyAI"] = Brain("mushroom_PartyAI", PlayerStates, PlayerSkills),
-            ["ai/guardian_dragon"] = Model("guardian_dragon"), ["ai/ai/guardian_dragon_PartyAI"] = Brain("guardian_dragon_PartyAI", PlayerStates, PlayerSkills),
+            ["ai/guardian_dragon"] = Model("guardian_dragon", PlayerSkills), ["ai/ai/guardian_dragon_PartyAI"] = Brain("guardian_dragon_PartyAI", PlayerStates, PlayerSkills),
             // The battle HUD's pieces (AI.InitUI): pivots over a character holding the HP bar / text script, and the widgets they add under HUDRoot.
             ["ui/HPBarPivot"] = O("HPBarPivot", "HPBar"), ["ui/TextPivot"] = O("TextPivot", "DamageText"), ["ui/BufTextPivot"] = O("BufTextPivot", "BufText"),
             ["ui/HPBar"] = O("HPBar", "UISlider"), ["ui/MonsterHPBar"] = O("MonsterHPBar", "UISlider"),

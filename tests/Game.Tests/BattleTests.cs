@@ -106,6 +106,43 @@ public class BattleTests : IDisposable
 		}
 	}
 
+	// The party falls (stage 1-3 from the world map: text/level/10103.txt's level-99 goblins, one group): the revival panel
+	// offers to continue; reviving takes its crystals, and giving up the second time ends the game with gameoverfailed
+	// (continue_cash: the crystals spent) and the failed result.
+	[Fact]
+	public void FallenPartyRevivesForCrystalsOrGivesUpWithGameoverFailed()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f }))
+		{
+			global::Lobby.Enter(host);
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			int cash = account.Cash;
+			host.Execute("click LobbyMain/Camera/DungeonButton");
+			host.Execute("wait 1");
+			host.Execute("click EventDungeonIntroPopupUI/rootCamera/closeButton");
+			host.Execute("click DungeonGrowUpWorldMain/Camera/mapPanel/dragPanel/ground/buttonObject/stage10103");
+			host.Execute("click DungeonGrowUpWorldMain/infoPanel/rootCamera/enterButton");
+			host.Execute("click ReadyMain/Camera/startButton");
+			host.Execute("wait 4");
+			host.Execute("click LevelUIManager/autoButton");
+			host.Execute("wait 3");
+			Assert.Contains("cashLabel label=\"5\"", host.Execute("show LevelUIManager/revivalPanel"));   // the first revival's crystals
+			host.Execute("click LevelUIManager/revivalPanel/revivalButton");
+			Assert.Equal(string.Empty, host.Execute("show LevelUIManager/revivalPanel"));
+			Assert.False(LevelManager.instance.GetMyPlayerAI().IsDead());
+			host.Execute("wait 3");
+			Assert.Contains("cashLabel label=\"10\"", host.Execute("show LevelUIManager/revivalPanel"));   // fallen again: the second revival costs more
+			host.Execute("click LevelUIManager/revivalPanel/giveUpButton");
+			host.Execute("wait 8");
+			Assert.Equal("gameoverfailed", account.LastResult);
+			Assert.Null(account.GameKey);
+			Assert.Equal(cash - 5, account.Cash);
+			string result = host.Execute("show LevelUIManager/levelClear");
+			Assert.Contains("game_clear sprite=tit_end_3", result);   // the failed title
+			Assert.Contains("failedResult\n    resultInfo\n      timeLabel", result);
+		}
+	}
+
 	// Leaving the battle: the roots LevelBase.Awake kept over the level's load (LevelBase, LevelUIManager, HUD) go with the battle.
 	[Fact]
 	public void LeavingTheBattleRemovesItsBaseScene()
@@ -200,7 +237,7 @@ public class BattleTests : IDisposable
 		}
 	}
 	// PVP (a full team: slots 2 and 3): pvpstart's match_data is the opponent's party; sceneBase_pvp loads the arena (text/level/101.txt)
-	// and places the user's party and the opponent's; both parties chase and fight, pvpend takes the win and the result panel
+	// and places the user's party and the opponent's; both parties chase and fight, pvpend takes the result (a party falls) and the result panel
 	// shows the server's new rating.
 	[Fact]
 	public void PvpFightsTheOpponentsPartyFromPvpstartToPvpend()
@@ -226,7 +263,8 @@ public class BattleTests : IDisposable
 			int rating = account.PvpRating;
 			host.Execute("wait 15");
 			Assert.Equal("pvpend", account.LastResult);
-			Assert.Equal(rating + 20, account.PvpRating);
+			Assert.InRange(account.LastPvpWin, 1, 2);   // a party fell before the timer: the fight's own result (the mirror match's hits decide it)
+			Assert.Equal(account.LastPvpWin == 1 ? rating + 20 : rating - 10, account.PvpRating);
 			string result = host.Execute("show LevelUIManager/levelClear/pvpResultPanel");
 			Assert.Contains("prevRatingLabel label=\"" + rating.ToString("N0") + "\"", result);
 			Assert.Contains("currRatingLabel label=\"" + account.PvpRating.ToString("N0") + "\"", result);

@@ -369,7 +369,8 @@ public class AnimationController : MonoBehaviour
 		if (null != component)
 			return component;
 
-		Transform root = (null != transform.parent) ? transform.parent : transform;
+		// 캐릭터 루트: AI 를 자식으로 가진 오브젝트 (이 오브젝트가 아니면 부모)
+		Transform root = (null != transform.parent && null == GetComponentInChildren<AI>()) ? transform.parent : transform;
 		return root.GetComponentInChildren<T>();
 	}
 
