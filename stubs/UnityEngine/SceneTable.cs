@@ -128,7 +128,7 @@ namespace UnityEngine
             // LoadingMain.LoadLevel adds "loading", whose LoadingMain then adds the next level.
             // Its panels by LoadingPanelIndex (Character, Tip, Story); the story panel is shown before the tutorial battle.
             // The character panel's grade is a row of star sprites (UIImageGauge).
-            ["loading"] = new[] { N("LoadingMain", S("LoadingMain", "Camera"), N("Character", S("LoadingPanelCharacter"),
+            ["loading"] = new[] { N("LoadingMain", S("LoadingMain", "Camera"), N("Character", S("LoadingPanelCharacter"), SkillIcons("skills"),
                     N("grade", S("UIImageGauge"), O("star1", "UISprite"), O("star2", "UISprite"), O("star3", "UISprite"), O("star4", "UISprite"), O("star5", "UISprite"), O("star6", "UISprite"))),
                 O("Tip", "LoadingPanelTip"),
                 N("Story", S("LoadingPanelStory"), O("textureStory", "UITexture"), O("text", "UILabel"), Button("nextButton", "/", "ClickNext")))
@@ -461,7 +461,7 @@ namespace UnityEngine
                 tabs.Add(N("tab" + theme, S("UIButton", "HistoryThemeTab"), O("newSprite", "UISprite")).Set("HistoryThemeTab.theme", theme));
                 refs.Add(R("tabs/tab" + theme));
             }
-            return SubScene("HistoryMain", N("tabs", null, tabs.ToArray()),
+            return SubScene("HistoryMain", N("tabs", null, tabs.ToArray()), SkillIcons("skillIcons"),
                     N("listPanel", S("UIPanel", "UIDraggablePanel"), O("sourceList", "UIGrid", "HistorySourceList"),
                         N("grid", S("UIGrid"), N("historyList", S("HistoryList"), N("themeSlot", S("HistoryThemeSlot"), O("themeLabel", "UILabel"), O("themeIcon", "UISprite"))
                             .Set("HistoryThemeSlot.prefab", P("ui/HistoryMonsterSlot"))).Set("HistoryList.panel", R("../..")))))
@@ -549,7 +549,7 @@ namespace UnityEngine
                             Button("changeBtn", "..", "ClickSelect"), Button("unselectBtn", "..", "ClickUnselect"), Button("closeButton", "..", "Close"), Gauge("gradeGauge"), Badge("enchantLabel"),
                             N("weaponSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("armorSlot", S("EquipmentSlot"), Gauge("gradeGauge")),
                             N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")), CharacterView("characterView"),
-                            N("skillIcons", S("MyCharacterSkillIcons")).Set("MyCharacterSkillIcons.prefab", R("/prefabs/skillIcon")))
+                            SkillIcons("skillIcons"))
                             .Set("MyCharacterInfo.teamPanel", R("/Camera/teamPanel")).Set("MyCharacterInfo.enchantLabel", R("enchantLabelBox/enchantLabel"))).Inactive(),
                     // The summons: characters and items whose pieces are collected (SummonsCharacterSlot / SummonsEquipmentSlot items) and the summon info.
                     N("summonPanel", S("UIDraggablePanel"),
@@ -557,7 +557,7 @@ namespace UnityEngine
                         N("summonEquipmentList", S("UIGrid", "SummonsEquipmentList")).Set("SummonsEquipmentList._prefabSummonsEquipmentSlot", R("/prefabs/summonItemSlot"))),
                     N("infoSummonCamera", S("UICamera"),
                         N("summonsInfo", S("SummonsInfo"), Button("charsummonButton", "/Camera", "RunSummonCharacter"), Button("equipsummonButton", "/Camera", "RunSummonEquipment"),
-                            Gauge("gradeGauge"), Gauge("equipGrade"), CharacterView("characterView"))).Inactive(),
+                            Gauge("gradeGauge"), Gauge("equipGrade"), CharacterView("characterView"), SkillIcons("skillIcons"))).Inactive(),
                     // All items (ManageEquipmentList): each with its sell, set and enhance buttons.
                     N("itemPanel", S("UIDraggablePanel"), N("itemList", S("UICustomGrid", "ManageEquipmentList"), O("countLabel", "UILabel")).Set("ManageEquipmentList.prefab", R("/prefabs/itemSlot")),
                         Button("extendButton", "../itemList", "ClickExtend")),
@@ -573,7 +573,7 @@ namespace UnityEngine
                                 N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")))
                                 .Set("EquipmentList.prefab", R("/prefabs/equipmentSlot")).Set("EquipmentList.characterList", R("/Camera"))
                                 .Set("EquipmentList.equipPopup", R("/Camera/equipCamera")))).Inactive()),
-                N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"), O("setItemSlot", "SetItemListSlot"), O("skillIcon", "MyCharacterSkillIcon"),
+                N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"), O("setItemSlot", "SetItemListSlot"),
                     N("summonCharSlot", S("SummonsCharacterSlot"), Gauge("gradeGauge")), N("summonItemSlot", S("SummonsEquipmentSlot"), Button("summonButton", "..", "OnSummonsButton")),
                     N("equipmentSlot", S("EquipmentListSlot"), Button("equipButton", "..", "ClickEquip"), Button("sellButton", "..", "ClickSell"),
                         Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.bEquipPopup", true),
@@ -638,7 +638,7 @@ namespace UnityEngine
                 N("evolveInfo", S("EvolveInfo"), Button("uiButtonEvolve", "/", "OnStartEvolveCharacter", O("Label_enhance", "UILabel")),
                     Target("targetSlotPrev"), Target("targetSlotNext"), Target("targetSlotSacrifice"), Target("clickCharacterSlot"),
                     N("evolveCharacterInfo", null, O("Sprite(enhance_plus)", "UISprite"), O("Sprite(firned_btn01)", "UISprite")),
-                    N("objCenterEffect", null, O("Label_CenterShadow", "UILabel"), O("Sprite1(HUD_frame_3)", "UISprite"), O("Sprite2(HUD_frame_3)", "UISprite"))).Inactive(),
+                    N("objCenterEffect", null, O("Label_CenterShadow", "UILabel"), O("Sprite1(HUD_frame_3)", "UISprite"), O("Sprite2(HUD_frame_3)", "UISprite")), SkillIcons("skillIcons")).Inactive(),
                 N("equipEnhanceInfo", S("EquipEnhanceInfo"), Button("uiButtonEnhance", "/", "OnStartEnhanceEquipment"), Progress("enhancePointProgress"), Item("targetSlot")).Inactive(),
                 N("sourceEquipmentSlots", S("SourceEquipmentSlotContainer"), Item("slot1"), Item("slot2"), Item("slot3"), Item("slot4"), Item("slot5"))
                     .Set("SourceEquipmentSlotContainer.sourceEquipmentSlot", new[] { R("slot1"), R("slot2"), R("slot3"), R("slot4"), R("slot5") }),
@@ -646,7 +646,7 @@ namespace UnityEngine
                     // Its ClickToOpenPanel closes the result when the panel is hidden (EnchantResultPanel sends "Run").
                     N("enchantResultPanel", S("EnchantResultPanel", "ClickToOpenPanel"),
                         Button("uiButtonConfirm", "..", "ClosePanel"), Button("uiButtonConfirmLong", "..", "ClosePanel"), Button("uiButtonRetry", "..", "onRetry", O("Label", "UILabel")),
-                        Progress("enhancePointProgress"), Progress("equipmentEnhancePointProgress"), CharacterView("characterView"), Gauge("uiImageGuageStarGrade"), Item("equipmentSlot"))
+                        Progress("enhancePointProgress"), Progress("equipmentEnhancePointProgress"), CharacterView("characterView"), Gauge("uiImageGuageStarGrade"), Item("equipmentSlot"), SkillIcons("skillIcons"))
                         .Set("ClickToOpenPanel.closeObjectList", new[] { R("..") })).Inactive(),
                 N("prefabs", null, CharacterSlot("characterSlot", "CharacterListSlot", "uiLabelEnhance", "uiGrade"), CharacterSlot("evolveSlot", "CharacterListSlot", "uiLabelEnhance", "uiGrade"),
                     N("equipmentSlot", S("EquipmentListSlot"))).Inactive())
@@ -781,6 +781,9 @@ namespace UnityEngine
         // A point of a level: a named, tagged object at (x, 0, z).
         private static SceneObject Point(string name, string tag, float x, float z) =>
             O(name).Set("GameObject.tag", tag).Set("Transform.position", new Vector3(x, 0f, z));
+
+        // A character's skill icons (MyCharacterSkillIcons), made from the skill icon prefab.
+        private static SceneObject SkillIcons(string name) => N(name, S("MyCharacterSkillIcons")).Set("MyCharacterSkillIcons.prefab", P("ui/MyCharacterSkillIcon"));
 
         // A character's model (ai/<prefab>): its animation and the controller that sends the clips' signals;
         // a player character's model also holds its skills (inactive), which the skill icons read.
@@ -920,8 +923,20 @@ namespace UnityEngine
             ["ui/MissionAlarmUI"] = N("MissionAlarmUI", S("MissionAlarmUI"), O("tween", "TweenPosition")).Set("MissionAlarmUI.tweener", R("tween")),
             ["ui/MissionSuccessPopupUI"] = N("MissionSuccessPopupUI", S("MissionSuccessPopupUI"), N("rootCamera", S("UICamera"),
                 Button("goButton", "/", "ClickGoToMission"), Button("closeButton", "/", "ClickClose"))),
+            ["ui/MyCharacterSkillIcon"] = O("MyCharacterSkillIcon", "MyCharacterSkillIcon"),
             ["ui/PointShopItemSlot"] = N("PointShopItemSlot", S("PointShopItemSlot"), O("nameLabel_", "UILabel"), Button("buyButton", "..", "Buy")),
         };
+
+        // The other player characters of characterList.txt (summoned or given): the same plain model and AI prefabs as the pudding.
+        static SceneTable()
+        {
+            foreach (string name in new[] { "king_mushroom", "fairy", "wolf", "golden_pudding", "guardian_dragon", "dark_knight", "dark_lord", "fire_drake" })
+            {
+                Prefabs.TryAdd("ai/" + name, Model(name, PlayerSkills));
+                Prefabs.TryAdd("ai/ai/" + name + "_AI", Brain(name + "_AI", PlayerStates, PlayerSkills));
+                Prefabs.TryAdd("ai/ai/" + name + "_PartyAI", Brain(name + "_PartyAI", PlayerStates, PlayerSkills));
+            }
+        }
 
         // The attendance popup: a slot per day of the month's first week (AttendanceDailySlot.day) and the OK button.
         private static SceneObject AttendancePopupUI()

@@ -28,6 +28,7 @@ public abstract class DeviceTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		FriendManager.SetTutorialPlay(TUTORIAL_STEP.NONE);   // the game's statics outlive a test
 		try { Directory.Delete(prefs_, true); } catch (IOException) { }
 	}
 }
