@@ -37,7 +37,7 @@ namespace GameServer
             if (a.HistoryRewarded.Contains(theme)) return Answer.Error("history-already-rewarded");
             foreach (int id in others)
                 if (!a.Characters.Exists(c => c.Ctype == id)) return Answer.Error("history-not-completed");
-            if (a.Characters.Count >= Settings.MaxCharacters) return Answer.Error("not-enough-character-slot");
+            if (a.Characters.Count >= CharSlots(a)) return Answer.Error("not-enough-character-slot");
             Character character = a.AddCharacter(reward);
             a.HistoryRewarded.Add(theme);
             return Answer.Json(new Dictionary<string, object>

@@ -102,7 +102,7 @@ namespace GameServer
                 default: return Answer.Error("invalid-price-type");   // store goods go through billing, honor goods through exchangehonorpnt
             }
             int ctype = Int(row, "grant_ctype");
-            if (ctype != 0 && friend == null && a.Characters.Count >= Settings.MaxCharacters) return Answer.Error("not-enough-character-slot");
+            if (ctype != 0 && friend == null && a.Characters.Count >= CharSlots(a)) return Answer.Error("not-enough-character-slot");
             switch (Int(row, "pricetype"))
             {
                 case PriceCoin: a.Coin -= price; break;
