@@ -63,13 +63,10 @@ namespace GameServer
         // The stage's drops (text/data/stageDropInfo.txt, as DailyDungeonMain reads it): each one's reward type and id.
         private IEnumerable<(int type, int id)> StageDrops(int stage)
         {
-            string file = Path.Combine(Settings.DataFolder, "text", "data", "stageDropInfo.txt");
-            if (!File.Exists(file)) yield break;
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-                foreach (JsonElement row in doc.RootElement.EnumerateArray())
-                    if (row.GetProperty("stage").GetInt32() == stage)
-                        foreach (JsonElement d in row.GetProperty("drop").EnumerateArray())
-                            yield return (d.GetProperty("type").GetInt32(), d.GetProperty("id").GetInt32());
+            foreach (JsonElement row in Table("stageDropInfo.txt"))
+                if (row.GetProperty("stage").GetInt32() == stage)
+                    foreach (JsonElement d in row.GetProperty("drop").EnumerateArray())
+                        yield return (d.GetProperty("type").GetInt32(), d.GetProperty("id").GetInt32());
         }
 
         // gameover?gamekey=&chestopencnt=&tagcnt=&autoplay=&continue_cash=&p= (cleared) and gameoverfailed? (given up or fallen):

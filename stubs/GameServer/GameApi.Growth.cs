@@ -435,15 +435,16 @@ namespace GameServer
             return null;
         }
 
-        private readonly Dictionary<string, JsonElement> growthTables_ = new Dictionary<string, JsonElement>();
+        // The game's tables (text/data/<file>, a JSON array), read once.
+        private readonly Dictionary<string, JsonElement> tables_ = new Dictionary<string, JsonElement>();
 
         private JsonElement.ArrayEnumerator Table(string file)
         {
-            if (!growthTables_.TryGetValue(file, out JsonElement table))
+            if (!tables_.TryGetValue(file, out JsonElement table))
             {
                 using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Settings.DataFolder, "text", "data", file))))
                     table = doc.RootElement.Clone();
-                growthTables_[file] = table;
+                tables_[file] = table;
             }
             return table.EnumerateArray();
         }

@@ -2,7 +2,6 @@
 // (data/text/data/characterInfo.txt) of that theme whose type is 5; it is given once every other monster of the theme is met
 // (a monster is met when the user holds one of its kind, as the client marks it at login).
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json;
 
 namespace GameServer
@@ -24,14 +23,11 @@ namespace GameServer
             if (!int.TryParse(r["theme"], out int theme)) return Answer.Error("invalid-theme");
             int reward = 0;
             var others = new List<int>();
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Settings.DataFolder, "text", "data", "characterInfo.txt"))))
+            foreach (JsonElement row in Table("characterInfo.txt"))
             {
-                foreach (JsonElement row in doc.RootElement.EnumerateArray())
-                {
-                    if (MissionInt(row, "theme") != theme) continue;
-                    if (MissionInt(row, "type") == HistoryRewardType) reward = MissionInt(row, "id");
-                    else others.Add(MissionInt(row, "id"));
-                }
+                if (MissionInt(row, "theme") != theme) continue;
+                if (MissionInt(row, "type") == HistoryRewardType) reward = MissionInt(row, "id");
+                else others.Add(MissionInt(row, "id"));
             }
             if (reward == 0) return Answer.Error("history-reward-not-found");
             if (a.HistoryRewarded.Contains(theme)) return Answer.Error("history-already-rewarded");

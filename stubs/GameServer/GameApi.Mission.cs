@@ -3,7 +3,6 @@
 // 1 monsters owned, 2 friends, 25 (all daily) daily rewards received.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -43,15 +42,7 @@ namespace GameServer
             });
         }
 
-        private List<JsonElement> MissionTable()
-        {
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Settings.DataFolder, "text", "data", "missionList.txt"))))
-            {
-                var rows = new List<JsonElement>();
-                foreach (JsonElement row in doc.RootElement.EnumerateArray()) rows.Add(row.Clone());
-                return rows;
-            }
-        }
+        private List<JsonElement> MissionTable() => new List<JsonElement>(Table("missionList.txt"));
 
         private static int MissionInt(JsonElement row, string name) => row.TryGetProperty(name, out JsonElement v) ? v.GetInt32() : 0;
 

@@ -814,17 +814,15 @@ namespace UnityEngine
             ["ui/ProgressUI"] = new SceneObject("ProgressUI", null, O("Camera", "UICamera")),
             // The generic popup: its camera holds the message and the two- and three-button rows.
             ["ui/PopupUI"] = PopupUI(),
-            // The summon result (SummonsUI): the drawn character's view and grade, or the item's picture, with its name.
             // The inventory extension (InvenExtendPopupUI): its labels by name, extend and close.
             ["ui/InvenExtendPopupUI"] = N("InvenExtendPopupUI", S("InvenExtendPopupUI"), N("rootCamera", S("UICamera"), Button("extendButton", "/", "OnClickExtend"), Button("closeButton", "/", "OnClose"))),
+            // The summon result (SummonsUI): the drawn character's view and grade, or the item's picture, with its name.
             ["ui/SummonsUI"] = N("SummonsUI", S("SummonsUI"), N("Camera", S("UICamera"), Button("closeButton", "/", "OnClose")), CharacterView("characterView"), Gauge("characterGradeUI")),
             // The event dungeon's intro popup (the world screen shows it once): its text, close and go buttons.
             ["ui/EventDungeonIntroPopupUI"] = N("EventDungeonIntroPopupUI", S("EventDungeonIntroPopupUI"),
                 N("rootCamera", S("UICamera"), O("descLabel", "UILabel"), Button("closeButton", "/", "ClickClose"), Button("goButton", "/", "ClickGo")))
                 .Set("EventDungeonIntroPopupUI.descLabel", R("rootCamera/descLabel")),
-            // The characters of the battles (characterList.txt's prefab names): models and AI prefabs.
-            ["ai/pudding"] = Model("pudding", PlayerSkills), ["ai/ai/pudding_AI"] = Brain("pudding_AI", PlayerStates, PlayerSkills),
-            ["ai/ai/pudding_PartyAI"] = Brain("pudding_PartyAI", PlayerStates, PlayerSkills),
+            // The characters of the battles (characterList.txt's prefab names): models and AI prefabs (the player characters' below).
             ["ai/goblin"] = Model("goblin"), ["ai/ai/goblin_MobAI"] = Brain("goblin_MobAI", MobStates, MobSkills),
             // The boss of the week (characterList 8001): AI_Boss, whose one phase uses its slam (BossAttack as its idle state).
             // Its model holds the animation (its slam's clip with the event that lands the hit) and the boss's attack scripts.
@@ -835,10 +833,6 @@ namespace UnityEngine
                 .Set("AI_Boss._bossAttackPhases", J("[{'timeCondition':0,'attackPatterns':[{'useSkillRates':[{'skillName':'skill01','rate':100}]}]}]"))
                 .Set("AI_Boss._navAgent", null).Set("AI_Boss.Controll_AI", null).Set("AI_Boss.Party_AI", null)
                 .Set("AI_Boss.hpBarPrefab", P("ui/HPBar")).Set("AI_Boss.damageTextPrefab", P("ui/DamageText")).Set("AI_Boss.linkedObjects", new SceneRef[0]),
-            // The tutorial battle's party (LevelBase: characters 2 and 1) and its summoned friend (character 71).
-            ["ai/mushroom"] = Model("mushroom", PlayerSkills), ["ai/ai/mushroom_AI"] = Brain("mushroom_AI", PlayerStates, PlayerSkills),
-            ["ai/ai/mushroom_PartyAI"] = Brain("mushroom_PartyAI", PlayerStates, PlayerSkills),
-            ["ai/guardian_dragon"] = Model("guardian_dragon", PlayerSkills), ["ai/ai/guardian_dragon_PartyAI"] = Brain("guardian_dragon_PartyAI", PlayerStates, PlayerSkills),
             // The battle HUD's pieces (AI.InitUI): pivots over a character holding the HP bar / text script, and the widgets they add under HUDRoot.
             ["ui/HPBarPivot"] = O("HPBarPivot", "HPBar"), ["ui/TextPivot"] = O("TextPivot", "DamageText"), ["ui/BufTextPivot"] = O("BufTextPivot", "BufText"),
             ["ui/HPBar"] = O("HPBar", "UISlider"), ["ui/MonsterHPBar"] = O("MonsterHPBar", "UISlider"),
@@ -927,14 +921,15 @@ namespace UnityEngine
             ["ui/PointShopItemSlot"] = N("PointShopItemSlot", S("PointShopItemSlot"), O("nameLabel_", "UILabel"), Button("buyButton", "..", "Buy")),
         };
 
-        // The other player characters of characterList.txt (summoned or given): the same plain model and AI prefabs as the pudding.
+        // The player characters of characterList.txt (the tutorial battle's party: characters 2 and 1, its summoned friend: 71;
+        // the others summoned or given): each a plain model holding its skills, and its AI prefabs (alone and in a party).
         static SceneTable()
         {
-            foreach (string name in new[] { "king_mushroom", "fairy", "wolf", "golden_pudding", "guardian_dragon", "dark_knight", "dark_lord", "fire_drake" })
+            foreach (string name in new[] { "pudding", "mushroom", "king_mushroom", "fairy", "wolf", "golden_pudding", "guardian_dragon", "dark_knight", "dark_lord", "fire_drake" })
             {
-                Prefabs.TryAdd("ai/" + name, Model(name, PlayerSkills));
-                Prefabs.TryAdd("ai/ai/" + name + "_AI", Brain(name + "_AI", PlayerStates, PlayerSkills));
-                Prefabs.TryAdd("ai/ai/" + name + "_PartyAI", Brain(name + "_PartyAI", PlayerStates, PlayerSkills));
+                Prefabs["ai/" + name] = Model(name, PlayerSkills);
+                Prefabs["ai/ai/" + name + "_AI"] = Brain(name + "_AI", PlayerStates, PlayerSkills);
+                Prefabs["ai/ai/" + name + "_PartyAI"] = Brain(name + "_PartyAI", PlayerStates, PlayerSkills);
             }
         }
 

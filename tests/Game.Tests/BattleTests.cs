@@ -236,6 +236,7 @@ public class BattleTests : IDisposable
 			Assert.Equal("lobby_main", Application.loadedLevelName);
 		}
 	}
+
 	// PVP (a full team: slots 2 and 3): pvpstart's match_data is the opponent's party; sceneBase_pvp loads the arena (text/level/101.txt)
 	// and places the user's party and the opponent's; both parties chase and fight, pvpend takes the result (a party falls) and the result panel
 	// shows the server's new rating.
