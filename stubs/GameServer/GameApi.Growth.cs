@@ -67,7 +67,8 @@ namespace GameServer
             }
             if (materials.Count == 0) return Answer.Error("no-exist-material");
             if (target.EnchantLv >= GradeRow(Grade(target.Ctype)).GetProperty("maxenhance").GetInt32()) return Answer.Error("max-enhance");
-            var (points, price) = EnhanceCost(Grade(target.Ctype), materials.ConvertAll(m => Grade(m.Ctype)));
+            var (points, price) = EnhanceCost(Grade(target.Ctype), target.EnchantLv, materials.ConvertAll(m => Grade(m.Ctype)));
+            if (price == 0) return Answer.Error("too-many-material");
             if (a.Coin < price) return Answer.Error("not-enough-coin");
             a.Coin -= price;
             bool success = Random.Shared.Next(100) < points;
@@ -85,7 +86,8 @@ namespace GameServer
             });
         }
 
-        // evolvecharacter / composecharacter ?csn=&m_csn=: the target (max level and enhance) and one material of its grade.
+        // evolvecharacter / composecharacter ?csn=&m_csn=: the target (max level and enhance) and one material of its grade, for no coins
+        // (the game shows no price for them and reads no coins back: EvolveInfo, EnchantMain.OnSuccessEvolve).
         // Evolve: the target becomes its evolve_id. Compose: the target becomes a random character one grade up, to be confirmed
         // (confirmcomposecharacter) or drawn again for crystals (recomposecharacter).
         private Answer EvolveOrCompose(Request r, bool compose)
@@ -111,9 +113,6 @@ namespace GameServer
                 next = CharacterRow(target.Ctype).GetProperty("evolve_id").GetInt32();
                 if (next == 0) return Answer.Error("evolve-impossible");
             }
-            int price = EvolveCost(grade);
-            if (a.Coin < price) return Answer.Error("not-enough-coin");
-            a.Coin -= price;
             RemoveCharacter(a, material);
             bool isNew = !a.Characters.Exists(c => c.Ctype == next);
             target.Ctype = next;
@@ -282,7 +281,8 @@ namespace GameServer
                 materials.Add(i);
             }
             if (materials.Count == 0) return Answer.Error("no-exist-material");
-            var (points, price) = EnhanceCost(ItemGrade(target.ItemId), materials.ConvertAll(m => ItemGrade(m.ItemId)));
+            var (points, price) = EnhanceCost(ItemGrade(target.ItemId), target.EnchantLv, materials.ConvertAll(m => ItemGrade(m.ItemId)));
+            if (price == 0) return Answer.Error("too-many-material");
             if (a.Coin < price) return Answer.Error("not-enough-money");
             a.Coin -= price;
             bool success = Random.Shared.Next(100) < points;
@@ -300,7 +300,8 @@ namespace GameServer
             });
         }
 
-        // equip?csn=&isn=: the item goes to its part's slot (equipList's cate1: 1 weapon, 2 armor, 3 necklace, 4 ring) of the character.
+        // equip?csn=&isn=: the item goes to its part's slot (equipList's cate1: 1 weapon, 2 armor, 3 necklace, 4 ring) of the character;
+        // the item it replaces is used up (del_isn, which the game's equip handler takes out of its inventory).
         private Answer Equip(Request r)
         {
             Account a = r.User;
@@ -327,13 +328,13 @@ namespace GameServer
                 case 4: old = c.RingIsn; c.RingIsn = item.Isn; break;
                 default: return Answer.Error("not-equipment");
             }
-            Item oldItem = a.Inventory.Find(i => i.Isn == old);
-            if (oldItem != null) oldItem.Equipped = false;
             item.Equipped = true;
-            return Answer.Json(new Dictionary<string, object>
+            var answer = new Dictionary<string, object>
             {
                 ["weapon_isn"] = c.WeaponIsn, ["armor_isn"] = c.ArmorIsn, ["necklace_isn"] = c.NecklaceIsn, ["ring_isn"] = c.RingIsn,
-            });
+            };
+            if (old != 0 && old != item.Isn && a.Inventory.RemoveAll(i => i.Isn == old) > 0) answer["del_isn"] = old;
+            return Answer.Json(answer);
         }
 
         // sellitem?isn=: an item no one wears, for its price (equipList).
@@ -370,16 +371,18 @@ namespace GameServer
             ["csn"] = c.Csn, ["ctype"] = c.Ctype, ["exp"] = c.Exp, ["lv"] = LevelOf(c), ["enchant_lv"] = c.EnchantLv, ["grade"] = Grade(c.Ctype),
         };
 
-        // Enhancing a target of this grade with materials of these grades: the success chance in percent (TB_M_ENHANCE_POINT) and the price (TB_M_ENHANCE_PRICE).
-        private (int points, int price) EnhanceCost(int grade, List<int> materialGrades)
+        // Enhancing a target of this grade and enhance level with materials of these grades: the success chance in percent (TB_M_ENHANCE_POINT)
+        // and the price as EnhanceDataManager.GetEnhancePrice shows it: TB_M_ENHANCE_PRICE's price at the enhance level times TB_M_ENHANCE_MULTI's
+        // percent for the number of materials, rounded up (0 for more materials than the multiplier table has).
+        private (int points, int price) EnhanceCost(int grade, int enchantLv, List<int> materialGrades)
         {
-            int points = 0, price = 0;
+            int points = 0, multi = 0;
             foreach (int mg in materialGrades)
-            {
                 points += Row("TB_M_ENHANCE_POINT.txt", "grade", grade).GetProperty("source_grade" + mg).GetInt32();
-                price += Row("TB_M_ENHANCE_PRICE.txt", "grade", grade).GetProperty("m_grade_" + Math.Min(mg, 6) + "_price").GetInt32();
-            }
-            return (points, price);
+            foreach (JsonElement row in Table("TB_M_ENHANCE_MULTI.txt"))
+                if (row.TryGetProperty("charactercount" + materialGrades.Count, out JsonElement m)) multi = m.GetInt32();
+            int price = Row("TB_M_ENHANCE_PRICE.txt", "grade", grade).GetProperty("m_grade_" + (enchantLv + 1) + "_price").GetInt32() * multi;
+            return (points, (price + 99) / 100);
         }
 
         private static List<object> SummonList(Dictionary<int, int> have, string key)
@@ -393,13 +396,6 @@ namespace GameServer
         private int ItemGrade(int itemId) { JsonElement? row = FindRow("equipList.txt", "id", itemId); return row != null ? row.Value.GetProperty("grade").GetInt32() : 1; }
         private JsonElement CharacterRow(int ctype) => Row("characterList.txt", "id", ctype);
         private JsonElement GradeRow(int grade) => Row("characterGrade.txt", "grade", grade);
-
-        private int EvolveCost(int grade)
-        {
-            foreach (JsonElement row in Table("TB_M_EVOLVE_COST.txt"))
-                if (row.TryGetProperty("grade_" + grade + "_" + (grade + 1) + "_cost", out JsonElement v)) return v.GetInt32();
-            return 0;
-        }
 
         private int RandomCharacterOfGrade(int grade)
         {

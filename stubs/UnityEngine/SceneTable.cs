@@ -610,8 +610,8 @@ namespace UnityEngine
         private static SceneObject Enchant()
         {
             SceneObject Source(string name) => CharacterSlot(name, "SourceCharacterSlot", "uiLabelEnhance", "uiGrade");
-            SceneObject List(string name, string prefab) =>
-                N(name, S("UIGrid", "EnchantCharacterList")).Set("EnchantCharacterList.prefab", R("/prefabs/" + prefab)).Set("EnchantCharacterList.grid", R("."));
+            SceneObject List(string name, string prefab, string script = "EnchantCharacterList") =>
+                N(name, S("UIGrid", script)).Set(script + ".prefab", R("/prefabs/" + prefab)).Set(script + ".grid", R("."));
             // The enhance gauge: five rank stars and the grade gauge.
             SceneObject Progress(string name) =>
                 N(name, S("EnhancePointProgress"), O("rank1", "EnhanceRankIcon"), O("rank2", "EnhanceRankIcon"), O("rank3", "EnhanceRankIcon"),
@@ -626,9 +626,9 @@ namespace UnityEngine
             return N("EnchantMain", S("EnchantMain"),
                 O("Camera", "UICamera"),
                 // The panels of the modes start hidden (EnchantMain shows the one of its mode).
-                // The material list of the mode (ToggleByEnchantMode shows one): characters to enhance with, to evolve or compose with, items.
+                // The material list of the mode (ToggleByEnchantMode shows one): characters to enhance with, to evolve or compose with, items (EnchantEquipmentList).
                 N("listPanel", S("UIDraggablePanel", "ToggleByEnchantMode"),
-                    List("enchantCharacterList", "characterSlot"), List("evolveCharacterList", "evolveSlot"), List("equipmentList", "equipmentSlot"))
+                    List("enchantCharacterList", "characterSlot"), List("evolveCharacterList", "evolveSlot"), List("equipmentList", "equipmentSlot", "EnchantEquipmentList"))
                     .Set("ToggleByEnchantMode.enchantObjects", new[] { R("enchantCharacterList") })
                     .Set("ToggleByEnchantMode.evolveEnchantObjects", new[] { R("evolveCharacterList") })
                     .Set("ToggleByEnchantMode.equipmentEnchantObjects", new[] { R("equipmentList") }),

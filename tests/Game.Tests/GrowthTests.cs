@@ -37,23 +37,23 @@ public class GrowthTests : DeviceTest
 	private const string ManageList = "ManageMain/Camera/characterPanel/characterList/characterSlot(Clone)";
 	private const string Info = "ManageMain/Camera/infoCamera/characterInfo/";
 
-	// Manage: a level-1 Pudding, Enhance; Enchant: one Pudding as material, Enhance, OK: the result panel and the server agree.
+	// Manage: a level-1 Pudding, Enhance; Enchant: both Mushrooms as materials (100%), Enhance: the price shown (the table's price at
+	// enhance level 0 times the two-material multiplier, 100 * 180%) is what the server takes; the result panel and the server agree.
 	[Fact]
 	public void EnhanceCharacterUsesTheMaterialAndTakesTheMoney()
 	{
 		GameServer.Account a = StartInManage();
 		int count = a.Characters.Count, coin = a.Coin;
 		Run("click " + ManageList + "[4]", "click " + Info + "uiButtonEnhance", "wait 1",
-			"click EnchantMain/listPanel/enchantCharacterList/characterSlot(Clone)[3]");
-		Assert.Contains("label=\"100\"", Run("show EnchantMain/enhanceInfo/uiLabelEnhancePrice"));
-		Run("click EnchantMain/enhanceInfo/uiButtonEnhance", "click PopupUI(Clone)/rootCamera/TwinButton/okButton", "wait 8");
+			"click EnchantMain/listPanel/enchantCharacterList/characterSlot(Clone)[1]", "click EnchantMain/listPanel/enchantCharacterList/characterSlot(Clone)[2]");
+		Assert.Contains("label=\"180\"", Run("show EnchantMain/enhanceInfo/uiLabelEnhancePrice"));
+		Run("click EnchantMain/enhanceInfo/uiButtonEnhance", "wait 8");
 
-		Assert.Equal(count - 1, a.Characters.Count);
-		Assert.Equal(coin - 100, a.Coin);
-		bool success = a.Characters.Exists(c => c.EnchantLv == 1 && c.Ctype == 1);
-		string result = Run("show EnchantMain/enchantResultParent/enchantResultPanel");
-		Assert.Contains(success ? "label=\"ENCHANT44\"" : "label=\"ENCHANT43\"", result);
-		Assert.Contains("label=\"" + (coin - 100).ToString("N0") + "\"", Run("show EnchantMain/coinLabel"));
+		Assert.Equal(count - 2, a.Characters.Count);
+		Assert.Equal(coin - 180, a.Coin);
+		Assert.Contains(a.Characters, c => c.EnchantLv == 1 && c.Ctype == 1);
+		Assert.Contains("label=\"ENCHANT44\"", Run("show EnchantMain/enchantResultParent/enchantResultPanel"));
+		Assert.Contains("label=\"" + (coin - 180).ToString("N0") + "\"", Run("show EnchantMain/coinLabel"));
 	}
 
 	// Too little money for the enhance: the game's coin-shop question, and nothing is sent.
@@ -106,6 +106,21 @@ public class GrowthTests : DeviceTest
 		Assert.Contains("iconTexture", Run("show " + Items + "weaponSlot"));
 	}
 
+	// Manage: a Mushroom, Equip, a Wooden Sword's Equip, then the other Wooden Sword's Equip, OK (LOBBY9): the sword it replaces is
+	// used up on the server and in the game at once (del_isn), so the item count shows what the server holds.
+	[Fact]
+	public void EquipOverAWornItemUsesItUp()
+	{
+		GameServer.Account a = StartInManage();
+		Run("click " + ManageList + "[2]", "click " + Info + "uiButtonEquip", "click " + Items + "equipmentSlot(Clone)[1]/equipButton");
+		long first = a.Characters.Find(c => c.Csn == 2).WeaponIsn;
+		Run("click " + Items + "equipmentSlot(Clone)[1]/equipButton", "click PopupUI(Clone)/rootCamera/TwinButton/okButton", "wait 1");
+		Assert.NotEqual(first, a.Characters.Find(c => c.Csn == 2).WeaponIsn);
+		Assert.DoesNotContain(a.Inventory, i => i.Isn == first);
+		Assert.Equal(2, a.Inventory.FindAll(i => !i.Equipped).Count);
+		Assert.Contains("countLabel label=\"2/50\"", Run("show ManageMain/Camera/itemPanel/itemList/countLabel"));
+	}
+
 	// Manage: a Mushroom, Equip, a Wooden Sword's Sell, OK: the server pays its price and the list loses it.
 	[Fact]
 	public void SellItemPaysAndRemovesIt()
@@ -122,14 +137,16 @@ public class GrowthTests : DeviceTest
 
 	private const string Result = "EnchantMain/enchantResultParent/enchantResultPanel/";
 
-	// Manage: a max Mushroom, Evolve; Enchant: the other max Mushroom, Evolve: King Mushroom on the result and the server; Confirm: back in Manage.
+	// Manage: a max Mushroom, Evolve; Enchant: the other max Mushroom, Evolve: King Mushroom on the result and the server, no coins taken; Confirm: back in Manage.
 	[Fact]
 	public void EvolveCharacterTurnsItIntoItsEvolution()
 	{
 		GameServer.Account a = StartInManage();
+		int coin = a.Coin;
 		Run("click " + ManageList + "[2]", "click " + Info + "uiButtonEvolve", "wait 1",
 			"click EnchantMain/listPanel/evolveCharacterList/evolveSlot(Clone)[1]", "click EnchantMain/evolveInfo/uiButtonEvolve", "wait 8");
 		Assert.Equal(3, a.Characters.Find(c => c.Csn == 2).Ctype);
+		Assert.Equal(coin, a.Coin);   // the game shows no price for an evolve and reads no coins back
 		Assert.Null(a.Characters.Find(c => c.Csn == 3));
 		Assert.Contains("uiLableEvolveName label=\"King Mushroom\"", Run("show " + Result));
 		Run("click " + Result + "uiButtonConfirm", "wait 2");
@@ -174,20 +191,23 @@ public class GrowthTests : DeviceTest
 		Assert.Contains("uiLableEvolveName label=\"" + Name(a.Characters.Find(x => x.Csn == 2).Ctype) + "\"", Run("show " + Result));
 	}
 
-	// Manage's item list: a Wooden Sword's Enhance; Enchant: the other Wooden Sword as material, Enhance, OK: material gone, money taken, result shown.
+	// Manage's item list: a Wooden Sword's Enhance; Enchant: another Wooden Sword as material, Enhance, OK: material gone, money taken,
+	// result shown; Confirm: the material list (EnchantEquipmentList) lists the third Wooden Sword again.
 	[Fact]
 	public void EnhanceItemUsesTheMaterialItem()
 	{
-		GameServer.Account a = StartInManage();
+		GameServer.Account a = StartInManage(new GameServer.ServerSettings { RegisterItems = new[] { 101, 101, 101 } });
 		int count = a.Inventory.Count, coin = a.Coin;
 		Run("click ManageMain/Camera/itemPanel/itemList/itemSlot(Clone)[1]/enhanceButton", "wait 1");
-		Assert.Contains("Wooden Sword", Run("show EnchantMain/listPanel/equipmentList/equipmentSlot(Clone)[2]"));
-		Run("click EnchantMain/listPanel/equipmentList/equipmentSlot(Clone)[2]", "click EnchantMain/equipEnhanceInfo/uiButtonEnhance",
+		Assert.Contains("Wooden Sword", Run("show EnchantMain/listPanel/equipmentList/equipmentSlot(Clone)[1]"));
+		Run("click EnchantMain/listPanel/equipmentList/equipmentSlot(Clone)[1]", "click EnchantMain/equipEnhanceInfo/uiButtonEnhance",
 			"click PopupUI(Clone)/rootCamera/TwinButton/okButton", "wait 8");
 		Assert.Equal(count - 1, a.Inventory.Count);
 		Assert.Equal(coin - 100, a.Coin);
 		bool success = a.Inventory.Exists(i => i.EnchantLv == 1);
 		Assert.Contains(success ? "label=\"ENCHANT44\"" : "label=\"ENCHANT43\"", Run("show " + Result));
+		Run("click " + Result + "uiButtonConfirm", "wait 1");
+		Assert.Equal(1, Count(Run("show EnchantMain/listPanel/equipmentList"), "Wooden Sword"));
 	}
 
 	private const string Summons = "ManageMain/Camera/summonPanel/";
