@@ -68,7 +68,6 @@ namespace GameServer
             if (materials.Count == 0) return Answer.Error("no-exist-material");
             if (target.EnchantLv >= GradeRow(Grade(target.Ctype)).GetProperty("maxenhance").GetInt32()) return Answer.Error("max-enhance");
             var (points, price) = EnhanceCost(Grade(target.Ctype), target.EnchantLv, materials.ConvertAll(m => Grade(m.Ctype)));
-            if (price == 0) return Answer.Error("too-many-material");
             if (a.Coin < price) return Answer.Error("not-enough-coin");
             a.Coin -= price;
             bool success = Random.Shared.Next(100) < points;
@@ -282,7 +281,6 @@ namespace GameServer
             }
             if (materials.Count == 0) return Answer.Error("no-exist-material");
             var (points, price) = EnhanceCost(ItemGrade(target.ItemId), target.EnchantLv, materials.ConvertAll(m => ItemGrade(m.ItemId)));
-            if (price == 0) return Answer.Error("too-many-material");
             if (a.Coin < price) return Answer.Error("not-enough-money");
             a.Coin -= price;
             bool success = Random.Shared.Next(100) < points;
@@ -373,7 +371,7 @@ namespace GameServer
 
         // Enhancing a target of this grade and enhance level with materials of these grades: the success chance in percent (TB_M_ENHANCE_POINT)
         // and the price as EnhanceDataManager.GetEnhancePrice shows it: TB_M_ENHANCE_PRICE's price at the enhance level times TB_M_ENHANCE_MULTI's
-        // percent for the number of materials, rounded up (0 for more materials than the multiplier table has).
+        // percent for the number of materials, rounded up.
         private (int points, int price) EnhanceCost(int grade, int enchantLv, List<int> materialGrades)
         {
             int points = 0, multi = 0;
