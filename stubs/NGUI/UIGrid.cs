@@ -25,7 +25,7 @@ public class UIGrid : MonoBehaviour
     protected int lastIndex_;
 
     private readonly List<Transform> mItems = new List<Transform>();
-    // Pooled items handed back by Clear that are still children until their pool takes them.
+    // Pooled items handed back by Clear that are still children until their pool takes them (a move, to the pool and back, ends that).
     private readonly HashSet<Transform> mReleased = new HashSet<Transform>();
     private bool mStarted;
 
@@ -34,7 +34,7 @@ public class UIGrid : MonoBehaviour
     {
         Transform t = transform;
         mItems.RemoveAll(x => x == null || x.parent != t);
-        mReleased.RemoveWhere(x => x == null || x.parent != t);
+        mReleased.RemoveWhere(x => x == null || x.parent != t || x.hasChanged);
         List<Transform> added = new List<Transform>();
         for (int i = 0; i < t.childCount; ++i)
         {
@@ -169,6 +169,7 @@ public class UIGrid : MonoBehaviour
             if (usePrefabPool)
             {
                 t.gameObject.SetActive(false);
+                t.hasChanged = false;
                 mReleased.Add(t);
             }
             else

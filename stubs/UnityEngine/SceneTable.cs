@@ -342,11 +342,12 @@ namespace UnityEngine
 
         // The lobby's main screen: LobbyMain (its first child, the camera, is the enabler) with a button per sub-scene
         // (ClickToSwitchScene), the package buttons and the reward panel; its labels are filled in by name.
-        // No button to Enchant: the game opens it only from Manage, with the character (or item) to enhance set first.
+        // No button to Enchant: the game opens it only from Manage, with the character (or item) to enhance set first; none to
+        // PointShop: the game opens it only with the shop's type (the game mode's shop buttons).
         private static SceneObject LobbyMain()
         {
             var camera = new List<SceneObject>();
-            foreach (string scene in new[] { "Dungeon", "DailyDungeon", "EventDungeon", "RandomEventDungeon", "GameMode", "Shop", "PointShop", "Manage",
+            foreach (string scene in new[] { "Dungeon", "DailyDungeon", "EventDungeon", "RandomEventDungeon", "GameMode", "Shop", "Manage",
                 "Friend", "Message", "Mission", "MissionTraining", "UserMonsterInfo", "History", "Setting" })
                 camera.Add(N(scene + "Button", S("UIButton", "ClickToSwitchScene")).Set("ClickToSwitchScene.scene", scene));
             camera.Add(Button("UserInfoButton", "/", "ClickProfile"));   // the user's own profile (issue 8)
@@ -385,7 +386,7 @@ namespace UnityEngine
                         ConnectButton("uiButtonGoogleConnect", "OnClickGoogleConnect"), ConnectButton("uiButtonGameCenterConnect", "OnClickGameCenterConnect"),
                         N("androidObjs", null, O("Google", "UISprite")), N("iOSObjs", null, O("GameCenter", "UISprite")),
                         N("linkDeviceButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("../linkDevicePopup")), LinkDevicePopup()),
-                    N("infoPanel", S("GameInfoPanel"), O("versionLabel", "UILabel"), O("blogLabel", "UILabel"), Button("couponButton", "..", "ClickCoupon"),
+                    N("infoPanel", S("GameInfoPanel"), O("versionLabel", "UILabel"), O("blogLabel", "UILabel").Set("UILabel.text", "http://blog.game.example"), Button("couponButton", "..", "ClickCoupon"),
                         Button("policyButton", "..", "ClickPolicy"), Button("copyButton", "..", "ClickCopy"), Button("csButton", "/", "ClickCS"),
                         Button("logoutButton", "..", "ClickLogout")),
                     N("languageOptionPanel", null, Language("English"), Language("Korean")),
@@ -451,7 +452,9 @@ namespace UnityEngine
         }
 
         // Lobby sub-scene "History" (issue 8): HistoryMain with a tab per theme (HistoryThemeTab), the list (HistoryList) whose theme slot
-        // (HistoryThemeSlot) lays out a HistoryMonsterSlot per monster of the theme, and the source list.
+        // (HistoryThemeSlot) lays out a HistoryMonsterSlot per monster of the theme, and the touched monster's detail (closed at first):
+        // its model, stats, skills, the monsters it comes from and grows into (HistoryUpgradeIcon) and its source list (HistorySourceSlot prefab),
+        // whose dungeon sources open the list of the stages that give it (HistoryDungeonSlot prefab).
         private static SceneObject History()
         {
             var tabs = new List<SceneObject>();
@@ -461,12 +464,26 @@ namespace UnityEngine
                 tabs.Add(N("tab" + theme, S("UIButton", "HistoryThemeTab"), O("newSprite", "UISprite")).Set("HistoryThemeTab.theme", theme));
                 refs.Add(R("tabs/tab" + theme));
             }
-            return SubScene("HistoryMain", N("tabs", null, tabs.ToArray()), SkillIcons("skillIcons"),
-                    N("listPanel", S("UIPanel", "UIDraggablePanel"), O("sourceList", "UIGrid", "HistorySourceList"),
+            // The detail's parts that HistoryMain holds by name, then its upgrade icons and its source list.
+            const string info = "infoCamera/characterInfo/";
+            var parts = new List<SceneObject> { LobbyCharacterView(1), GradeGauge("gradeGauge"), SkillIcons("skillIcons"), O("maxLevelSprite", "UISprite"), O("SummonInfo") };
+            foreach (string label in new[] { "nameLabel", "levelLabel", "atkTypeLabel", "hpLabel", "atkLabel", "defLabel" }) parts.Add(O(label, "UILabel"));
+            int named = parts.Count;
+            parts.AddRange(new[] { O("upgrade0", "HistoryUpgradeIcon"), O("upgrade1", "HistoryUpgradeIcon"), O("upgrade2", "HistoryUpgradeIcon"),
+                N("sourcePanel", S("UIPanel", "UIDraggablePanel"), O("sourceList", "UIGrid", "HistorySourceList").Set("HistorySourceList.prefab", P("ui/HistorySourceSlot"))) });
+            SceneObject main = SubScene("HistoryMain", N("tabs", null, tabs.ToArray()),
+                    N("listPanel", S("UIPanel", "UIDraggablePanel"),
                         N("grid", S("UIGrid"), N("historyList", S("HistoryList"), N("themeSlot", S("HistoryThemeSlot"), O("themeLabel", "UILabel"), O("themeIcon", "UISprite"))
-                            .Set("HistoryThemeSlot.prefab", P("ui/HistoryMonsterSlot"))).Set("HistoryList.panel", R("../..")))))
-                .Set("HistoryMain.listPanel", R("listPanel")).Set("HistoryMain.sourceList", R("listPanel/sourceList"))
-                .Set("HistoryMain._historyList", R("listPanel/grid/historyList")).Set("HistoryMain.tabList", refs.ToArray());
+                            .Set("HistoryThemeSlot.prefab", P("ui/HistoryMonsterSlot"))).Set("HistoryList.panel", R("../..")))),
+                    N("infoCamera", S("UICamera"), N("characterInfo", null, parts.ToArray()).Inactive()).Inactive(),
+                    N("dungeonCamera", S("UICamera"), N("dungeonPanel", S("UIPanel", "UIDraggablePanel"),
+                        O("dungeonList", "HistoryDungeonList").Set("HistoryDungeonList.prefab", P("ui/HistoryDungeonSlot")))).Inactive())
+                .Set("HistoryMain.listPanel", R("listPanel")).Set("HistoryMain._historyList", R("listPanel/grid/historyList")).Set("HistoryMain.tabList", refs.ToArray())
+                .Set("HistoryMain.characterInfo", R(info)).Set("HistoryMain.sourceList", R(info + "sourcePanel/sourceList"))
+                .Set("HistoryMain.upgradeIcon", new[] { R(info + "upgrade0"), R(info + "upgrade1"), R(info + "upgrade2") })
+                .Set("HistoryMain.dungeonList", R("dungeonCamera/dungeonPanel/dungeonList"));
+            for (int i = 0; i < named; i++) main.Set("HistoryMain." + parts[i].Name, R(info + parts[i].Name));
+            return main;
         }
 
         // Lobby sub-scene "Mission": MissionList (its camera the enabler) with the tabs (radio checkboxes: event, daily, continue, week),
@@ -495,14 +512,18 @@ namespace UnityEngine
         }
 
         // Lobby sub-scene "MissionTraining": MissionTraningMain (its camera the enabler; its labels filled in by name), the quick link button
-        // and the bottom view whose grid holds a MissionTraningCell per mission.
+        // and the bottom view whose grid holds a MissionTraningCell per mission; its scroll tween (idle until a reward moves it on to the
+        // next mission) tells the bottom view when it ends.
         private static SceneObject MissionTrainingScene() =>
             N("MissionTraningMain", S("MissionTraningMain"), O("Camera", "UICamera"),
                 Button("m_quickLinkButton", "/", "OnClickLinkMission"),
                 N("m_bottomView", S("MissionTraningBottomView"),
-                    N("m_scrollPanel", S("UIPanel", "UIDraggablePanel"), O("m_grid", "UIGrid")), N("m_miniPig", S("MissionCharacterAnimator"), LobbyCharacterView(1, "m_pig")),
-                    O("bg1", "UITexture"), O("bg2", "UITexture"))
+                    N("m_scrollPanel", S("UIPanel", "UIDraggablePanel", "TweenPositionTraningPanel"), O("m_grid", "UIGrid"))
+                        .Set("TweenPositionTraningPanel.panel_", R(".")).Set("TweenPositionTraningPanel.eventReceiver", R(".."))
+                        .Set("TweenPositionTraningPanel.callWhenFinished", "OnTweenPositionFinish").Set("TweenPositionTraningPanel.enabled", false),
+                    N("m_miniPig", S("MissionCharacterAnimator"), LobbyCharacterView(1, "m_pig")), O("bg1", "UITexture"), O("bg2", "UITexture"))
                     .Set("MissionTraningBottomView.m_root", R("/")).Set("MissionTraningBottomView.m_dragPanel", R("m_scrollPanel"))
+                    .Set("MissionTraningBottomView.m_tweenPos", R("m_scrollPanel"))
                     .Set("MissionTraningBottomView.m_grid", R("m_scrollPanel/m_grid")).Set("MissionTraningBottomView.m_bg", new[] { R("bg1"), R("bg2") }));
 
         // A reward icon (SpriteRewardIcon): the front and main sprite objects (SpriteIconObject: icon, line, summons), the item texture, the character sprite.
@@ -911,6 +932,11 @@ namespace UnityEngine
             // A monster of the history list: a touch on it (its slot) opens the monster or asks for the theme's reward.
             ["ui/HistoryMonsterSlot"] = N("HistoryMonsterSlot", S("HistoryMonsterSlot", "BoxCollider"), O("iconSprite", "UISprite"), O("disabledSprite", "UISprite"),
                 O("newSprite", "UISprite"), O("maxLvSprite", "UISprite"), O("rewardSprite", "UISprite").Inactive(), GradeGauge("gradeGauge"), O("rewardEffect").Inactive()),
+            // A source of the history detail's monster (how it is got): its icon, the cover over a source it has not, its button.
+            ["ui/HistorySourceSlot"] = N("HistorySourceSlot", S("HistorySourceSlot"), O("iconSprite", "UISprite"), O("coverSprite", "UISprite"), O("nameLabel", "UILabel"),
+                Button("methodButton", "..", "OnClickSource")),
+            // A stage that drops or summons that monster: its button goes to the stage on the world map.
+            ["ui/HistoryDungeonSlot"] = N("HistoryDungeonSlot", S("HistoryDungeonSlot"), O("iconSprite", "UISprite"), O("nameLabel", "UILabel"), Button("methodButton", "..", "RunDungeon")),
             ["ui/MissionTraningCell"] = N("MissionTraningCell", S("MissionTraningCell", "UIButton", "UIButtonMessage"), O("m_pieces", "UISprite"), O("m_reward", "RewardIcon"))
                 .Set("UIButtonMessage.target", R("/")).Set("UIButtonMessage.functionName", "OnTouchCell"),
             ["ui/RewardItemUI"] = N("RewardItemUI", S("RewardItemUI"), Button("closeButton", "/", "OnClose")),

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Transform (engine stand-in): parent chain, children, local and world placement.
+// Stand-in for Unity's UnityEngine.Transform (engine stand-in): parent chain, children, local and world placement, and its change flag.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -32,6 +32,7 @@ namespace UnityEngine
                 rotation = rot;
                 Vector3 ps = m_parent != null ? m_parent.lossyScale : Vector3.one;
                 m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                hasChanged = true;
                 Engine.RefreshActivation(gameObject);
             }
         }
@@ -75,21 +76,24 @@ namespace UnityEngine
 
         // ---- placement ----
 
-        public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
-        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value; }
-        public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
-        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
+        // Set by any change of the placement or the parent, as in Unity; whoever watches for a change clears it.
+        public bool hasChanged { get; set; } = true;
+
+        public Vector3 localPosition { get => m_localPosition; set { m_localPosition = value; hasChanged = true; } }
+        public Quaternion localRotation { get => m_localRotation; set { m_localRotation = value; hasChanged = true; } }
+        public Vector3 localScale { get => m_localScale; set { m_localScale = value; hasChanged = true; } }
+        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
             get => m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition);
-            set => m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
+            set => localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
             get => m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation;
-            set => m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
+            set => localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
@@ -125,7 +129,7 @@ namespace UnityEngine
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 
         // Rotates about an axis of the transform's own space.
-        public void Rotate(Vector3 axis, float angle) => m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
+        public void Rotate(Vector3 axis, float angle) => localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
 
         public void LookAt(Transform target)
         {

@@ -40,6 +40,25 @@ public class HistoryTests : DeviceTest
 		}
 	}
 
+	// A met monster touched: its detail shows it and its sources (how it is got); left and opened again, history still shows them.
+	[Fact]
+	public void MetMonsterShowsItsDetailAndSources()
+	{
+		using (Host host = OpenNature(50, 1, 2))
+		{
+			const string Detail = "HistoryMain/infoCamera/characterInfo";
+			Assert.Equal("", host.Execute("click " + Slot + "[2]"));
+			string detail = host.Execute("show " + Detail);
+			Assert.Contains("nameLabel label=\"Mushroom\"", detail);
+			Assert.Contains("nameLabel label=\"Dungeon drop\"", detail);
+			host.Execute("click TopBar/backButton");
+			host.Execute("wait 2");
+			Assert.Equal("", host.Execute("click LobbyMain/Camera/HistoryButton"));
+			host.Execute("wait 3");
+			Assert.Contains("nameLabel label=\"Dungeon drop\"", host.Execute("show " + Detail));
+		}
+	}
+
 	// A monster of the theme not met yet: it shows as not met and the reward monster is locked: touching it asks nothing.
 	[Fact]
 	public void IncompleteThemeGivesNoReward()

@@ -8,10 +8,11 @@ public class MissionTests : DeviceTest
 {
 	private const string Slots = "MissionList/achievementPanel/achievementGrid/prefab(Clone)";
 
-	// Lobby, entry popups closed, then the mission sub-scene (its daily tab).
-	private Host OpenMissions()
+	// Lobby, entry popups closed, then the mission sub-scene (its daily tab); a new account starts with these monsters when given.
+	private Host OpenMissions(params int[] startCharacters)
 	{
-		Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f });
+		var settings = startCharacters.Length > 0 ? new GameServer.ServerSettings { StartCharacters = startCharacters } : null;
+		Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f, ServerSettings = settings });
 		Lobby.Enter(host);
 		Assert.Equal("", host.Execute("click LobbyMain/Camera/MissionButton"));
 		host.Execute("wait 3");
@@ -39,6 +40,19 @@ public class MissionTests : DeviceTest
 			Assert.Contains("titleLabel label=\"Mission reward\"", host.Execute("show RewardItemUI(Clone)"));
 			Assert.Contains("rewardYObject", host.Execute("show " + Slots + "[1]"));
 			Assert.Equal(coin + 500, FriendManager.myData.coin);
+		}
+	}
+
+	// Ten monsters owned: the Continue tab's Collector is accomplished, an achievement reported to Google Play (its id from
+	// ACHIEVEMENT_ID_ANDROID.txt) as the list is read; the list still shows with each mission's count.
+	[Fact]
+	public void AccomplishedAchievementLeavesTheListShown()
+	{
+		using (Host host = OpenMissions(1, 2, 3, 4, 5, 6))
+		{
+			string list = host.Execute("show " + Slots + "[2]") + host.Execute("show " + Slots + "[3]");
+			Assert.Contains("progressLabel label=\"0/1\"", list);
+			Assert.Contains("progressLabel label=\"0/2\"", list);
 		}
 	}
 

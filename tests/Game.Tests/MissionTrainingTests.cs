@@ -5,7 +5,8 @@ using Player;
 using Xunit;
 
 // Mission training, run as the player runs it: a friendship point sent to a friend reports the accomplished missions; the mission
-// success popup's button opens the training, whose list (getmissionlist) shows the current mission and receives its reward (getmissionreward).
+// success popup's button opens the training, whose list (getmissionlist) shows the current mission and receives its reward (getmissionreward),
+// then the next accomplished mission's.
 public class MissionTrainingTests : ServerTest
 {
 	// A first visit creates Tester; Ann becomes a friend; the second start goes to the friend list and sends Ann a friendship point.
@@ -39,8 +40,11 @@ public class MissionTrainingTests : ServerTest
 		Assert.Equal(coin + 100, Tester.Coin);
 		Assert.Contains(3000001, Tester.MissionRewarded);
 
+		// Closing it scrolls on to the next mission, already accomplished (a friend): its reward arrives in the same visit.
 		host_.Execute("click RewardItemUI(Clone)/closeButton");
 		host_.Execute("wait 2");
 		Assert.Contains("m_totalProgressLabel label=\"Training 2/3\"", host_.Execute("show MissionTraningMain"));
+		Assert.Contains(3000002, Tester.MissionRewarded);
+		Assert.Contains("titleLabel label=\"Mission reward\"", host_.Execute("show RewardItemUI(Clone)"));
 	}
 }

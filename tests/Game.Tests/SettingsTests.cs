@@ -148,6 +148,22 @@ public class SettingsTests : DeviceTest
 		}
 	}
 
+	// The game info tab's copy button puts the blog address that its label shows on the device's clipboard.
+	[Fact]
+	public void CopyPutsTheBlogAddressOnTheClipboard()
+	{
+		using (Host host = StartSetting())
+		{
+			host.Execute("click SettingMain/Camera/tabs/tab3");
+			TextWriter stdout = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try { Assert.Equal("", host.Execute("click SettingMain/infoPanel/copyButton")); }
+			finally { Console.SetOut(stdout); }
+			Assert.Contains("[Android] clipboard: http://blog.game.example", log.ToString());
+		}
+	}
+
 	// A withdrawn account (withdrawn by the CS page) logs out from the game info tab; at the next login the title offers to cancel the
 	// withdrawal; withdrawcancel clears it on the server and the player reaches the lobby again.
 	[Fact]
