@@ -70,8 +70,9 @@ namespace GameServer
         }
 
         // gameover?gamekey=&chestopencnt=&tagcnt=&autoplay=&continue_cash=&p= (cleared) and gameoverfailed? (given up or fallen):
-        // the open game ends. A cleared stage pays its monsters' coins and gives the party exp (10 per monster level), and opens
-        // the next stage; a failed one pays nothing. The answer: what the user holds now and each party character's exp.
+        // the open game ends. A cleared stage pays its monsters' coins and gives the party exp (10 per monster level), opens
+        // the next stage and keeps the user's best clear time of it (getmydungeoncleartime); a failed one pays nothing.
+        // The answer: what the user holds now and each party character's exp.
         private Answer GameOver(Request r, bool cleared)
         {
             Account a = r.User;
@@ -91,6 +92,8 @@ namespace GameServer
                 a.Coin += addCoin;
                 if (stage > a.Stage) a.Stage = stage;
                 if (!a.StageScores.TryGetValue(stage, out int best) || addCoin > best) a.StageScores[stage] = addCoin;
+                int sec = ClearSeconds(r["p"]);
+                if (sec > 0 && (!a.ClearTimes.TryGetValue(stage, out int bestSec) || sec < bestSec)) a.ClearTimes[stage] = sec;
             }
             a.LastResult = cleared ? "gameover" : "gameoverfailed";
             a.LastScore = addCoin;
@@ -155,6 +158,18 @@ namespace GameServer
                 bytes[i] = (byte)(b ^ key[i % key.Length]);
             }
             return System.Text.Encoding.UTF8.GetString(bytes).Split('|', StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        // The stage's clear time from its log: from the stage's start (S<stage>,<time>) to its first end (E<time>, written when
+        // the stage is cleared), in whole seconds (0: none), as LevelScoreData counts elapsedTime.
+        private static int ClearSeconds(string p)
+        {
+            float Time(string t) => float.TryParse(t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : 0f;
+            float start = -1f;
+            foreach (string entry in BattleLog(p))
+                if (entry[0] == 'S') start = Time(entry.Substring(entry.IndexOf(',') + 1));
+                else if (entry[0] == 'E' && start >= 0f) return (int)Math.Round(Time(entry.Substring(1)) - start);
+            return 0;
         }
 
         // The boss game's points from its log: each hit on the boss (a D entry whose target is 6, the damage packed in 4-bit

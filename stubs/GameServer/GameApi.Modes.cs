@@ -273,7 +273,8 @@ namespace GameServer
             });
         }
 
-        // pvpstart?mypvpscore=&strategyN=&confirm_use_cash=: opens after theme 2 (Swamp); the match is another player (or the user's own team).
+        // pvpstart?mypvpscore=&strategyN=&confirm_use_cash=: opens after theme 2 (Swamp); the match is another player (or the user's own team),
+        // its party's characters at their levels and enchant.
         private Answer PvpStart(Request r)
         {
             Account a = r.User;
@@ -289,7 +290,7 @@ namespace GameServer
             for (int i = 0; i < 3; i++)
             {
                 Character c = enemy.Characters.Find(x => x.Csn == slots[i]) ?? enemy.Characters[i % enemy.Characters.Count];
-                match["char" + (i + 1)] = new Dictionary<string, object> { ["ctype"] = c.Ctype, ["lv"] = 1, ["enchant"] = c.EnchantLv, ["strategy"] = 0 };
+                match["char" + (i + 1)] = new Dictionary<string, object> { ["ctype"] = c.Ctype, ["lv"] = LevelOf(c), ["enchant"] = c.EnchantLv, ["strategy"] = 0 };
             }
             return Answer.Json(new Dictionary<string, object>
             {

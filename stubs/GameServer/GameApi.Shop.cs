@@ -68,15 +68,42 @@ namespace GameServer
         private static int Int(JsonElement row, string name) => row.TryGetProperty(name, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : 0;
         private static string Str(JsonElement row, string name) => row.TryGetProperty(name, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
 
-        // getshopevent: the shop's running events (bonuses, discounts, first-buy); the stand-in runs none.
-        private Answer GetShopEvent(Request r) => Answer.Json(new Dictionary<string, object>
+        // The shop's running events (ServerSettings.ShopEvent), a JSON object; none: empty.
+        private JsonElement ShopEvents()
         {
-            ["bonus_list"] = new object[0], ["discount_list"] = new object[0], ["gacha_bonus_list"] = new object[0],
-            ["shop_event_list"] = new object[0], ["buy_bonus_event_list"] = new object[0],
-            ["first_buy_event"] = false, ["luckybox"] = false,
-        });
+            using (JsonDocument doc = JsonDocument.Parse(string.IsNullOrEmpty(Settings.ShopEvent) ? "{}" : Settings.ShopEvent))
+                return doc.RootElement.Clone();
+        }
 
-        // buyitem?category=&index=[&fopenid=]: pays the row's price and grants it (to the friend's message box with fopenid).
+        // getshopevent: the shop's running events (bonuses, discounts, event goods, first-buy bonuses) as ShopPopupUI reads
+        // them; the first-buy event only for a user who has bought nothing in the store yet.
+        private Answer GetShopEvent(Request r)
+        {
+            var answer = new Dictionary<string, object>
+            {
+                ["bonus_list"] = new object[0], ["discount_list"] = new object[0], ["gacha_bonus_list"] = new object[0],
+                ["shop_event_list"] = new object[0], ["buy_bonus_event_list"] = new object[0], ["luckybox"] = false,
+            };
+            JsonElement events = ShopEvents();
+            foreach (JsonProperty p in events.EnumerateObject()) answer[p.Name] = p.Value;
+            answer["first_buy_event"] = events.TryGetProperty("first_buy_event", out JsonElement first) && first.ValueKind == JsonValueKind.True && r.User.CentsSpent == 0;
+            return Answer.Json(answer);
+        }
+
+        // A goods' price: its event price (a bonus_list or discount_list entry's price, the last one, as ShopPopupUI reads
+        // them), or the table's.
+        private int ShopPrice(int category, int index, JsonElement row)
+        {
+            int price = Int(row, "price");
+            JsonElement events = ShopEvents();
+            foreach (string list in new[] { "bonus_list", "discount_list" })
+                if (events.TryGetProperty(list, out JsonElement entries))
+                    foreach (JsonElement e in entries.EnumerateArray())
+                        if (Int(e, "category") == category && Int(e, "goods_index") == index && Int(e, "price") > 0) price = Int(e, "price");
+            return price;
+        }
+
+        // buyitem?category=&index=[&fopenid=]: pays the row's price (or its event price) and grants it (to the friend's message box with fopenid).
         private Answer BuyItem(Request r)
         {
             Account a = r.User;
@@ -91,7 +118,7 @@ namespace GameServer
                 if (friend == null || !a.Friends.Contains(friend.OpenId) && !a.FacebookFriendIds.Contains(friend.FacebookId)) return Answer.Error("not-friend");
                 if (Int(row, "grant_coin") == 0 && Int(row, "grant_cash") == 0) return Answer.Error("not-gift-item");
             }
-            int price = Int(row, "price");
+            int price = ShopPrice(category, index, row);
             if (Int(row, "grant_ctype") != 0 && friend == null && (a.TutorialStep & TutorialGachaStep) == 0) price = 0;   // the tutorial's summon (ShopItemSlot.CheckPrice) is free
             switch (Int(row, "pricetype"))
             {

@@ -1,4 +1,4 @@
-// The game's server stand-in: each user's shop side: honor points and the store purchases started and not yet granted.
+// The game's server stand-in: each user's shop side: honor points and the store purchases started and not yet granted; the shop's events.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -19,5 +19,10 @@ namespace GameServer
     {
         // A player who has played before (RegisterNick) holds these league points: marks of strength, of victory, and honor.
         public int RegisterConquestPnt = 300, RegisterVictoryPnt = 300, RegisterHonor = 300;
+        // The shop's running events (getshopevent), a JSON object of the fields ShopPopupUI reads: bonus_list and discount_list
+        // ([{"category":3,"goods_index":1,"price":8,"bonus_value":500}]: a goods' event price, which buyitem takes, and bonus),
+        // gacha_bonus_list, shop_event_list (the event goods on sale), buy_bonus_event_list ([{"item_id":"crystal_10"}]: store
+        // goods with a first-buy bonus), first_buy_event (true: the first-buy bonus, for users who bought nothing yet), luckybox.
+        public string ShopEvent = "";
     }
 }

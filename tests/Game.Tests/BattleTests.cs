@@ -83,6 +83,40 @@ public class BattleTests : IDisposable
 		}
 	}
 
+	// A cleared stage's time (from gameover's battle log) is kept on the server: after the next login the world's stage
+	// info shows the time that the result panel showed.
+	[Fact]
+	public void ClearTimeShowsInTheStageInfoAfterTheNextLogin()
+	{
+		using (var server = GameServer.Server.Start(new GameServer.ServerSettings { RegisterNick = "Tester", DataFolder = Host.FindDataFolder() }))
+		{
+			string time;
+			using (Host host = Host.Start(new HostOptions { Server = server.Url, Prefs = prefs_, StartSeconds = 0.1f }))
+			{
+				host.Execute("wait 6");
+				StartButton(10102);
+				host.Execute("click StartButton");
+				host.Execute("wait 4");
+				host.Execute("click LevelUIManager/autoButton");
+				host.Execute("wait 60");
+				host.Execute("click LevelUIManager/levelClear/stageRewardPanel/box2");
+				host.Execute("wait 15");
+				time = host.Execute("show LevelUIManager/levelClear/clearedResult/resultInfo/timeLabel");
+			}
+			Assert.Matches("timeLabel label=\"00:[0-9]{2}\"", time);
+			Assert.True(server.State.ByNick("Tester").ClearTimes.ContainsKey(10102));
+			using (Host host = Host.Start(new HostOptions { Server = server.Url, Prefs = prefs_, StartSeconds = 0.1f }))
+			{
+				global::Lobby.Enter(host);
+				host.Execute("click LobbyMain/Camera/DungeonButton");
+				host.Execute("wait 1");
+				host.Execute("click EventDungeonIntroPopupUI/rootCamera/closeButton");
+				host.Execute("click DungeonGrowUpWorldMain/Camera/mapPanel/dragPanel/ground/buttonObject/stage10102");
+				Assert.Equal(time, host.Execute("show DungeonGrowUpWorldMain/infoPanel/timeLabel"));
+			}
+		}
+	}
+
 	// Giving up from the pause panel: its exit asks first, then gameoverfailed ends the game with no reward and the lobby returns.
 	[Fact]
 	public void StageGivenUpFromThePauseSendsGameoverFailed()
@@ -237,9 +271,9 @@ public class BattleTests : IDisposable
 		}
 	}
 
-	// PVP (a full team: slots 2 and 3): pvpstart's match_data is the opponent's party; sceneBase_pvp loads the arena (text/level/101.txt)
-	// and places the user's party and the opponent's; both parties chase and fight, pvpend takes the result (a party falls) and the result panel
-	// shows the server's new rating.
+	// PVP (a full team: slots 2 and 3): pvpstart's match_data is the opponent's party at its levels; sceneBase_pvp loads the arena
+	// (text/level/101.txt) and places the user's party and the opponent's; both parties chase and fight, pvpend takes the result
+	// (a party falls) and the result panel shows the server's new rating.
 	[Fact]
 	public void PvpFightsTheOpponentsPartyFromPvpstartToPvpend()
 	{
@@ -247,6 +281,7 @@ public class BattleTests : IDisposable
 			ServerSettings = new GameServer.ServerSettings { RegisterStage = 50115, StartCharacters = new[] { 1, 2, 1 } } }))
 		{
 			global::Lobby.Enter(host);
+			foreach (GameServer.Character c in host.Server.State.CreateAccount("p-Rival", "Rival").Characters) c.Exp = 60;
 			host.Execute("click LobbyMain/Camera/GameModeButton");
 			host.Execute("wait 2");
 			host.Execute("click GameModeMain/Camera/ButtonPVP");
@@ -254,9 +289,10 @@ public class BattleTests : IDisposable
 			host.Execute("click ReadyMain/Camera/startButton");
 			host.Execute("wait 12");
 			Assert.Equal("level_pvp_1", Application.loadedLevelName);
-			Assert.Equal("Tester", FriendManager.enemyData.nick);   // the only other player: the user's own team
+			Assert.Equal("Rival", FriendManager.enemyData.nick);
 			AI[] enemies = LevelManager.instance.GetEnemyAIList();
 			Assert.Equal(new[] { 1, 2, 1 }, System.Array.ConvertAll(enemies, ai => ai.characterId));
+			Assert.Equal(new[] { 4, 3, 4 }, System.Array.ConvertAll(enemies, ai => ai.status.level));   // 60 exp (text/data/levelUp.txt, by grade)
 			Assert.Equal(3, LevelManager.instance.GetPvPAIList().Length);
 			Assert.Contains("mushroom(Clone)", host.Execute("show mobBase"));
 			Assert.Contains("timerLabel label=\"4:5", host.Execute("show LevelUIManager/timerLabel"));
@@ -264,7 +300,7 @@ public class BattleTests : IDisposable
 			int rating = account.PvpRating;
 			host.Execute("wait 15");
 			Assert.Equal("pvpend", account.LastResult);
-			Assert.InRange(account.LastPvpWin, 1, 2);   // a party fell before the timer: the fight's own result (the mirror match's hits decide it)
+			Assert.InRange(account.LastPvpWin, 1, 2);   // a party fell before the timer: the fight's own result
 			Assert.Equal(account.LastPvpWin == 1 ? rating + 20 : rating - 10, account.PvpRating);
 			string result = host.Execute("show LevelUIManager/levelClear/pvpResultPanel");
 			Assert.Contains("prevRatingLabel label=\"" + rating.ToString("N0") + "\"", result);

@@ -80,6 +80,25 @@ public class ShopTests : IDisposable
 		Assert.Contains("countLabel label=\"1,000 Gold\"", host_.Execute("show RewardItemUI(Clone)"));
 	}
 
+	// The shop's events (the server's ShopEvent): the gold's event price shows on its slot and buying pays it; back in the
+	// lobby, the first-buy notice is up.
+	[Fact]
+	public void ShopEventShowsAndItsPriceIsPaid()
+	{
+		server_.Settings.ShopEvent = "{\"discount_list\":[{\"category\":3,\"goods_index\":1,\"price\":8}],\"first_buy_event\":true}";
+		Open(LobbyScene.Shop);
+		host_.Execute("click " + Shop + "tabs/tab3");
+		Assert.Contains("label label=\"8\"", host_.Execute("show " + Slot + "discount/discountPrice"));
+		host_.Execute("click " + Slot + "buyButton");
+		host_.Execute("click " + Ok);
+		Assert.Equal(22, Tester.Cash);
+		Assert.Contains("cashLabel label=\"22\"", host_.Execute("show " + Shop));
+		host_.Execute("click RewardItemUI(Clone)/closeButton");
+		host_.Execute("click TopBar/backButton");
+		host_.Execute("wait 2");
+		Assert.Contains("popupObject", host_.Execute("show LobbyMain/shopBuyEvent"));
+	}
+
 	// A hero for 1,000 gold: the new character is on the server and in the game's list.
 	[Fact]
 	public void BuyAHeroWithCoins()
