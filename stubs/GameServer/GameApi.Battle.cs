@@ -109,13 +109,13 @@ namespace GameServer
             });
         }
     
-        // survivallevelend?p=: the last round of the survival level is cleared. The stand-in's data holds one theme, so no next
-        // theme follows (no stage_name): the game ends with survivalend.
+        // survivallevelend?p=: the last round of the survival level is cleared. The next theme follows (stage_name): the survival
+        // stage's own level again (no stage_data: the game reads text/level/<stage>.txt), its rounds counted on, until the party falls.
         private Answer SurvivalLevelEnd(Request r)
         {
             Account a = r.User;
             if (a.GameKey == null) return Answer.Error("invalid-gamekey");
-            return Answer.Json(new Dictionary<string, object> { ["now"] = GameState.Now });
+            return Answer.Json(new Dictionary<string, object> { ["now"] = GameState.Now, ["stage_name"] = a.GameStage.ToString() });
         }
 
         // survivalend?gamekey=&round=&...: the survival game ends at the round reached: 100 points a round, and the level's

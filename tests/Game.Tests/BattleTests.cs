@@ -183,10 +183,11 @@ public class BattleTests : IDisposable
 	}
 
 	// Survival (GamesMain's survival button: stage 1): the player touches the monsters (no auto play in survival); when the
-	// waves of text/level/1.txt are gone, survivallevelend finds no next theme, survivalend takes the round reached and the
-	// mode result panel shows the server's points; its OK (LevelResultUIPanel.ExitGame: friendlist, geteventreward, the fade) returns to the lobby.
+	// first wave of text/level/1.txt is gone the second comes (its level-99 goblins), the party falls there, survivalend takes
+	// the round reached and the mode result panel shows it with the server's points; its OK (LevelResultUIPanel.ExitGame:
+	// friendlist, geteventreward, the fade) returns to the lobby.
 	[Fact]
-	public void SurvivalEndsWithSurvivalendAndTheModeResult()
+	public void SurvivalGoesOnToTheNextWaveUntilThePartyFalls()
 	{
 		using (Host host = Lobby())
 		{
@@ -194,14 +195,14 @@ public class BattleTests : IDisposable
 			StartButton(1);
 			host.Execute("click StartButton");
 			host.Execute("wait 4");
-			for (int k = 0; k < 6; k++) { host.Execute("touch mobBase/goblin(Clone)"); host.Execute("wait 5"); }
-			host.Execute("wait 10");
+			for (int k = 0; k < 9; k++) { host.Execute("touch mobBase/goblin(Clone)"); host.Execute("wait 5"); }
 			Assert.Equal("survivalend", account.LastResult);
 			Assert.Null(account.GameKey);
-			Assert.Equal(100, account.LastScore);
+			Assert.Equal(200, account.LastScore);
 			string result = host.Execute("show LevelUIManager/levelClear/gameModeResultPanel");
-			Assert.Contains("topLabel1 label=\"100\"", result);
-			Assert.Contains("bottomLabel3 label=\"20\"", result);   // the round's coins
+			Assert.Contains("roundSprite1 sprite=c_2", result);   // the second wave reached
+			Assert.Contains("topLabel1 label=\"200\"", result);
+			Assert.Contains("bottomLabel3 label=\"80\"", result);   // the level's coins (text/level/1.txt: 40) for each of the two rounds
 			host.Execute("click LevelUIManager/levelClear/gameModeResultPanel/okButton");
 			host.Execute("wait 8");
 			Assert.Equal("lobby_main", Application.loadedLevelName);

@@ -60,6 +60,47 @@ public class ModesTests : DeviceTest
 		}
 	}
 
+	// Each screen's stage has its level: the returning player's current stage (4-1) from the world map, a daily dungeon and an
+	// event dungeon (its survival stage) each reach their battle with the stage's monsters; the pause panel's exit returns to the screen.
+	[Fact]
+	public void CurrentDailyAndEventStagesReachTheirBattles()
+	{
+		using (Host host = StartInLobby(new GameServer.ServerSettings()))
+		{
+			Open(host, LobbyScene.Dungeon, "DungeonGrowUpWorldMain");
+			host.Execute("click EventDungeonIntroPopupUI/rootCamera/closeButton");
+			Assert.Contains("currentObject", host.Execute("show " + Stages + "stage40101"));
+			host.Execute("click " + Stages + "stage40101");
+			host.Execute("click DungeonGrowUpWorldMain/infoPanel/rootCamera/enterButton");
+			AssertBattleAndLeave(host);
+			host.Execute("click DungeonGrowUpWorldMain/Camera/sideButtons/dailyButton");
+			host.Execute("wait 1");
+			host.Execute("click DailyDungeonMain/Camera/slots/slot1/buttonGo");
+			AssertBattleAndLeave(host);
+			host.Execute("click TopBar/backButton");
+			Open(host, LobbyScene.EventDungeon, "EventDungeonMain");
+			host.Execute("click EventDungeonMain/Camera/slot1/buttonGo");
+			host.Execute("click ReadyMain/Camera/startButton");
+			host.Execute("wait 4");
+			Assert.Equal(90101, host.Server.State.ByNick("Tester").GameStage);
+			Assert.Contains("goblin(Clone)", host.Execute("show mobBase"));
+		}
+	}
+
+	// The ready screen's start: the stage's battle with its monsters; then the pause panel's exit back to the lobby's screen.
+	private static void AssertBattleAndLeave(Host host)
+	{
+		host.Execute("click ReadyMain/Camera/startButton");
+		host.Execute("wait 4");
+		Assert.Equal("level_nature_1", Application.loadedLevelName);
+		Assert.Contains("goblin(Clone)", host.Execute("show mobBase"));
+		host.Execute("click LevelUIManager/pauseButton");
+		host.Execute("click LevelUIManager/pausePanel/exitButton");
+		host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
+		host.Execute("wait 10");
+		Assert.Equal("lobby_main", Application.loadedLevelName);
+	}
+
 	// Survival: the mode screen, the ranks (a rival who played), ready, start: a survival life taken, sceneBase loads.
 	[Fact]
 	public void SurvivalShowsRanksAndStartsTheBattle()
@@ -160,7 +201,7 @@ public class ModesTests : DeviceTest
 			Assert.Equal(1, account.DailyCashCnt);
 			Assert.Equal(25, account.Cash);
 			Assert.Equal(80101, account.GameStage);
-			Assert.Equal("sceneBase", Application.loadedLevelName);
+			Assert.Equal("level_nature_1", Application.loadedLevelName);
 		}
 	}
 
@@ -217,7 +258,7 @@ public class ModesTests : DeviceTest
 			host.Execute("wait 2");
 			Assert.Equal(1, account.EventPlays);
 			Assert.Equal(90102, account.GameStage);
-			Assert.Equal("sceneBase", Application.loadedLevelName);
+			Assert.Equal("level_nature_1", Application.loadedLevelName);
 		}
 	}
 }

@@ -742,11 +742,12 @@ public class LevelRoundData : MonoBehaviour {
 	public void StartMobRegen () {
         currentRound_.Set(currentRound_.Get() + 1);
 
-        // 현재 스테이지의 총 키몬스터 개 수 파악
-        UpdateRoundKeyMobCount();
         // after last round and after clear gimmicks
         if (IsFinalRound())
 			return;
+
+        // 현재 스테이지의 총 키몬스터 개 수 파악
+        UpdateRoundKeyMobCount();
 
 		roundMobTotalCount_ = roundDataList[currentLevel][currentRound_.Get()].regenData.Length;
 		roundMeteorCount_ = roundDataList[currentLevel][currentRound_.Get()].gimmickData.Length;
