@@ -804,7 +804,7 @@ namespace UnityEngine
         // Skill 0 the normal attack; an active skill has an icon (its button in the HUD).
         private const string PlayerSkills = "[{'aniName':'attack','range':2,'endFrame':15},{'aniName':'skill01','range':4,'coolTime':5,'damageMul':3,'endFrame':20,'skillIcon':'ui/skill/skill01'}]";
         private const string BossStates = "{'idleScript':'BossAttack','targetedScript':'BossAttack','hitScript':'BossHit','dieScript':'Die','walkSpeed':0,'dashSpeed':0,'dashRange':0,'isStatic':true}";
-        private const string BossSkills = "[{'aniName':'attack','range':3,'endFrame':30},{'aniName':'skill01','range':30,'damageMul':4,'endFrame':30}]";
+        private const string BossSkills = "[{'aniName':'attack','range':3,'endFrame':30},{'aniName':'skill01','range':30,'coolTime':3,'damageMul':4,'endFrame':30}]";
         private const string MobSkills = "[{'aniName':'attack','range':2,'endFrame':30}]";
 
         // Prefabs that Resources.Load builds from here (key: the Resources path without extension); any other is a blank placeholder.

@@ -210,7 +210,8 @@ public class BattleTests : IDisposable
 	}
 
 	// Boss (GameModeMain's boss button: stage 70102, the golem king): its slam's clip event (BossAttackEventListener) lands its
-	// hits until the party falls; bossend reports the game, the mode result panel shows the boss and OK returns to the lobby.
+	// hits until the party falls, the party's hits on the boss between its slams score; bossend reports the game's points,
+	// the mode result panel shows the boss and OK returns to the lobby.
 	[Fact]
 	public void BossEndsWithBossendAndTheModeResult()
 	{
@@ -229,6 +230,7 @@ public class BattleTests : IDisposable
 			host.Execute("wait 30");
 			Assert.Equal("bossend", account.LastResult);
 			Assert.Null(account.GameKey);
+			Assert.True(account.LastScore > 0);
 			string result = host.Execute("show LevelUIManager/levelClear/gameModeResultPanel");
 			Assert.Contains("nameLabel label=\"BOSS_NAME_8001\"", result);
 			Assert.Contains("topLabel1 label=\"" + account.LastScore + "\"", result);
