@@ -24,8 +24,10 @@ namespace Player
                         string[] kv = (value ?? "").Split('=', 2);
                         System.Reflection.FieldInfo f = kv.Length == 2 ? typeof(GameServer.ServerSettings).GetField(kv[0]) : null;
                         if (f == null) { Console.Error.WriteLine("no server setting: " + value); return 2; }
-                        // A list field (e.g. StartCharacters=1,2,3) takes comma-separated values.
+                        // A list field (e.g. StartCharacters=1,2,3) takes comma-separated values; a list of lists
+                        // (e.g. RegisterCharacters=2:20:5,4:20:5) comma-separated entries of colon-separated values.
                         f.SetValue(options.ServerSettings, f.FieldType == typeof(int[]) ? Array.ConvertAll(kv[1].Split(','), int.Parse)
+                            : f.FieldType == typeof(int[][]) ? Array.ConvertAll(kv[1].Split(','), e => Array.ConvertAll(e.Split(':'), int.Parse))
                             : Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                         i++;
                         break;

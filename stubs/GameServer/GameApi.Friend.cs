@@ -1,4 +1,4 @@
-// The game's server stand-in: the friends and messages paths (FriendManager, MyFriendList and its slots, MessageList).
+// The game's server stand-in: the friends and messages paths (FriendManager, MyFriendList and its slots, MessageList), and the login's friendship points.
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +8,7 @@ namespace GameServer
     {
         private void AddFriend()
         {
+            LoginFields.Add((a, answer) => { answer["friendship"] = a.Friendship; answer["today_friendship_pnt"] = a.TodayFriendship; });
             Add("friendlist", FriendListAll);   // in place of the friends-only answer: requests and sends too
             Add("searchuser", SearchUser);
             Add("getrandombuddy", GetRandomBuddy);
@@ -43,7 +44,7 @@ namespace GameServer
                 u["fbid"] = f.FacebookId;
                 u["pid"] = f.PlayerId;
                 u["block-message?"] = f.MessageBlocked;   // the friend's own setting (blockmessage)
-                if (me.SentPointAt.TryGetValue(f.OpenId, out long sent)) u["send_dt"] = sent;
+                u["send_dt"] = me.SentPointAt.TryGetValue(f.OpenId, out long sent) ? sent : 0;   // 0: never sent (the game keeps the last entry's otherwise)
                 list.Add(u);
             }
             return Answer.Json(new Dictionary<string, object> { ["now"] = GameState.Now, ["friendlist"] = list,
@@ -236,29 +237,38 @@ namespace GameServer
                 list.Add(new Dictionary<string, object>
                 {
                     ["sn"] = m.Sn, ["send_openid"] = m.SendOpenId, ["send_nick"] = m.SendNick, ["send_ctype"] = m.SendCtype,
-                    ["send_type"] = m.SendType, ["msg_type"] = m.MsgType, ["qty"] = m.Qty, ["msg_value"] = 0, ["char_id"] = 0, ["keep_dt"] = m.KeepUntil,
+                    ["send_type"] = m.SendType, ["msg_type"] = m.MsgType, ["qty"] = m.Qty, ["msg_value"] = m.MsgValue, ["char_id"] = 0, ["keep_dt"] = m.KeepUntil,
                 });
             return Answer.Json(new Dictionary<string, object> { ["now"] = now, ["messages"] = list });
         }
 
-        private void TakeReward(Account me, Message m)
+        // Takes the message's reward; the monster or item it gives (else null).
+        private object TakeReward(Account me, Message m)
         {
+            object added = null;
             switch (m.MsgType)
             {
+                case 1: added = me.AddCharacter(m.MsgValue); break;
                 case 2: me.Coin += m.Qty; break;
                 case 4: me.Cash += m.Qty; break;
                 case 5: me.Life += m.Qty; break;
                 case 6: me.Friendship = Math.Min(Settings.MaxFriendshipPoint, me.Friendship + m.Qty); break;
+                default:
+                    if (m.MsgType % 100 == 1) added = me.AddCharacter(RandomCharacterOfGrade(m.MsgType / 100));
+                    else if (m.MsgType % 100 == 3) added = me.AddItem(RandomItemOfGrade(m.MsgType / 100));
+                    break;
             }
             me.Messages.Remove(m);
+            return added;
         }
 
-        // readmessage?sn=: takes one message's reward (sn -1: all gifts, -2: all friendship points); the new totals and the read sns.
+        // readmessage?sn=: takes one message's reward (sn -1: all gifts of coins, cash or hearts, -2: all friendship points);
+        // the new totals, the monster or item it gave, and the read sns.
         private Answer ReadMessage(Request r)
         {
             Account me = r.User;
             long.TryParse(r["sn"], out long sn);
-            List<Message> read = sn == -1 ? me.Messages.FindAll(m => m.MsgType != 6 && m.SendType != 4)
+            List<Message> read = sn == -1 ? me.Messages.FindAll(m => (m.MsgType == 2 || m.MsgType == 4 || m.MsgType == 5) && m.SendType != 4)
                 : sn == -2 ? me.Messages.FindAll(m => m.MsgType == 6)
                 : me.Messages.FindAll(m => m.Sn == sn);
             if (read.Count == 0) return Answer.Error("no-messages");
@@ -267,13 +277,19 @@ namespace GameServer
             {
                 if (m.MsgType == 6 && me.Friendship >= Settings.MaxFriendshipPoint) return Answer.Error("max-today-pnt");
                 if (m.MsgType == 5 && me.Life >= me.MaxLife) return Answer.Error("already-max-life");
+                if (m.MsgType % 100 == 1 && me.Characters.Count >= CharSlots(me)) return Answer.Error("not-enough-character-slot");
+                if (m.MsgType % 100 == 3 && me.Inventory.Count >= ItemSlots(me)) return Answer.Error("not-enough-inventory-slot");
             }
-            foreach (Message m in read) { TakeReward(me, m); sns.Add(m.Sn); }
-            return Answer.Json(new Dictionary<string, object>
+            object added = null;
+            foreach (Message m in read) { added = TakeReward(me, m) ?? added; sns.Add(m.Sn); }
+            var answer = new Dictionary<string, object>
             {
                 ["now"] = GameState.Now, ["coin"] = me.Coin, ["cash"] = me.Cash, ["life"] = me.Life, ["lifecharge"] = me.LifeChargeAt,
                 ["friendship_pnt"] = me.Friendship, ["read_sn_list"] = sns, ["unread_msg_cnt"] = me.Messages.Count,
-            });
+            };
+            if (added is Character c) answer["character"] = new Dictionary<string, object> { ["csn"] = c.Csn, ["ctype"] = c.Ctype, ["exp"] = c.Exp };
+            if (added is Item i) answer["item"] = new Dictionary<string, object> { ["isn"] = i.Isn, ["item_id"] = i.ItemId };
+            return Answer.Json(answer);
         }
     }
 }

@@ -47,6 +47,8 @@ namespace GameServer
             foreach (int id in Settings.RegisterItems) a.AddItem(id);
             foreach (KeyValuePair<int, int> kv in Settings.RegisterCharSummons) a.CharSummons[kv.Key] = kv.Value;
             foreach (KeyValuePair<int, int> kv in Settings.RegisterItemSummons) a.ItemSummons[kv.Key] = kv.Value;
+            a.Withdrawn = Settings.RegisterWithdrawn;
+            a.CreatedDay = Today - Settings.RegisterAgeDays;
         }
 
         // ---- characters ----
@@ -401,12 +403,19 @@ namespace GameServer
             return 0;
         }
 
-        private int RandomCharacterOfGrade(int grade)
+        private int RandomCharacterOfGrade(int grade) => RandomId("characterList.txt", row =>
+            row.GetProperty("grade").GetInt32() == grade && !row.GetProperty("hidden").GetBoolean() && row.GetProperty("id").GetInt32() < 1000);
+
+        // An equipment (equipList's cate1 1 to 4: weapon, armor, necklace, ring) of that grade.
+        private int RandomItemOfGrade(int grade) => RandomId("equipList.txt", row =>
+            row.GetProperty("grade").GetInt32() == grade && row.GetProperty("cate1").GetInt32() <= 4);
+
+        // The id of a row of the table that matches, drawn at random (0: none).
+        private int RandomId(string file, Func<JsonElement, bool> match)
         {
             var ids = new List<int>();
-            foreach (JsonElement row in Table("characterList.txt"))
-                if (row.GetProperty("grade").GetInt32() == grade && !row.GetProperty("hidden").GetBoolean() && row.GetProperty("id").GetInt32() < 1000)
-                    ids.Add(row.GetProperty("id").GetInt32());
+            foreach (JsonElement row in Table(file))
+                if (match(row)) ids.Add(row.GetProperty("id").GetInt32());
             return ids.Count > 0 ? ids[Random.Shared.Next(ids.Count)] : 0;
         }
 

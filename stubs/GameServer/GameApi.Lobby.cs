@@ -1,4 +1,4 @@
-// The game's server stand-in: the lobby's paths: attendance, the next-day login reward, the new-year fortune, and the lobby fields
+// The game's server stand-in: the lobby's paths: attendance, the next-day login reward, the new-year fortune (its reward a message), and the lobby fields
 // of the login and friendlist answers (LobbyMain's entry popups read them).
 using System;
 using System.Collections.Generic;
@@ -83,16 +83,24 @@ namespace GameServer
             return Answer.Json(new Dictionary<string, object> { ["err"] = 0, ["csn"] = c.Csn, ["ctype"] = c.Ctype });
         }
 
-        // fortuneevent: uses a fortune ticket: a coin reward (FortuneRewardType.COIN, eventFortune.txt id 1).
+        // fortuneevent: uses a fortune ticket: a row of eventFortune.txt drawn at random, its reward (ServerSettings.FortuneRewards)
+        // sent to the message box (MessageSendType.FORTUNE_EVENT) and taken when read.
         private Answer FortuneEvent(Request r)
         {
             Account a = r.User;
             if (!Settings.FortuneEvent) return Answer.Error("event-closed");
             if (a.FortuneQty <= 0) return Answer.Error("not-enough-fortune_qty");
             a.FortuneQty--;
-            int coin = 100;
-            a.Coin += coin;
-            return Answer.Json(new Dictionary<string, object> { ["err"] = 0, ["message"] = 1, ["fortune_qty"] = a.FortuneQty, ["msg_type"] = 2, ["qty"] = coin, ["char_id"] = 0 });
+            var rows = new List<JsonElement>(Table("eventFortune.txt"));
+            JsonElement row = rows[Random.Shared.Next(rows.Count)];
+            int[] reward = Settings.FortuneRewards[row.GetProperty("reward_type").GetInt32()];
+            bool monster = reward[0] == 1;   // REWARD_TYPE.CHARACTER: one monster of that id
+            Message m = a.AddMessage(new Message { SendType = 12, MsgType = reward[0], Qty = monster ? 1 : reward[1], MsgValue = monster ? reward[1] : 0,
+                KeepUntil = GameState.Now + Settings.MessageKeepSeconds });
+            return Answer.Json(new Dictionary<string, object>
+            {
+                ["err"] = 0, ["message"] = row.GetProperty("id").GetInt32(), ["fortune_qty"] = a.FortuneQty, ["msg_type"] = m.MsgType, ["qty"] = m.Qty, ["char_id"] = m.MsgValue,
+            });
         }
     }
 }

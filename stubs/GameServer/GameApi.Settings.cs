@@ -16,14 +16,25 @@ namespace GameServer
                 answer["block-message?"] = a.MessageBlocked;
                 answer["block_info"] = a.InfoBlocked;
                 answer["enabled_coupon"] = a.CouponEnabled;
+                answer["push_add_friend"] = a.PushAddFriend;
+                answer["push_connect_friend"] = a.PushConnectFriend;
             });
             Add("blockmessage", r => { r.User.MessageBlocked = r["block"] == "1"; return SettingsOk(); });
             Add("blockmyinfo", r => { r.User.InfoBlocked = r["block"] == "1"; return SettingsOk(); });
-            Add("pushsetting", r => SettingsOk());
+            Add("pushsetting", PushSetting);
             Add("linkdevicebytempkey", LinkDeviceByTempKey);
         }
 
         private static Answer SettingsOk() => Answer.Json(new Dictionary<string, object> { ["err"] = 0 });
+
+        // pushsetting?push_stamina=&push_add_friend=&push_connect_friend= (1 on, 0 off): the user's push choices.
+        private Answer PushSetting(Request r)
+        {
+            r.User.PushStamina = r["push_stamina"] == "1";
+            r.User.PushAddFriend = r["push_add_friend"] == "1";
+            r.User.PushConnectFriend = r["push_connect_friend"] == "1";
+            return SettingsOk();
+        }
 
         // cmd_type=1: a new temp key for this account; cmd_type=2 (temp_key, cn): this device (cn) takes the key's account.
         private Answer LinkDeviceByTempKey(Request r)

@@ -91,7 +91,6 @@ namespace GameServer
             if (r["userid"] != a.OpenId) return Answer.Error("invalid-openid");
             if (CompareVersions(r["ver"], Settings.MinVersion) < 0) return Answer.Error("low-version");
             if (r["cert"] != Cert(a.ApkToken)) return Answer.Error("certification-error");
-            if (a.Withdrawn) return Answer.Error("login-withdraw");
             a.IsNew = false;
             if (!a.IsCreated)
             {
@@ -104,6 +103,7 @@ namespace GameServer
                 State.Create(a, nick);
                 if (registered) Register(a);   // a player who has played before (GameApi.Growth.cs)
             }
+            if (a.Withdrawn) return Answer.Error("login-withdraw");
             if (!string.IsNullOrEmpty(r["locale"])) a.Locale = r["locale"];
             if (!string.IsNullOrEmpty(r["img_url"])) a.ImageUrl = r["img_url"];
             long now = GameState.Now;

@@ -10,9 +10,10 @@ namespace GameServer
         public string SendOpenId = string.Empty;
         public string SendNick = string.Empty;
         public int SendCtype;
-        public int SendType;               // MessageSendType: 0 from a user, 5 from the GM
-        public int MsgType;                // REWARD_TYPE: 2 coin, 4 cash, 5 hearts, 6 friendship points
+        public int SendType;               // MessageSendType: 0 from a user, 5 from the GM, 12 a new-year fortune
+        public int MsgType;                // REWARD_TYPE: 1 a monster, 2 coin, 4 cash, 5 hearts, 6 friendship points, x01 / x03 a grade x monster / equipment gacha ticket
         public int Qty;
+        public int MsgValue;               // a monster's id
         public long KeepUntil;             // unix time it is kept until
     }
 

@@ -1,5 +1,5 @@
 // The game's server stand-in: per-user state of character growth (issue 9): summon pieces, a compose awaiting confirmation,
-// and the belongings of a player who has played before (ServerSettings.RegisterNick).
+// and the belongings and account of a player who has played before (ServerSettings.RegisterNick).
 using System.Collections.Generic;
 
 namespace GameServer
@@ -22,6 +22,10 @@ namespace GameServer
         public int[] RegisterItems = { 101, 175, 101, 501 };
         public Dictionary<int, int> RegisterCharSummons = new Dictionary<int, int> { [4] = 3 };
         public Dictionary<int, int> RegisterItemSummons = new Dictionary<int, int> { [301] = 3 };
+        // The registered account was withdrawn: its login offers to cancel that (withdrawcancel).
+        public bool RegisterWithdrawn;
+        // Days since the registered account was made: from 1 on, the lobby offers the next-day login reward (getloginreward).
+        public int RegisterAgeDays;
         public int RandomItemCoin = 1000;
         public int[] RandomItemIds = { 1, 2, 3, 4, 5 };
         // extendslot: crystals per extension, slots it adds, and the most slots there can be (the game's CommonUtil.*InvenExtend*).

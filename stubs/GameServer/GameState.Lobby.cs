@@ -33,6 +33,9 @@ namespace GameServer
         public int AttendanceRewardCoin = 100;
         // The new-year fortune tickets each user gets while the event runs.
         public int FortuneTickets = 3;
+        // The new-year fortune's reward for each reward_type of eventFortune.txt (NewyearEventPopupUI's FortuneRewardType: 0 hearts, 1 coins,
+        // 2 a monster gacha ticket, 3 a monster, 4 an equipment gacha ticket): its message's REWARD_TYPE and quantity (a monster: its id).
+        public int[][] FortuneRewards = { new[] { 5, 1 }, new[] { 2, 100 }, new[] { 101, 1 }, new[] { 1, 4 }, new[] { 103, 1 } };
         // Days the beginner's package (NewbiePackPopupUI) is offered after the account's first day in the lobby; 0: not offered.
         public int NewbiePackDays;
     }

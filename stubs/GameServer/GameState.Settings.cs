@@ -1,4 +1,4 @@
-// The game's server stand-in: each user's settings side: message and info blocking, the temporary key that links another device.
+// The game's server stand-in: each user's settings side: message and info blocking, push choices, the temporary key that links another device.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -8,6 +8,8 @@ namespace GameServer
         public bool MessageBlocked;        // blockmessage: no messages from others
         public bool InfoBlocked;           // blockmyinfo: my info hidden from others
         public bool CouponEnabled = true;  // the game info page offers the coupon view
+        public bool PushStamina = true;    // pushsetting: pushes when hearts are full, for a friend request, for a friend who connects
+        public bool PushAddFriend, PushConnectFriend;
         public string TempKey;             // linkdevicebytempkey: the key another device enters to take this account
         public long TempKeyUntil;          // unix time the key stops working
     }

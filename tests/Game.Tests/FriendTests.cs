@@ -125,6 +125,31 @@ public class FriendTests : ServerTest
 		Assert.Single(f2.Messages);
 	}
 
+	// Points sent before this login to Ann, none yet to Bob: the new login shows the user's points, Ann's cooltime only, and send-all reaches Bob.
+	[Fact]
+	public void FriendshipPointsAndSendTimesAreKeptAcrossLogins()
+	{
+		Account f2 = null, f3 = null;
+		Open(LobbyScene.Friend, () =>
+		{
+			f2 = User("Ann", friend: true);
+			f3 = User("Bob", friend: true);
+			Tester.SentPointAt[f2.OpenId] = GameState.Now - 60;
+			Tester.Friendship = Tester.TodayFriendship = 10;
+		});
+		host_.Execute("click FriendMain/Camera/tab_Game_Friend");
+		Assert.Contains("friendPointLabel label=\"10/1000\"", host_.Execute("show FriendMain/Camera"));
+		string ann = host_.Execute("show " + List + "/friendSlot(Clone)[1]"), bob = host_.Execute("show " + List + "/friendSlot(Clone)[2]");
+		Assert.Contains("Ann", ann);
+		Assert.Contains("timeObjectPoint", ann);
+		Assert.DoesNotContain("sendBtn", ann);
+		Assert.Contains("sendBtn", bob);
+		host_.Execute("click FriendMain/Camera/listPanel/btn_AllFriendSendHeart");
+		host_.Execute("click " + Ok);
+		Assert.Contains(f3.Messages, m => m.SendOpenId == Tester.OpenId && m.MsgType == 6);
+		Assert.Empty(f2.Messages);
+	}
+
 	// The device's Facebook account lists these friends (the sign-in stand-in's state in the device's storage).
 	private void FacebookFriends(params string[] nameAndIds)
 	{

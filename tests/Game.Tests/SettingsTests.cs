@@ -148,6 +148,28 @@ public class SettingsTests : DeviceTest
 		}
 	}
 
+	// Friend request pushes turned on: leaving the push tab sends the choices and the server keeps them; after a new login the tab shows them.
+	[Fact]
+	public void PushChoicesAreKeptByTheServer()
+	{
+		using (Host host = StartSetting())
+		{
+			GameServer.Account account = host.Server.State.ByNick("Tester");
+			host.Execute("click SettingMain/Camera/tabs/tab5");
+			host.Execute("click SettingMain/pushOptionPanel/friend/on");
+			host.Execute("click SettingMain/Camera/tabs/tab3");
+			Assert.True(account.PushAddFriend);
+			NotificationManager.m_bFriendPush = false;   // as the game starts anew
+			host.Execute("click SettingMain/infoPanel/logoutButton");
+			host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
+			host.Execute("click PopupUI(Clone)/rootCamera/TwinButton/okButton");
+			Lobby.Enter(host);
+			host.Execute("click LobbyMain/Camera/SettingButton");
+			host.Execute("click SettingMain/Camera/tabs/tab5");
+			Assert.Contains("on (checked)", host.Execute("show SettingMain/pushOptionPanel/friend"));
+		}
+	}
+
 	// A withdrawn account (withdrawn by the CS page) logs out from the game info tab; at the next login the title offers to cancel the
 	// withdrawal; withdrawcancel clears it on the server and the player reaches the lobby again.
 	[Fact]
