@@ -123,6 +123,7 @@ namespace Player
                 case "click": return Click(rest);
                 case "touch": return Touch(rest);
                 case "type": return Type(rest);
+                case "drag": return Drag(rest);
                 case "frames":
                     if (!int.TryParse(rest, NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) || n < 0) return "usage: frames N";
                     RunFrames(n);
@@ -141,7 +142,7 @@ namespace Player
                     EngineHost.Post(Application.Quit);
                     EngineHost.RunFrame();
                     return string.Empty;
-                default: return "unknown command: " + cmd + " (click PATH, touch PATH, type PATH TEXT, frames N, wait SECONDS, show [PATH], focus on|off, quit)";
+                default: return "unknown command: " + cmd + " (click PATH, touch PATH, type PATH TEXT, drag PATH DX DY, frames N, wait SECONDS, show [PATH], focus on|off, quit)";
             }
         }
 
@@ -178,6 +179,27 @@ namespace Player
             TouchScreen.Press(new Vector3(vp.x * Screen.width, vp.y * Screen.height, 0f));
             RunFrames(2);
             TouchScreen.Release();
+            RunSeconds(AfterInputSeconds);
+            return string.Empty;
+        }
+
+        // drag PATH DX DY: a touch pressed on that object, moved by (DX, DY) and lifted, sent as NGUI sends it: OnPress(true), OnDrag(delta), OnPress(false).
+        private string Drag(string rest)
+        {
+            string path = TakePath(ref rest);
+            string[] d = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx)
+                || !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy)) return "usage: drag PATH DX DY";
+            GameObject go = Find(path);
+            if (go == null) return "no object at " + path;
+            if (!go.activeInHierarchy) return "not active: " + path;
+            UICamera cam = CameraOf(go);
+            if (cam != null && !cam.IsCollisionEnabled()) return "touches are off under " + cam.name + ": " + path;
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            RunFrames(1);
+            go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+            RunFrames(1);
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             RunSeconds(AfterInputSeconds);
             return string.Empty;
         }

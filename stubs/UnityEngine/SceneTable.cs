@@ -103,6 +103,13 @@ namespace UnityEngine
         private static SceneObject Button(string name, string target, string function, params SceneObject[] children) =>
             N(name, S("UIButton", "UIButtonMessage"), children).Set("UIButtonMessage.target", R(target)).Set("UIButtonMessage.functionName", function);
 
+        // A list that scrolls up and down: its panel shows 960 x 640 of it and a drag moves it vertically; its bounds count the grid's
+        // hidden first and last marks (UICustomGrid), so that its start shows the first items. The grid lays them out in a column from the panel's top.
+        private static SceneObject ScrollPanel(SceneObject panel) =>
+            panel.Set("UIPanel.clipRange", new Vector4(0f, 0f, 960f, 640f)).Set("UIDraggablePanel.scale", new Vector3(0f, 1f, 0f)).Set("UIDraggablePanel.includeInactive", true);
+        private static SceneObject Column(SceneObject grid) =>
+            grid.Set("UICustomGrid.arrangement", "Vertical").Set("Transform.localPosition", new Vector3(0f, 320f, 0f));
+
         // Scene name (as given to Application.LoadLevel*) -> its root objects.
         public static readonly Dictionary<string, SceneObject[]> Scenes = new Dictionary<string, SceneObject[]>
         {
@@ -212,8 +219,8 @@ namespace UnityEngine
         private static SceneObject RandomEventDungeonScene() =>
             N("RandomEventDungeonMain", S("RandomEventDungeonMain"),
                 N("Camera", S("UICamera"),
-                    N("listPanel", S("UIPanel", "UIDraggablePanel"), N("list", S("UICustomGrid", "RandomEventDungeonList"),
-                        N("prefab", S("RandomEventDungeonSlot"), Button("goButton", "..", "OnClickGo")).Inactive()).Set("RandomEventDungeonList.grid", R("."))),
+                    ScrollPanel(N("listPanel", S("UIPanel", "UIDraggablePanel"), Column(N("list", S("UICustomGrid", "RandomEventDungeonList"),
+                        N("prefab", S("RandomEventDungeonSlot", "UIDragPanelContents"), Button("goButton", "..", "OnClickGo")).Inactive()).Set("RandomEventDungeonList.grid", R("."))))),
                     N("ObjDungeonList", null, DungeonSlot("slot1"), DungeonSlot("slot2"), DungeonSlot("slot3")),
                     N("FreeCountObj", null, O("label", "UILabel")), N("CashCountObj", null, O("label", "UILabel"))))
             .Set("RandomEventDungeonMain.randomEventDungeonList", R("Camera/listPanel/list")).Set("RandomEventDungeonMain.ObjDungeonList", R("Camera/ObjDungeonList"))
@@ -249,7 +256,8 @@ namespace UnityEngine
                 N("Camera", S("UICamera"),
                     N("titleSprite", null, O("survivor", "UISprite"), O("pvp", "UISprite"), O("boss", "UISprite")),
                     N("modeData", null, N("survivor", null, O("labels", "SurvivorLabel")), N("pvp", null, O("labels", "PVPLabel")), N("boss", null, O("labels", "BossModeLabel"))),
-                    N("rankList", S("UIPanel", "UICustomGrid", "SurvivorRankList"), O("prefab", "SurvivorRankSlot").Inactive()).Set("SurvivorRankList.main", R("/")),
+                    N("rankList", S("UIPanel", "UICustomGrid", "SurvivorRankList"), O("prefab", "SurvivorRankSlot").Inactive()).Set("SurvivorRankList.main", R("/"))
+                        .Set("UICustomGrid.arrangement", "Vertical").Set("UIPanel.clipRange", new Vector4(0f, 0f, 960f, 640f)),
                     O("totalRankCheckbox", "UICustomCheckbox"),
                     Button("modeInfoButton", "/", "ClickModeInfo"), Button("leagueInfoButton", "/", "ClickLeagueInfo"),
                     N("readyButton", S("UIButton", "ClickToReady")),
@@ -580,26 +588,26 @@ namespace UnityEngine
                         N("summonsInfo", S("SummonsInfo"), Button("charsummonButton", "/Camera", "RunSummonCharacter"), Button("equipsummonButton", "/Camera", "RunSummonEquipment"),
                             Gauge("gradeGauge"), Gauge("equipGrade"), CharacterView("characterView"), SkillIcons("skillIcons"))).Inactive(),
                     // All items (ManageEquipmentList): each with its sell, set and enhance buttons.
-                    N("itemPanel", S("UIDraggablePanel"), N("itemList", S("UICustomGrid", "ManageEquipmentList"), O("countLabel", "UILabel")).Set("ManageEquipmentList.prefab", R("/prefabs/itemSlot")),
-                        Button("extendButton", "../itemList", "ClickExtend")),
+                    ScrollPanel(N("itemPanel", S("UIPanel", "UIDraggablePanel"), Column(N("itemList", S("UICustomGrid", "ManageEquipmentList"), O("countLabel", "UILabel"))
+                        .Set("ManageEquipmentList.prefab", R("/prefabs/itemSlot"))), Button("extendButton", "../itemList", "ClickExtend"))),
                     // The set's items (SetItemList, opened by a slot's set button; its items draw themselves when shown, "OnVisible"), closed by its close button.
                     N("setCamera", S("UICamera"), N("setPanel", S("UIDraggablePanel"), N("setItemList", S("UIGrid", "SetItemList")).Set("UIGrid.usePrefabPool", true)
                         .Set("SetItemList.prefab", R("/prefabs/setItemSlot")).Set("SetItemList.setDesc", R("../../setDesc")).Set("SetItemList.equipmentList", R("/Camera/equipCamera/equipPanel/equipmentList"))),
                         O("setDesc", "UILabel"), N("closeButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("..")).Set("UIButtonActivate.state", false)).Inactive(),
                     // The character's equipment and the items to equip (EquipmentListSlot items with their equip/sell/set/enhance buttons).
                     N("equipCamera", S("UICamera"),
-                        N("equipPanel", S("UIDraggablePanel"),
-                            N("equipmentList", S("UICustomGrid", "EquipmentList"), Button("closeButton", "/Camera", "CloseEquipmentInfo"),
+                        ScrollPanel(N("equipPanel", S("UIPanel", "UIDraggablePanel"),
+                            Column(N("equipmentList", S("UICustomGrid", "EquipmentList"), Button("closeButton", "/Camera", "CloseEquipmentInfo"),
                                 N("weaponSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("armorSlot", S("EquipmentSlot"), Gauge("gradeGauge")),
                                 N("necklaceSlot", S("EquipmentSlot"), Gauge("gradeGauge")), N("ringSlot", S("EquipmentSlot"), Gauge("gradeGauge")))
                                 .Set("EquipmentList.prefab", R("/prefabs/equipmentSlot")).Set("EquipmentList.characterList", R("/Camera"))
-                                .Set("EquipmentList.equipPopup", R("/Camera/equipCamera")))).Inactive()),
+                                .Set("EquipmentList.equipPopup", R("/Camera/equipCamera")))))).Inactive()),
                 N("prefabs", null, CharacterSlot("characterSlot", "MyCharacterSlot", "enchantLabel"), O("setItemSlot", "SetItemListSlot"),
                     N("summonCharSlot", S("SummonsCharacterSlot"), Gauge("gradeGauge")), N("summonItemSlot", S("SummonsEquipmentSlot"), Button("summonButton", "..", "OnSummonsButton")),
-                    N("equipmentSlot", S("EquipmentListSlot"), Button("equipButton", "..", "ClickEquip"), Button("sellButton", "..", "ClickSell"),
+                    N("equipmentSlot", S("EquipmentListSlot", "UIDragPanelContents"), Button("equipButton", "..", "ClickEquip"), Button("sellButton", "..", "ClickSell"),
                         Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.bEquipPopup", true),
                     // (no equip button on the item list's slot: equipping is the character's equipment list's job)
-                    N("itemSlot", S("EquipmentListSlot"), Button("sellButton", "..", "ClickSell"),
+                    N("itemSlot", S("EquipmentListSlot", "UIDragPanelContents"), Button("sellButton", "..", "ClickSell"),
                         Button("setButton", "..", "ClickSet"), Button("enhanceButton", "..", "ClickEnhance")).Set("EquipmentListSlot.equipButton", null)).Inactive());
 
         // A character slot: its grade gauge and its enchant label in a box (the box is shown when the character is enchanted).
@@ -698,8 +706,8 @@ namespace UnityEngine
                         Button("btn_AllFriendSendHeart", "../friendList", "OnAllSendFriendHeart"), Button("btn_AllFacebookSendHeart", "../friendList", "OnAllSendFacebookHeart"),
                         Button("uiButtonFacebookInvite", "../friendList", "OnClickFacebookInvite"),
                         N("noFriendFacebook", null, Button("loginButton", "../../friendList", "OnFacebookLogin")),
-                        O("randomUserList", "UICustomGrid"),
-                        N("friendList", S("MyFriendList", "UICustomGrid", "UIInput"))
+                        O("randomUserList", "UICustomGrid").Set("UICustomGrid.arrangement", "Vertical"),
+                        N("friendList", S("MyFriendList", "UICustomGrid", "UIInput")).Set("UICustomGrid.arrangement", "Vertical")
                         .Set("MyFriendList.inputText", R(".")).Set("MyFriendList.randomUserList", R("../randomUserList"))
                         .Set("MyFriendList.btn_AllFriendSendHeart", R("../btn_AllFriendSendHeart")).Set("MyFriendList.btn_AllFacebookSendHeart", R("../btn_AllFacebookSendHeart"))
                         .Set("MyFriendList.uiButtonFacebookInvite", R("../uiButtonFacebookInvite")).Set("MyFriendList.noFriendFacebook", R("../noFriendFacebook"))
@@ -719,9 +727,9 @@ namespace UnityEngine
                     O("titleLabel", "UILabel"), O("newIconGift", "UISprite"), O("newIconPoint", "UISprite"),
                     N("giftTab", S("UICheckbox")).Set("UICheckbox.eventReceiver", R("/")), O("noneMsg", "UILabel"),
                     Button("receiveButton", "/", "SendReadAllMessages"),
-                    N("listPanel", S("UIPanel", "UIDraggablePanel"), O("grid", "UICustomGrid"))),
+                    ScrollPanel(N("listPanel", S("UIPanel", "UIDraggablePanel"), Column(O("grid", "UICustomGrid"))))),
                 N("prefabs", null,
-                    N("messageSlot", S("MessageListSlot"), O("descLabel", "UILabel"), O("timeLabel", "UILabel"), Button("readBtn", "..", "OnClickRead"))).Inactive())
+                    N("messageSlot", S("MessageListSlot", "UIDragPanelContents"), O("descLabel", "UILabel"), O("timeLabel", "UILabel"), Button("readBtn", "..", "OnClickRead"))).Inactive())
             .Set("MessageList.prefab", R("prefabs/messageSlot")).Set("MessageList.grid", R("Camera/listPanel/grid"))
             .Set("MessageList.titleLabel", R("Camera/titleLabel")).Set("MessageList.noneMsg", R("Camera/noneMsg"))
             .Set("MessageList.receiveButton", R("Camera/receiveButton")).Set("MessageList.newIcons", new[] { R("Camera/newIconGift"), R("Camera/newIconPoint") });
@@ -995,8 +1003,8 @@ namespace UnityEngine
                                 .Set("ChatInput.chatclient", R("/")).Set("ChatInput.channelInput", R("channelInput"))))),
                 N("channelInfoCamera", S("UICamera", "ChatChannelSelect"),
                     O("labelCurChannel", "UILabel"),
-                    N("groupPanel", S("UIPanel"), O("groupGrid", "UICustomGrid")),
-                    N("channelPanel", S("UIPanel"), O("channelGrid", "UICustomGrid")),
+                    ScrollPanel(N("groupPanel", S("UIPanel", "UIDraggablePanel"), Column(O("groupGrid", "UICustomGrid", "UIDragPanelContents")))),
+                    ScrollPanel(N("channelPanel", S("UIPanel", "UIDraggablePanel"), Column(O("channelGrid", "UICustomGrid", "UIDragPanelContents")))),
                     N("languages", null, O("en", "UICustomCheckbox"), O("tr", "UICustomCheckbox"), O("arab", "UICustomCheckbox")))
                     .Set("ChatChannelSelect.groupPrefab", P("ui/ChatChannelGroupSlot")).Set("ChatChannelSelect.channelPrefab", P("ui/ChatChannelSlot"))
                     .Set("ChatChannelSelect.groupGrid", R("groupPanel/groupGrid")).Set("ChatChannelSelect.channelGrid", R("channelPanel/channelGrid"))

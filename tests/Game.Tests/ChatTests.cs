@@ -68,6 +68,19 @@ public class ChatTests : DeviceTest
 		Assert.Contains("label=\"Turkish\"", host_.Execute("show " + Chat + "/languageLabel"));
 	}
 
+	// The channel list shows the channels that fit its screen; a drag upward brings those further down into view.
+	[Fact]
+	public void ChannelListShowsWhatFitsAndScrollsByDrag()
+	{
+		const string channels = "ChatUI(Clone)/channelInfoCamera/channelPanel";
+		host_.Execute("click " + Chat + "/channelButton");
+		Assert.Contains("label=\"5\"", host_.Execute("show " + channels));
+		Assert.Equal("", host_.Execute("drag " + channels + "/channelGrid/ChatChannelSlot(Clone)[1] 0 1500"));
+		string shown = host_.Execute("show " + channels);
+		Assert.Contains("label=\"12\"", shown);
+		Assert.DoesNotContain("label=\"1\"", shown);
+	}
+
 	// A line typed goes through the server to every client of the channel (a second one, the test's), and theirs comes back.
 	[Fact]
 	public void MessageReachesEveryClientInTheChannel()

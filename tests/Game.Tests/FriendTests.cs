@@ -186,6 +186,15 @@ public class FriendTests : ServerTest
 		Assert.False(ProgressUI.IsVisible());
 	}
 
+	// A box of five messages (the login adds the day's attendance gift) lists all five.
+	[Fact]
+	public void MessageBoxListsEveryMessage()
+	{
+		Open(LobbyScene.Message, () => { while (Tester.Messages.Count < 4) Tester.AddMessage(new Message { SendNick = "GM", SendType = 5, MsgType = 2, Qty = 10, KeepUntil = GameState.Now + 86400 }); });
+		Assert.Equal(5, Tester.Messages.Count);
+		Assert.Equal(5, host_.Execute("show MessageList").Split("messageSlot(Clone)").Length - 1);
+	}
+
 	[Fact]
 	public void ReadAMessageGivesItsReward()
 	{

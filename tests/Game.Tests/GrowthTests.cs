@@ -297,6 +297,16 @@ public class GrowthTests : DeviceTest
 		Assert.Contains("countLabel label=\"4/50\"", Run("show ManageMain/Camera/itemPanel/itemList/countLabel"));
 	}
 
+	// The item list shows every item that its count label counts.
+	[Fact]
+	public void ItemListShowsEveryCountedItem()
+	{
+		StartInManage();
+		string list = Run("show ManageMain/Camera/itemPanel/itemList");
+		Assert.Contains("countLabel label=\"4/50\"", list);
+		Assert.Equal(4, Count(list, "itemSlot(Clone)"));
+	}
+
 	private static int Count(string text, string what)
 	{
 		int n = 0;
