@@ -463,6 +463,7 @@ public class ShopPopupUI : MonoBehaviour
 				hidden = false;
 				itemData.eventItem = false;
 				itemData.eventPackage = false;
+				itemData.isAlternativeShop = false;
 				itemData.itemid = string.Empty;
 				itemData.name_fristbuy = string.Empty;
                 itemData.desc_fristbuy = string.Empty;				

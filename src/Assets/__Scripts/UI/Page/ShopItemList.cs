@@ -494,6 +494,7 @@ public class ShopItemList : MonoBehaviour
                 hidden = false;
                 data.eventItem = false;
                 data.eventPackage = false;
+                data.isAlternativeShop = false;
                 data.itemid = string.Empty;
                 data.name_fristbuy = string.Empty;
                 data.desc_fristbuy = string.Empty;
