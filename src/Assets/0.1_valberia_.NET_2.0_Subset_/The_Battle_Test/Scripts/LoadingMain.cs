@@ -326,7 +326,7 @@ public class LoadingMain : MonoBehaviour
 
         while (true)
         {
-            if (storyTextureIndex >= _StoryData.max && storyElapsedTime >= storyDelayTime)
+            if (_StoryData == null || (storyTextureIndex >= _StoryData.max && storyElapsedTime >= storyDelayTime))
             {
                 showStory = false;
                 break;
