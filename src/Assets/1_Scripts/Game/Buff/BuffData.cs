@@ -76,6 +76,8 @@ public class BuffData : BuffData2
         buff.tick           = tick           ;
         buff.param1         = param1         ;
         buff.param2         = param2         ;
+        buff.param3         = param3         ;
+        buff.param4         = param4         ;
         buff.maintainTag    = maintainTag    ;
 
         return buff;
