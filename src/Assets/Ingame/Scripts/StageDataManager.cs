@@ -322,7 +322,10 @@ public class StageDataManager
         if (stageMobList_.Count == 0)
         {
             LoadMobList();
-            return GetStageMobList(stageIndex);
+            if (stageMobList_.Count != 0)
+            {
+                return GetStageMobList(stageIndex);
+            }
         }
 
         if (stageMobList_.ContainsKey(stageIndex))
