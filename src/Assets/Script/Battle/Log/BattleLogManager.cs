@@ -234,7 +234,7 @@ public static class BattleLogManager
 	
 	static string Now()
 	{
-		return UnityEngine.Time.time.ToString("###.#");
+		return UnityEngine.Time.time.ToString("###.#", System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	static void RandomStatusLog()
