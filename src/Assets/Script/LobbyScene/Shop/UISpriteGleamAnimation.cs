@@ -20,7 +20,7 @@ public class UISpriteGleamAnimation : MonoBehaviour
 	
 	public int frames { get { return mSpriteNames.Count; } }
 	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
-	public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; RebuildSpriteList(); } } }
+	public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; mSpriteNames.Clear(); RebuildSpriteList(); } } }
 	public bool loop { get { return mLoop; } set { mLoop = value; } }
 	public bool isPlaying { get { return mActive; } }
 	
