@@ -102,6 +102,7 @@ public class StorySlideUI : MonoBehaviour
         int id = 0;
         string story = string.Empty;
 
+        storyData.Clear();
         JsonReader reader = new JsonReader(storyText.text);
         while (reader.Read())
         {
@@ -112,6 +113,8 @@ public class StorySlideUI : MonoBehaviour
                     if (!string.IsNullOrEmpty(story))
                     {
                         storyData.Add(id, story);
+                        id = 0;
+                        story = string.Empty;
                     }
                 }
             }
