@@ -48,11 +48,15 @@ public class ClickToOpenPanel : MonoBehaviour
     {
         foreach (GameObject openObject in openObjectList)
         {
+            if (null == openObject) continue;
+
             openObject.SetActive(false);
         }
 
         foreach (GameObject closeObject in closeObjectList)
         {
+            if (null == closeObject) continue;
+
             closeObject.SetActive(true);
 
             if (param != null && string.Empty != param.ToString())
