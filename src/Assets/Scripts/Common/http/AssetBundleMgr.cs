@@ -599,7 +599,17 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 				goto close_connection;
 			}
 			var command = Encoding.UTF8.GetBytes(requestString);
-			stream.Write(command, 0, command.Length);
+			try
+			{
+				stream.Write(command, 0, command.Length);
+			}
+			catch (Exception ex)
+			{
+				Plugins.thirdparty.CrittercismLogHandledException(ex);
+				Debug.Log(ex);
+				data.failed = true;
+				goto close_connection;
+			}
 			var br = new BinaryReader(stream, Encoding.UTF8);
 			var retstr = string.Empty;
 			var readPosition = 0;
@@ -777,6 +787,7 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 						if (IsDiskFull(ex2))
 						{
 							data.failedReason = 2;
+							data.failed = true;
 							retryCount = 0;
 							// 용량 부족
 							break;
@@ -1147,6 +1158,12 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 		{
 			string dirPath = Path.GetDirectoryName(file);
 			var fileName = dirPath + "/" + entry.Name;
+			if (!Path.GetFullPath(fileName).StartsWith(Path.GetFullPath(dirPath) + Path.DirectorySeparatorChar))
+			{
+				data_.failed = true;
+				OnDestroyUnzip(file, ref fileStream, ref s, ref streamWriter);
+				yield break;
+			}
 			if (File.Exists(fileName))
 			{
 				File.Delete(fileName);
@@ -1180,6 +1197,7 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 						if (IsDiskFull(ex2))
 						{
 							data_.failedReason = 2;
+							data_.failed = true;
 							OnDestroyUnzip(string.Empty, ref fileStream, ref s, ref streamWriter);
 						}
 						else
