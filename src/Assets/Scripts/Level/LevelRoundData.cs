@@ -633,13 +633,16 @@ public class LevelRoundData : MonoBehaviour {
 	}
 
 	public void RegenMob () {
+		trigTable_.Clear();
+		trigStateTable_.Clear();
 		foreach (MobRegenData regenData in roundDataList[currentLevel][currentRound_.Get()].regenData) {
 			if (CharacterDataManager.IsBox(regenData.mob))
 				roundMobTotalCount_--;
 
 			if (regenData.trigger == -1) {
 				if (currentRound_.Get() == 0 &&
-                    (regenData.regenDelay == null || regenData.regenDelay.Length == 0)) {
+                    (regenData.regenDelay == null || regenData.regenDelay.Length == 0) &&
+                    !CharacterDataManager.IsGiftBox(regenData.mob)) {
 					continue;
 				}
 			}
