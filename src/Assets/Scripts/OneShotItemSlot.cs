@@ -33,7 +33,7 @@ public class OneShotItemSlot : MonoBehaviour
         SetItemID();
 
         CommonUtil.CheckExceptionItemInfo();
-        if (CommonUtil.CheckPlayerPrefsItemInfo(itemType) && FriendManager.myData.coin >= GetPrice(itemType))
+        if (CommonUtil.CheckPlayerPrefsItemInfo(itemType) && (FriendManager.EnableOneshotItem(itemType) || FriendManager.myData.coin >= GetPrice(itemType)))
         {
             SharedData.SetItemInfo(itemType, true);
         }
@@ -74,7 +74,7 @@ public class OneShotItemSlot : MonoBehaviour
                 TooltipUI.Show(Localization.Localize("COMMON123"), string.Empty);
                 SetCheckBox(false);
             }
-            else if (!SharedData.CheckItemInfo(itemType) && FriendManager.myData.coin < GetPrice(itemType))
+            else if (!SharedData.CheckItemInfo(itemType) && !FriendManager.EnableOneshotItem(itemType) && FriendManager.myData.coin < GetPrice(itemType))
             {
                 PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP1"), gameObject, "MoveToCoinShop", string.Empty);
                 SetCheckBox(false);
@@ -119,13 +119,13 @@ public class OneShotItemSlot : MonoBehaviour
             checkBox_.isChecked = false;
             SharedData.SetItemInfo(itemType, false);
         }
-        else if (itemType == ONESHOT_ITEM_TYPE.AUTOPLAY_BATTLE && type == ONESHOT_ITEM_TYPE.AUTOSKILL)
+        else if (itemType == ONESHOT_ITEM_TYPE.AUTOPLAY_BATTLE && type == ONESHOT_ITEM_TYPE.AUTOSKILL_BATTLE)
         {
             updateDesc_ = false;
             checkBox_.isChecked = false;
             SharedData.SetItemInfo(itemType, false);
         }
-        else if (itemType == ONESHOT_ITEM_TYPE.AUTOSKILL && type == ONESHOT_ITEM_TYPE.AUTOPLAY_BATTLE)
+        else if (itemType == ONESHOT_ITEM_TYPE.AUTOSKILL_BATTLE && type == ONESHOT_ITEM_TYPE.AUTOPLAY_BATTLE)
         {
             updateDesc_ = false;
             checkBox_.isChecked = false;
