@@ -423,11 +423,13 @@ public class LevelResultUIPanel : MonoBehaviour {
 				
 				SharedData.stageIndex = 0;
 				SharedData.lobbyEnterBehavior = LobbyEnterBehavior.Dungeon;
+				return;
 			} else if(FriendManager.myData.event_play_cnt <= 0) {
 				PopupUI.instance.ShowOk(Localization.Localize("ERROR33"), gameObject, "ExitGame");
 				
 				SharedData.stageIndex = 0;
 				SharedData.lobbyEnterBehavior = LobbyEnterBehavior.Dungeon;
+				return;
 			} else {
 				ClickReplayCommon();
 			}
@@ -483,7 +485,7 @@ public class LevelResultUIPanel : MonoBehaviour {
 			break;
 		case GameTipType.ONESHOT:
 			ClickReplay();
-			break;
+			return;
 		case GameTipType.LEVELUP:
 			SharedData.lobbyEnterBehavior = LobbyEnterBehavior.Dungeon;
 			break;
@@ -499,6 +501,7 @@ public class LevelResultUIPanel : MonoBehaviour {
 		if(FriendManager.CheckTutorialCleared(TUTORIAL_STEP.STAGE_1_1) && 
                !FriendManager.CheckTutorialCleared(TUTORIAL_STEP.GATCHA)) {
 			MoveToLobby();
+			return;
 		}
 		
 		if(FriendManager.IsTutorialPlaying(TUTORIAL_STEP.STAGE)) {
