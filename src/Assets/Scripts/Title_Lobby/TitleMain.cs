@@ -1353,6 +1353,11 @@ public class TitleMain : MonoBehaviour
 	// 이 화면의 rename 이벤트 핸들러
 	private void ClickRandomName()
 	{
+		if (randomNicknames == null) return;
+		int validCount = Array.FindAll(randomNicknames, n => n.Length > 1).Length;
+		if (validCount == 0) return;
+		if (validCount == 1 && selectedRandomNickname >= 0 && selectedRandomNickname < randomNicknames.Length
+			&& randomNicknames[selectedRandomNickname].Length > 1) return;
 		while (true)
 		{
 			int nextRnd = UnityEngine.Random.Range(0, randomNicknames.Length) + selectedRandomNickname + 1;
