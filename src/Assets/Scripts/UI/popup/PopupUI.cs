@@ -232,6 +232,9 @@ public class PopupUI : MonoBehaviour
 
     public void ShowTimer (string format, int remainTime, GameObject eventReceiver = null, string methodName = "")
     {
+        if (rootCamera.gameObject.activeSelf)
+            return;
+
         ShowPopup(string.Empty,     // message
                   0,                // x pos
                   false,            // show cancel
@@ -274,6 +277,11 @@ public class PopupUI : MonoBehaviour
         
         EnableCollision(true);
         rootCamera.gameObject.SetActive(false);
+
+        StopAllCoroutines();
+        UIButton button = okButton.GetComponent<UIButton>();
+        if (null != button)
+            button.isEnabled = true;
     }
     
     private void SetLabel(string msg)
