@@ -115,7 +115,7 @@ public class UICustomCheckbox : MonoBehaviour
 		{
             isChecked = !isChecked;
 
-            if (sendClickMessage && eventReceiver != null)
+            if (sendClickMessage && eventReceiver != null && eventReceiver != gameObject)
             {
                 eventReceiver.SendMessage("OnClick", isChecked, SendMessageOptions.DontRequireReceiver);
             }
