@@ -202,6 +202,7 @@ public class MyCharacterSlot : CharacterSlotBase
 		if (!isDragable) return;
 
 		isPressed = pressed;
+		mDragTimer = 0;
 
 		if (!isPressed && isDragStart)
 		{
