@@ -129,7 +129,7 @@ public class SourceCharacterSlotContainer : MonoBehaviour
         int total = 0;
         for (int i = 0; i < mSourceCharacterDataList.Count; ++i)
         {
-            total += CharacterDataManager.EnhanceDatas.GetEnhancePoint(mSourceCharacterDataList[i].grade, mSourceCharacterDataList[i].grade);
+            total += CharacterDataManager.EnhanceDatas.GetEnhancePoint(nTargetGrade, mSourceCharacterDataList[i].grade);
         }
 
         int maxExp = 100;
