@@ -129,7 +129,7 @@ public class SourceEquipmentSlotContainer : MonoBehaviour
         int total = 0;
         for (int i = 0; i < mSourceEquipmentDataList.Count; ++i)
         {
-            total += CharacterDataManager.EnhanceDatas.GetEnhancePoint(mSourceEquipmentDataList[i].data.grade, mSourceEquipmentDataList[i].data.grade);
+            total += CharacterDataManager.EnhanceDatas.GetEnhancePoint(nTargetGrade, mSourceEquipmentDataList[i].data.grade);
         }
 
         int maxExp = 100;
