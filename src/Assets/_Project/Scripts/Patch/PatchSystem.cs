@@ -479,7 +479,10 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem>
             if (CheckDownloadedFiles() > 0)
             {
                 // all unzip 실패 - 다운 크기가 커서ㅔ 패치 다운 중간에 앱이 종료된 경우
+                downloader.Dispose();
+                downloader = null;
                 StartCoroutine(WaitPatchProcess());
+                yield break;
             }
             else
             {
