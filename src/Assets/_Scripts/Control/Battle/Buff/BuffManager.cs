@@ -209,6 +209,7 @@ public class BuffManager : MonoBehaviour
                     if (!bExtended)
                     {
                         ai_._aniCtrl.SendEffectSignal("bleed");
+                        StopCoroutine("Bleed");
                         StartCoroutine("Bleed");
                     }
                     break;
@@ -222,6 +223,7 @@ public class BuffManager : MonoBehaviour
                     if (!bExtended)
                     {
                         ai_._aniCtrl.SendEffectSignal("heal");
+                        StopCoroutine("Heal");
                         StartCoroutine("Heal");
                     }
                     break;
@@ -434,6 +436,7 @@ public class BuffManager : MonoBehaviour
                     if (!bExtended)
                     {
                         ai_._aniCtrl.SendEffectSignal("burn");
+                        StopCoroutine("Burn");
                         StartCoroutine("Burn");
                     }
                     break;
@@ -443,6 +446,7 @@ public class BuffManager : MonoBehaviour
                     if (!bExtended)
                     {
                         ai_._aniCtrl.SendEffectSignal("poison");
+                        StopCoroutine("Poison");
                         StartCoroutine("Poison");
                     }
                     break;
@@ -925,6 +929,7 @@ public class BuffManager : MonoBehaviour
             buffData = GetBuffData(BuffType.Bleed);
         while (buffData != null && IsExist(BuffType.Bleed) == true)
         {
+            buffData = GetBuffData(BuffType.Bleed);
             ai_.AddAbsoluteHp(System.Convert.ToInt32(-buffData.param2), true);
             if (ai_.status.hp <= 0)
             {
@@ -941,6 +946,7 @@ public class BuffManager : MonoBehaviour
             buffData = GetBuffData(BuffType.Poison);
         while (buffData != null && IsExist(BuffType.Poison) == true)
         {
+            buffData = GetBuffData(BuffType.Poison);
             ai_.AddAbsoluteHp(System.Convert.ToInt32(-buffData.param2), true);
             if (ai_.status.hp <= 0)
             {
@@ -957,6 +963,7 @@ public class BuffManager : MonoBehaviour
             buffData = GetBuffData(BuffType.Burn);
         while (buffData != null && IsExist(BuffType.Burn) == true)
         {
+            buffData = GetBuffData(BuffType.Burn);
             ai_.AddAbsoluteHp(System.Convert.ToInt32(-buffData.param2), true);
             if (ai_.status.hp <= 0)
             {
