@@ -768,13 +768,15 @@ public class ShopItemList : MonoBehaviour
 
     void OnBuyStamina()
     {
-        OpenTab((int)SHOP_TAB.BUSTERACCEL);
+        tabIdx_ = -1;
+        ClickTab(SHOP_TAB.BUSTERACCEL);
     }
 
     void OnOpenTab(CustomEventObj evt)
     {
         int idx = (int)evt.arguments["param"];
-        OpenTab(idx);
+        tabIdx_ = -1;
+        ClickTab((SHOP_TAB)idx);
     }
 
     void onTutorialGachaResult(string text)
