@@ -147,6 +147,11 @@ public class ChatClient : MonoBehaviour
             Plugins.network.Connect(this, serverInfo.server_ip, (ushort)serverInfo.server_port);
             m_last_error = ErrorType.Ok;
         }
+        else
+        {
+            m_state = State.NotConnected;
+            m_last_disconnected_time = System.DateTime.Now;
+        }
     }
 
     public void DisConnect()
