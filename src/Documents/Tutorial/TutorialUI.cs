@@ -729,8 +729,6 @@ public class TutorialUI : MonoBehaviour
 
 	private void MoveToGameMode()
 	{
-		Next();
-		
 		MoveToLobby();
 		LobbySceneBase.SwitchSceneAsync(LobbyScene.GameMode, false, null);
 	}
