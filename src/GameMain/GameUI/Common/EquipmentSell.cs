@@ -77,7 +77,10 @@ public class EquipmentSell : MonoBehaviour
 	{
 		if (false == enable)
 		{
-			cameraList_.Clear();
+			if (false == gameObject.activeSelf)
+			{
+				cameraList_.Clear();
+			}
 
 			UICamera[] cameraArray = FindObjectsOfType(typeof(UICamera)) as UICamera[];
 
