@@ -95,7 +95,7 @@ public class SummonsEquipmentList : MonoBehaviour {
                 sdata = FriendManager.GetEquipmentSummonsData(equipmentIndex);
                 SummonsEquipmentSlot slot = obj.GetComponent<SummonsEquipmentSlot>();
                 if(sdata != null && sdata.haveCount > 0 ) {
-                    slot.SetData( list[ listCnt ], false );
+                    slot.SetData( sdata, false );
                     listCnt++;
                 }
                 else {
