@@ -49,12 +49,12 @@ public class SummonsEquipmentSlot : MonoBehaviour {
 			CommonUtil.SetExtendEquipTexture(_texture, equipData_.iconpath);
 		}
 
-		gradeLabel.text = Localization.LocalizeStaticCDN("KB_COMMON114") + equipData_.grade;
+		gradeLabel.text = equipData_ != null ? Localization.LocalizeStaticCDN("KB_COMMON114") + equipData_.grade : string.Empty;
 
-		nameLabel.text = equipData_.name;
+		nameLabel.text = equipData_ != null ? equipData_.name : string.Empty;
 
 		countLabel.text = GetCountText(data_.haveCount, data_.needCount);
-		descLabel.text = EquipData.Desc(equipData_);
+		descLabel.text = equipData_ != null ? EquipData.Desc(equipData_) : string.Empty;
 
 		bool state = !FriendManager.EnableSummonEquipment(equipIdx_);
         disableSprite.gameObject.SetActive(state);
