@@ -74,7 +74,7 @@ namespace Monster
                             }
                             
 
-                            if (customAttr != null && reader.Value.ToString().ToLower() == customAttr.valueName)
+                            if (customAttr != null && reader.Value.ToString().ToLowerInvariant() == customAttr.valueName)
                             {
                                 startIdx = i++;
                                 findField = true;
@@ -100,7 +100,7 @@ namespace Monster
                                 }
 
 
-                                if (customAttr != null && reader.Value.ToString().ToLower() == customAttr.valueName)
+                                if (customAttr != null && reader.Value.ToString().ToLowerInvariant() == customAttr.valueName)
                                 {
                                     startIdx = i++;
                                     findField = true;
@@ -114,11 +114,14 @@ namespace Monster
                         if (fieldInfo == null)
                         {
                             reader.Read();
-                            if (reader.Token == LitJson.JsonToken.ArrayStart) {
-                                do { reader.Read(); } while (reader.Token != LitJson.JsonToken.ArrayEnd);
-                            }
-                            else if (reader.Token == LitJson.JsonToken.ObjectStart) {
-                                do { reader.Read(); } while (reader.Token != LitJson.JsonToken.ObjectEnd);
+                            if (reader.Token == LitJson.JsonToken.ArrayStart || reader.Token == LitJson.JsonToken.ObjectStart) {
+                                int depth = 1;
+                                while (depth > 0 && reader.Read()) {
+                                    if (reader.Token == LitJson.JsonToken.ArrayStart || reader.Token == LitJson.JsonToken.ObjectStart)
+                                        depth++;
+                                    else if (reader.Token == LitJson.JsonToken.ArrayEnd || reader.Token == LitJson.JsonToken.ObjectEnd)
+                                        depth--;
+                                }
                             }
                         }
                         else
@@ -163,7 +166,7 @@ namespace Monster
 
         public static float GetValueFloat(LitJson.JsonReader reader)
         {
-            return float.Parse(GetValue(reader));
+            return float.Parse(GetValue(reader), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static System.Collections.Generic.List<T> SplitToList<T>(String splitText, String splitPattern) where T : IConvertible
