@@ -41,7 +41,7 @@ namespace Monster
             var vector = System.Text.RegularExpressions.Regex.Split(splitText, splitPattern);
             var list = new System.Collections.Generic.List<T>();
             for(var i = 0; i < vector.Length; i++)
-                list.Add((T)System.Convert.ChangeType(vector[i], typeof(T)));
+                list.Add((T)System.Convert.ChangeType(vector[i], typeof(T), System.Globalization.CultureInfo.InvariantCulture));
             return list;
         }
     }
@@ -73,7 +73,7 @@ namespace Monster
 
         public override void Call(FieldInfo info, object item, LitJson.JsonReader reader)
         {
-            var floatValue = System.Single.Parse(GetValue(reader));
+            var floatValue = System.Single.Parse(GetValue(reader), System.Globalization.CultureInfo.InvariantCulture);
             info.SetValue(item, floatValue);
         }
     }
