@@ -110,8 +110,8 @@ public class SpriteRewardIcon : MonoBehaviour
 			m_CharacterSprite.gameObject.SetActive( false );
 		}
 		
-		if ( isFront ) 	 GameObject.Destroy( m_mainSprite.gameObject  );
-		else			 GameObject.Destroy( m_frontSprite.gameObject );
+		if ( isFront ) 	 m_mainSprite.gameObject.SetActive( false );
+		else			 m_frontSprite.gameObject.SetActive( false );
 	}
 	public UISprite GetCurrentSprite()
 	{
