@@ -44,6 +44,7 @@ namespace NMSSSV
         public void release()
         {
             CNmssSvWrapper.rlsvar(m_handle);
+            System.GC.SuppressFinalize(this);
         }
     }
 
@@ -105,6 +106,7 @@ namespace NMSSSV
         public void release()
         {
             CNmssSvWrapper.rlsvar(m_handle);
+            System.GC.SuppressFinalize(this);
         }
     }
 
@@ -165,6 +167,7 @@ namespace NMSSSV
         public void release()
         {
             CNmssSvWrapper.rlsvar(m_handle);
+            System.GC.SuppressFinalize(this);
         }
     }
 
@@ -226,6 +229,7 @@ namespace NMSSSV
         public void release()
         {
             CNmssSvWrapper.rlsvar(m_handle);
+            System.GC.SuppressFinalize(this);
         }
     }
 
@@ -287,6 +291,7 @@ namespace NMSSSV
         public void release()
         {
             CNmssSvWrapper.rlsvar(m_handle);
+            System.GC.SuppressFinalize(this);
         }
     }
 }
