@@ -20,7 +20,7 @@ public class UIDraggablePanelBound : UIDraggablePanel
 				var widgets = myTrans.GetComponentsInChildren<UIWidget>(includeInactive);
 
 				if (widgets.Length == 0)
-					return new Bounds(Vector3.zero, Vector3.zero);
+					return mBounds = new Bounds(Vector3.zero, Vector3.zero);
 
 				var vMin = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
 				var vMax = new Vector3(float.MinValue, float.MinValue, float.MinValue);
@@ -76,7 +76,7 @@ public class UIDraggablePanelBound : UIDraggablePanel
 
 				// no widget in scene
 				if (!isSet)
-					return new Bounds(Vector3.zero, Vector3.zero);
+					return mBounds = new Bounds(Vector3.zero, Vector3.zero);
 
 				Bounds b = new Bounds(vMin, Vector3.zero);
 				b.Encapsulate(vMax);
