@@ -217,15 +217,15 @@ public class ShopItemSlot : MonoBehaviour
 
             if (LocalizationModule.GetLanguageCode() == "arab")
             {
-                url = string.Format("https://www.webshop.example/ar/MobileRedirection?{0}&amp;GameUserId={1}", paramKey, Plugins.FenretoS.playerId);
+                url = string.Format("https://www.webshop.example/ar/MobileRedirection?{0}&GameUserId={1}", paramKey, Plugins.FenretoS.playerId);
             }
             else if (LocalizationModule.GetLanguageCode() == "tr")
             {
-                url = string.Format("https://www.webshop.example/tr/MobileRedirection?{0}&amp;GameUserId={1}", paramKey, Plugins.FenretoS.playerId);
+                url = string.Format("https://www.webshop.example/tr/MobileRedirection?{0}&GameUserId={1}", paramKey, Plugins.FenretoS.playerId);
             }
             else
             {
-                url = string.Format("https://www.webshop.example/MobileRedirection?{0}&amp;GameUserId={1}", paramKey, Plugins.FenretoS.playerId);
+                url = string.Format("https://www.webshop.example/MobileRedirection?{0}&GameUserId={1}", paramKey, Plugins.FenretoS.playerId);
             }
 
             Plugins.common.OpenWeb(url);
