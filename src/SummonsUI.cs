@@ -204,8 +204,8 @@ public class SummonsUI : MonoBehaviour {
 			}
 		}
 		
-		equipement = data.item_id;
-		isn        = data.isn;
+		equipement = ( null != data ) ? data.item_id : 0;
+		isn        = ( null != data ) ? data.isn : 0;
 	}
 	
 	private void													OnSummonCharacterFail( string error )
