@@ -388,7 +388,9 @@ public class EffectController : MonoBehaviour
 
 	public bool HasEffect(string id)
 	{
-		InitTable(id);
+		if (!effectTable_.ContainsKey(id)) {
+			InitTable(id);
+		}
 
 		var effectPairList = effectTable_[id];
 		return effectPairList != null && effectPairList.Count > 0;
