@@ -71,7 +71,7 @@ public class DungeonSelectButton : MonoBehaviour {
         {
 
             int index = 0;
-            for (int i = 0; i < list.Count; ++i)
+            for (int i = 0; i < list.Count && index < iconSprites.Length; ++i)
             {
                 string spriteName = list[i].ToString();
                 if(iconSprites[index].atlas.GetSprite(spriteName) == null)  
