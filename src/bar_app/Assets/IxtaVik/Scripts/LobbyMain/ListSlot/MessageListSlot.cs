@@ -108,7 +108,7 @@ public class MessageListSlot : MonoBehaviour {
                 } else SetRewardCommon(ref msg);
                 break;
             case MessageSendType.USER_MSG: // User→User
-                msg = string.Format(msg, GetName(), Localization.Localize("MESSAGE" + this.data.msg_type));
+                msg = string.Format(msg, GetName().Replace("{", "{{").Replace("}", "}}"), Localization.Localize("MESSAGE" + this.data.msg_type));
                 this.iconSprite.gameObject.SetActive(true);
                 this.systemIconSprite.gameObject.SetActive(false);
                 CommonUtil.SetCharacterIcon(iconSprite, data.send_ctype);
