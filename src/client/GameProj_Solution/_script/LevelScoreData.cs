@@ -49,7 +49,8 @@ public class LevelScoreData : System.IDisposable
 	
 	public void Dispose()
 	{
-		instance = null;
+		if (instance == this)
+			instance = null;
 		System.GC.SuppressFinalize(this);
 	}
 	
