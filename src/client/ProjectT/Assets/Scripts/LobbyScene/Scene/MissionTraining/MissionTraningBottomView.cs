@@ -56,9 +56,14 @@ public class MissionTraningBottomView : MonoBehaviour
                 }
             }
 
+            m_grid.Reposition();
             SetCellList(list);
             SetBgScaleX();
             m_IsLoaded = true;
+        }
+        else
+        {
+            SetCellList(list);
         }
 
         m_grid.Reposition();
@@ -107,9 +112,7 @@ public class MissionTraningBottomView : MonoBehaviour
     int SortByIndex(MissionTraningCell d1, MissionTraningCell d2)
     {
         Vector3 localPos = d1.transform.localPosition;
-        if (localPos.x < d2.transform.localPosition.x)
-            return -1;
-        return 1;
+        return localPos.x.CompareTo(d2.transform.localPosition.x);
     }
 
     void SetCellList(List<MissionData> list)
