@@ -23,6 +23,7 @@ public class BufText : MonoBehaviour
 			if("ObjectStart" == reader.Token.ToString())
 			{
 				nameList.Clear();
+				hasBottom = false;
 				newtData = new BufTextData();
 				newtData.front.depth = 1;
 			}
