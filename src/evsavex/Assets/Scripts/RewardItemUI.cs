@@ -200,8 +200,8 @@ public class RewardItemUI : MonoBehaviour
 			{
 				texture = AssetBundleLoader.Load( equipData.iconpath, typeof(Texture) ) as Texture;
 				alphaTexture = AssetBundleLoader.Load( CommonUtil.GetEquipAlphaTexturePath(equipData.iconpath), typeof(Texture) ) as Texture;
+				msg = string.Format(Localization.Localize( "SUMMON3" ), equipData.name, count );
 			}
-			msg = string.Format(Localization.Localize( "SUMMON3" ), equipData.name, count );
 			instance.charSummonIcon.SetActive( false );
 			instance.equipSummonIcon.SetActive( true );		
 		}
@@ -213,9 +213,12 @@ public class RewardItemUI : MonoBehaviour
 		instance.descLabel.text = string.Empty;
 		CommonUtil.SetExtendTexture(instance.iconTexture, texture, alphaTexture);
 		instance.iconTexture.alpha = 1.0f;
-		instance.iconTexture.transform.localScale = new Vector3( 
-			texture.width * scale,
-			texture.height * scale);
+		if (texture != null)
+		{
+			instance.iconTexture.transform.localScale = new Vector3( 
+				texture.width * scale,
+				texture.height * scale);
+		}
 		instance.ClearItemSlots();
 		instance.eventListener_ = eventListener;
 		instance.methodName_ = methodName;
@@ -633,6 +636,7 @@ public class RewardItemUI : MonoBehaviour
 		if (0 < itemList_.Count)
 		{
 			ShowNextEquipmentPopup(titleLabel.text, eventListener_, methodName_);
+			return;
 		}
 		else
 		{
