@@ -109,8 +109,8 @@ public class LevelLoader : MonoBehaviour
 		{
 			if (SharedData.GetGameMode() != GameMode.PvP)
 			{
-				CreatePlayers ();
-				CreateMobs ();
+				StartCoroutine (LoadMonsterAssetBundles ());
+				return;
 			}
 			else
 			{
