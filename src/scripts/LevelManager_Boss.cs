@@ -5,6 +5,7 @@ using UnityEngine;
 public class LevelManager_Boss : LevelManager
 {
     private NmssSvFloat _elpasedPlayTime = new NmssSvFloat(0.0f);
+    private bool _allMonsterDeadRoutineStarted = false;
     public float ElapsedPlayTime
     {
         get { return _elpasedPlayTime.Get(); }
@@ -52,8 +53,9 @@ public class LevelManager_Boss : LevelManager
                 LevelRoundData.instance.StartMobRegen();
                 GimmickManager.instance.DestroyAllGimmick();
             }
-            else
+            else if (!_allMonsterDeadRoutineStarted)
             {
+                _allMonsterDeadRoutineStarted = true;
                 StartCoroutine("AllMonsterDeadRoutine");
             }
         }
