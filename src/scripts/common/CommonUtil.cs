@@ -70,7 +70,7 @@ public sealed class Arabization
                 builder.Remove(i, 1);
                 i--;
             }
-            else if (((ch == 'n') && ((num + 1) < input.Length)) && (input[num + 1] == '\\'))
+            else if (((ch == '\\') && ((num + 1) < input.Length)) && (input[num + 1] == 'n'))
             {
                 builder.Remove(i, 1);
                 builder[i] = '\n';
