@@ -40,6 +40,7 @@ public class BossHPBar : MonoBehaviour {
     public void Link(AI ai)
     {
         _title.MakePixelPerfect();
+        StopCoroutine("HideRoutine");
         hide_ = false;
         linkedAI_ = ai;
         prevHP_ = ai.status.hp;
