@@ -14,6 +14,7 @@ public class BossInfo : MonoBehaviour
 	
 	void OnEnable()
 	{
+		bossId = (BOSS_ID)FriendManager.myData.boss_id;
 		UpdateUI();
 	}
 	
