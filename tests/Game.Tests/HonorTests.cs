@@ -37,6 +37,22 @@ public class HonorTests : ServerTest
 		Assert.Equal(messages + 1, Tester.Messages.Count);
 	}
 
+	// Choosing other goods while the confirm popup is open shows their price, which is what the exchange then takes.
+	[Fact]
+	public void OtherGoodsShowTheirPrice()
+	{
+		OpenLeagueMode();
+		host_.Execute("click " + Games + "honorButton");
+		host_.Execute("click " + Games + "honorChanging/exchange1");
+		host_.Execute("frames 2");
+		host_.Execute("click " + Games + "honorChanging/exchange2");
+		host_.Execute("frames 2");
+		Assert.Contains("changingHonorLabel label=\"300\"", host_.Execute("show " + Games + "honorChanging"));
+		host_.Execute("click " + Games + "honorChanging/popupPanel/okButton");
+		host_.Execute("wait 1");
+		Assert.Equal(0, Tester.Honor);
+	}
+
 	// Goods beyond the user's honor: the exchange closes with a notice, and nothing is asked of the server.
 	[Fact]
 	public void NotEnoughHonor()

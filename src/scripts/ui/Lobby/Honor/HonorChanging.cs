@@ -52,6 +52,7 @@ public class HonorChanging : MonoBehaviour
 			popupPanel.gameObject.SetActive(true);
 			
 			sendId = id;
+			popup_update_ = true;
 		}
 		else
 		{
