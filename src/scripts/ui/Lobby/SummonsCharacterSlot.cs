@@ -41,6 +41,7 @@ public class SummonsCharacterSlot : MonoBehaviour
 	
 	public void SetData( int characterIndex_, int rewardCount_ )
 	{
+		data_ = null;
 		characterIndex = characterIndex_;
 		rewardCount = rewardCount_;
 		
