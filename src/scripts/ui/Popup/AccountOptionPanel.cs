@@ -20,7 +20,7 @@ public class AccountOptionPanel : MonoBehaviour
         
         Debug.Log("Plugins.FenretoS.isGameCenterConnected  :" + Plugins.FenretoS.isGameCenterConnected);
         
-        if (!pause)
+        if (!pause && isGameCenterOpened_)
         {
             ProgressUI.instance.Show();
             Invoke( "CheckGameCenterRefresh", 10.0f);
@@ -84,8 +84,8 @@ public class AccountOptionPanel : MonoBehaviour
         SingletonMono<EventManager>.Instance.addEventListener(PluginsGameCenter.GAMECENTER_CONNECT, gameObject,"OnGameCenterConnect");
         SingletonMono<EventManager>.Instance.addEventListener(PluginsGameCenter.GAMECENTER_DISCONNECT, gameObject,"OnGameCenterDisConnect");
         
-        androidObjs.SetActive(true);
-        iOSObjs.SetActive(false);
+        androidObjs.SetActive(Application.platform != RuntimePlatform.IPhonePlayer);
+        iOSObjs.SetActive(Application.platform == RuntimePlatform.IPhonePlayer);
     }
 
     void OnDisable()
