@@ -58,11 +58,11 @@ public class LogoMain : MonoBehaviour
 				}
 			}
 			
-			if( bLoop && time >= maxTime )
+			if( bLoop && elapsedTime_ >= maxTime )
 			{
 				elapsedTime_ = 0;
 			}
-			else if( !bLoop && time >= maxTime )
+			else if( !bLoop && elapsedTime_ >= maxTime )
 			{
 				LoadLevel();
 				yield break;
