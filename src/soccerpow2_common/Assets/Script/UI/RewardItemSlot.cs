@@ -12,9 +12,11 @@ public class RewardItemSlot : MonoBehaviour {
 	{
 		REWARD_TYPE rewardType = pair.Key;
 
-		rewardTypeSprite.gameObject.SetActive(rewardType != REWARD_TYPE.CHARACTER && rewardType != REWARD_TYPE.EQUIPMENT);
-		characterSprite.gameObject.SetActive(rewardType == REWARD_TYPE.CHARACTER);
-		equipTexture.gameObject.SetActive(rewardType == REWARD_TYPE.EQUIPMENT || rewardType == REWARD_TYPE.ONESHOTITEM);
+		bool isCharacter = rewardType == REWARD_TYPE.CHARACTER || rewardType == REWARD_TYPE.SUMMON_CHARACTER;
+		bool isEquipTexture = rewardType == REWARD_TYPE.EQUIPMENT || rewardType == REWARD_TYPE.SUMMON_EQUIPMENT || rewardType == REWARD_TYPE.ONESHOTITEM;
+		rewardTypeSprite.gameObject.SetActive(!isCharacter && !isEquipTexture);
+		characterSprite.gameObject.SetActive(isCharacter);
+		equipTexture.gameObject.SetActive(isEquipTexture);
 
 		switch (pair.Key)
 		{
