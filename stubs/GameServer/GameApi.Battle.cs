@@ -1,4 +1,4 @@
-// The game's server stand-in: the battle paths (issue 11): a game's start and its end.
+// The game's server stand-in: the battle paths: a game's start and its end.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -48,7 +48,7 @@ namespace GameServer
                 list.Add(u);
             }
             return Answer.Json(new Dictionary<string, object> { ["now"] = GameState.Now, ["friendlist"] = list,
-                ["honor_pnt"] = me.Honor, ["survival_honor_pnt"] = me.ConquestPnt, ["pvp_honor_pnt"] = me.VictoryPnt });   // the user's points (issue 6)
+                ["honor_pnt"] = me.Honor, ["survival_honor_pnt"] = me.ConquestPnt, ["pvp_honor_pnt"] = me.VictoryPnt });   // the user's points
         }
 
         private static Dictionary<string, object> UserEntry(Account f)

@@ -1,4 +1,4 @@
-// The game's server stand-in: character growth and management (issue 9): enhance, evolve, compose (confirm, recompose),
+// The game's server stand-in: character growth and management: enhance, evolve, compose (confirm, recompose),
 // enhance an item, summons, the random one-shot item, equip, sell, and the party. Prices and draws come from the game's tables (data/text/data).
 using System;
 using System.Collections.Generic;

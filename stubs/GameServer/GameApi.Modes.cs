@@ -1,4 +1,4 @@
-// The game's server stand-in: the game modes and dungeons (issue 10): progress and clear times, rank summary and lists, league game starts.
+// The game's server stand-in: the game modes and dungeons: progress and clear times, rank summary and lists, league game starts.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The game's server stand-in: the PVP game's end (issue 11): pvpend and pvpnewbieend (LevelResultUIPanel_pvp.SendPvPEnd).
+// The game's server stand-in: the PVP game's end: pvpend and pvpnewbieend (LevelResultUIPanel_pvp.SendPvPEnd).
 using System.Collections.Generic;
 
 namespace GameServer

@@ -1,4 +1,4 @@
-// The game's server stand-in: the shop paths (issue 6): shop events, buying and gifting, honor exchange, store billing.
+// The game's server stand-in: the shop paths: shop events, buying and gifting, honor exchange, store billing.
 using System;
 using System.Collections.Generic;
 using System.IO;

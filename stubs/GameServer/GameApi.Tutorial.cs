@@ -1,4 +1,4 @@
-// The game's server stand-in: the tutorial paths (issue 13): a finished tutorial step is kept, the tutorial's end is rewarded.
+// The game's server stand-in: the tutorial paths: a finished tutorial step is kept, the tutorial's end is rewarded.
 using System.Collections.Generic;
 
 namespace GameServer

@@ -181,7 +181,7 @@ namespace GameServer
         {
             if (!string.IsNullOrEmpty(r["my_fbid"])) r.User.FacebookId = r["my_fbid"];
             var wanted = new HashSet<string>((r["ffbids"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries));
-            r.User.FacebookFriendIds = wanted;   // the shop's gift goes to these too (issue 6)
+            r.User.FacebookFriendIds = wanted;   // the shop's gift goes to these too
             var list = new List<Account>();
             foreach (Account a in State.Accounts)
                 if (a != r.User && a.IsCreated && wanted.Contains(a.FacebookId)) list.Add(a);

@@ -1,4 +1,4 @@
-// The game's server stand-in: per-user state of the battles (issue 11): the game in play and the scores.
+// The game's server stand-in: per-user state of the battles: the game in play and the scores.
 using System.Collections.Generic;
 
 namespace GameServer

@@ -1,4 +1,4 @@
-// The game's server stand-in: per-user state of character growth (issue 9): summon pieces, a compose awaiting confirmation,
+// The game's server stand-in: per-user state of character growth: summon pieces, a compose awaiting confirmation,
 // and the belongings and account of a player who has played before (ServerSettings.RegisterNick).
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// The game's server stand-in: per-user state of the game modes and dungeons (issue 10): stage progress, clear times, league lives and scores.
+// The game's server stand-in: per-user state of the game modes and dungeons: stage progress, clear times, league lives and scores.
 using System.Collections.Generic;
 
 namespace GameServer

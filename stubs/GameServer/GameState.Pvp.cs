@@ -1,4 +1,4 @@
-// The game's server stand-in: per-user state of the PVP games' results (issue 11): the newbie league's rating and the last result.
+// The game's server stand-in: per-user state of the PVP games' results: the newbie league's rating and the last result.
 namespace GameServer
 {
     public sealed partial class Account

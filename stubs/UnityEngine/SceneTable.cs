@@ -122,13 +122,13 @@ namespace UnityEngine
             ["lobby_history"] = new[] { History() },
             ["lobby_userinfo"] = new[] { SubScene("UserInfoMain", LobbyCharacterView(3), O("name1", "UILabel"), O("name2", "UILabel"), O("name3", "UILabel"),
                     GradeGauge("gauge1"), GradeGauge("gauge2"), GradeGauge("gauge3"),
-                    // (issue 8) the add button's first child pulses (TweenScale); the point cooltime's label; the league emblems (pvp, survival, boss).
+                    // The add button's first child pulses (TweenScale); the point cooltime's label; the league emblems (pvp, survival, boss).
                     Button("addButton", "/", "ClickAdd", O("pulse", "TweenScale")), Button("sendButton", "/", "ClickSend"), N("timeObjectPoint", null, O("Label", "UILabel")),
                     O("pvpLeague", "UISprite"), O("survivalLeague", "UISprite"), O("bossLeague", "UISprite"))
                 .Set("UserInfoMain.nameLabel", new[] { R("name1"), R("name2"), R("name3") }).Set("UserInfoMain.gradeGauges", new[] { R("gauge1"), R("gauge2"), R("gauge3") })
                 .Set("UserInfoMain.leagueEmblem", new[] { R("pvpLeague"), R("survivalLeague"), R("bossLeague") }) },
             ["lobby_setting"] = new[] { Setting() },
-            // Missions (issue 8): the mission list (MissionList) and mission training (MissionTraningMain).
+            // Missions: the mission list (MissionList) and mission training (MissionTraningMain).
             ["lobby_mission"] = new[] { MissionScene() },
             ["lobby_missiontraining"] = new[] { MissionTrainingScene() },
             ["lobby_usermonsterinfo"] = new[] { SubScene("UserMonsterInfo") },
@@ -142,10 +142,10 @@ namespace UnityEngine
                 .Set("LoadingMain._loadingPanels", new[] { R("Character"), R("Tip"), R("Story") }) },
             // The battle scenes: LevelBase(_pvp) adds the LevelManager for the game mode; LevelLoader builds the stage.
             ["sceneBase"] = new[] { O("LevelBase", "LevelBase", "LevelLoader"), LevelUI(), O("HUD", "HUDRoot") },
-            // Growth (issue 9): Manage (character list, party, character info with its enhance/evolve/equip/sell buttons) and Enchant.
+            // Growth: Manage (character list, party, character info with its enhance/evolve/equip/sell buttons) and Enchant.
             ["lobby_manage"] = new[] { Manage() },
             ["lobby_enchant"] = new[] { Enchant() },
-            // Friends and messages (issue 7).
+            // Friends and messages.
             ["lobby_friend"] = new[] { Friend() },
             ["lobby_message"] = new[] { Message() },
             // A stage's level (StageDataManager's text/level/<stage>.txt names it): the party's start point and the monsters' regen points.
@@ -154,7 +154,7 @@ namespace UnityEngine
             // The PVP arena (text/level/101.txt): the user's party at regen points 1-3, the opponent's at 4-6 (LevelLoader.CreatePlayersForPvP).
             ["level_pvp_1"] = new[] { LevelCamera(), O("StartPoint"), Point("RegenPoint1", "Respawn", -1f, 0f), Point("RegenPoint2", "Respawn", 0f, 0f), Point("RegenPoint3", "Respawn", 1f, 0f),
                 Point("RegenPoint4", "Respawn", -1f, 6f), Point("RegenPoint5", "Respawn", 0f, 6f), Point("RegenPoint6", "Respawn", 1f, 6f) },
-            // Game modes (issue 10): the league modes, the mode's ranks, the ready screen whose start button starts the game.
+            // Game modes: the league modes, the mode's ranks, the ready screen whose start button starts the game.
             ["lobby_dungeon"] = new[] { DungeonScene() },
             ["lobby_dailydungeon"] = new[] { DailyDungeonScene() },
             ["lobby_randomeventdungeon"] = new[] { RandomEventDungeonScene() },
@@ -162,7 +162,7 @@ namespace UnityEngine
                 .Set("EventDungeonMain.slot", new[] { R("Camera/slot1"), R("Camera/slot2"), R("Camera/slot3") }) },
             ["lobby_gamemode"] = new[] { GameModeScene() },
             ["lobby_games"] = new[] { GamesScene() },
-            // Shop and point shop (issue 6).
+            // Shop and point shop.
             ["lobby_shop"] = new[] { Shop() },
             ["lobby_pointshop"] = new[] { PointShop() },
             ["lobby_ready"] = new[] { N("ReadyMain", S("ReadyMain"), N("Camera", S("UICamera"),
@@ -261,7 +261,7 @@ namespace UnityEngine
                     O("totalRankCheckbox", "UICustomCheckbox"),
                     Button("modeInfoButton", "/", "ClickModeInfo"), Button("leagueInfoButton", "/", "ClickLeagueInfo"),
                     N("readyButton", S("UIButton", "ClickToReady")),
-                    // (issue 8) the boss's info (BossInfo) and the honor exchange (HonorChanging: its goods buttons, the confirm popup, GamesMain its answer's receiver).
+                    // The boss's info (BossInfo) and the honor exchange (HonorChanging: its goods buttons, the confirm popup, GamesMain its answer's receiver).
                     N("bossInfoButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("../bossInfo")), N("bossInfo", S("BossInfo")).Inactive(),
                     N("honorButton", S("UIButton", "UIButtonActivate")).Set("UIButtonActivate.target", R("../honorChanging")),
                     N("honorChanging", S("HonorChanging"), Button("exchange1", "..", "SetSendId_1"), Button("exchange2", "..", "SetSendId_2"),
@@ -358,7 +358,7 @@ namespace UnityEngine
             foreach (string scene in new[] { "Dungeon", "DailyDungeon", "EventDungeon", "RandomEventDungeon", "GameMode", "Shop", "Manage",
                 "Friend", "Message", "Mission", "MissionTraining", "UserMonsterInfo", "History", "Setting" })
                 camera.Add(N(scene + "Button", S("UIButton", "ClickToSwitchScene")).Set("ClickToSwitchScene.scene", scene));
-            camera.Add(Button("UserInfoButton", "/", "ClickProfile"));   // the user's own profile (issue 8)
+            camera.Add(Button("UserInfoButton", "/", "ClickProfile"));   // the user's own profile
             camera.Add(Button("newbiePackButton", "/", "ClickNewbiePack", O("sprite", "UISprite"), O("timeLabel", "UILabel")));
             camera.Add(Button("eventPackButton", "/", "ClickEventPack", O("sprite", "UISprite"), O("timeLabel", "UILabel")));
             camera.Add(N("rewardPanel", null, Button("closeButton", "/", "ClickCloseReward")).Inactive());
@@ -369,7 +369,7 @@ namespace UnityEngine
                 .Set("LobbyMain.rewardPanel", R("Camera/rewardPanel"));
         }
 
-        // Lobby sub-scene "Setting" (issue 14): SettingMain with its tabs (1 game options, 2 account, 3 game info, 4 language, 5 push)
+        // Lobby sub-scene "Setting": SettingMain with its tabs (1 game options, 2 account, 3 game info, 4 language, 5 push)
         // and their panels. Each option is a radio checkbox whose SelectIndexMessage sends its number to the panel (OnSelectBGM(1) ...).
         private static SceneObject Setting()
         {
@@ -459,7 +459,7 @@ namespace UnityEngine
             return N(script, S(script), all.ToArray());
         }
 
-        // Lobby sub-scene "History" (issue 8): HistoryMain with a tab per theme (HistoryThemeTab), the list (HistoryList) whose theme slot
+        // Lobby sub-scene "History": HistoryMain with a tab per theme (HistoryThemeTab), the list (HistoryList) whose theme slot
         // (HistoryThemeSlot) lays out a HistoryMonsterSlot per monster of the theme, and the touched monster's detail (closed at first):
         // its model, stats, skills, the monsters it comes from and grows into (HistoryUpgradeIcon) and its source list (HistorySourceSlot prefab),
         // whose dungeon sources open the list of the stages that give it (HistoryDungeonSlot prefab).
@@ -616,7 +616,7 @@ namespace UnityEngine
 
         private static SceneObject Badge(string label) => N(label + "Box", null, O(label, "UILabel"));
 
-        // The ready screen's one-shot items (issue 9): seven item checkboxes and the random item to buy (MyItemPanel).
+        // The ready screen's one-shot items: seven item checkboxes and the random item to buy (MyItemPanel).
         private static SceneObject MyItemPanel()
         {
             var children = new List<SceneObject> { Button("randomItemButton", "..", "BuyRandomItem"), O("randomItemPriceLabel", "UILabel") };
@@ -935,7 +935,7 @@ namespace UnityEngine
                 O("shareHandler", "ShareHandler").Set("ShareHandler.callbackHandler", R("/")).Set("ShareHandler.rootCamera", R("/Camera")))
                 .Set("ShareThemeClearPopupUI.themeSprite", R("Camera/themeSprite")),
             ["ui/GiftFriendListSlot"] = N("GiftFriendListSlot", S("GiftFriendListSlot"), O("nameLabel", "UILabel"), Button("giftButton", "..", "ClickGift")),
-            // Missions (issue 8): the reward icon, the training's cell, the mission success popup (its button goes to the mission's screen).
+            // Missions: the reward icon, the training's cell, the mission success popup (its button goes to the mission's screen).
             ["ui/SpriteRewardIcon"] = SpriteRewardIcon(),
             // A monster of the history list: a touch on it (its slot) opens the monster or asks for the theme's reward.
             ["ui/HistoryMonsterSlot"] = N("HistoryMonsterSlot", S("HistoryMonsterSlot", "BoxCollider"), O("iconSprite", "UISprite"), O("disabledSprite", "UISprite"),

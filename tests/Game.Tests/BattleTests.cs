@@ -4,7 +4,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// The battle scenes' jobs (issue 11), run as the player runs them: title, lobby, then the start button as the lobby's ready screen holds it.
+// The battle scenes' jobs, run as the player runs them: title, lobby, then the start button as the lobby's ready screen holds it.
 public class BattleTests : IDisposable
 {
 	private readonly string prefs_ = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));

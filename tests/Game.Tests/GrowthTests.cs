@@ -5,7 +5,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Character growth and management (issue 9), run as the player runs it: title, lobby, then Manage / Enchant.
+// Character growth and management, run as the player runs it: title, lobby, then Manage / Enchant.
 // The --nick player has played before: GameApi.Register gives the characters and items these jobs work on.
 public class GrowthTests : DeviceTest
 {

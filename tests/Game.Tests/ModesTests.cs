@@ -4,7 +4,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Game modes and dungeons (issue 10), run as the player runs them: lobby, the world or a league mode, its ranks, the start of a game.
+// Game modes and dungeons, run as the player runs them: lobby, the world or a league mode, its ranks, the start of a game.
 public class ModesTests : DeviceTest
 {
 	private const string Stages = "DungeonGrowUpWorldMain/Camera/mapPanel/dragPanel/ground/buttonObject/";

@@ -5,7 +5,7 @@ using UnityEngine;
 using com.galnevia.unityplugins;
 using Xunit;
 
-// The settings' jobs (issue 14), run as the player runs them: lobby, the Setting button, then the options, the account panel, ...
+// The settings' jobs, run as the player runs them: lobby, the Setting button, then the options, the account panel, ...
 public class SettingsTests : DeviceTest
 {
 	// Reaches the lobby (entry popups closed) and opens Setting.
