@@ -494,6 +494,7 @@ public class ShopItemList : MonoBehaviour
                 hidden = false;
                 data.eventItem = false;
                 data.eventPackage = false;
+                data.isAlternativeShop = false;
                 data.itemid = string.Empty;
                 data.name_fristbuy = string.Empty;
                 data.desc_fristbuy = string.Empty;
@@ -767,13 +768,15 @@ public class ShopItemList : MonoBehaviour
 
     void OnBuyStamina()
     {
-        OpenTab((int)SHOP_TAB.BUSTERACCEL);
+        tabIdx_ = -1;
+        ClickTab(SHOP_TAB.BUSTERACCEL);
     }
 
     void OnOpenTab(CustomEventObj evt)
     {
         int idx = (int)evt.arguments["param"];
-        OpenTab(idx);
+        tabIdx_ = -1;
+        ClickTab((SHOP_TAB)idx);
     }
 
     void onTutorialGachaResult(string text)
