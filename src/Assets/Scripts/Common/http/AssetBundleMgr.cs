@@ -592,9 +592,8 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 			}
 			catch (Exception ex)
 			{
-				var ex2 = ex;
-				Plugins.thirdparty.CrittercismLogHandledException(ex2);
-				Debug.Log(ex2);
+				Plugins.thirdparty.CrittercismLogHandledException(ex);
+				Debug.Log(ex);
 				data.failed = true;
 				goto close_connection;
 			}
@@ -631,10 +630,9 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 				}
 				catch (Exception ex)
 				{
-					var ex2 = ex;
-					Plugins.thirdparty.CrittercismLogHandledException(ex2);
-					Debug.LogError(ex2);
-					if (IsTryAgain(ex2) && ++delayCount < 5)
+					Plugins.thirdparty.CrittercismLogHandledException(ex);
+					Debug.LogError(ex);
+					if (IsTryAgain(ex) && ++delayCount < 5)
 					{
 						isDelay = true;
 					}
@@ -673,11 +671,10 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 				}
 				catch (Exception ex)
 				{
-					var ex2 = ex;
-					Plugins.thirdparty.CrittercismLogHandledException(ex2);
-					Debug.LogError(ex2);
+					Plugins.thirdparty.CrittercismLogHandledException(ex);
+					Debug.LogError(ex);
 
-					if (IsTryAgain(ex2) && ++delayCount < 5)
+					if (IsTryAgain(ex) && ++delayCount < 5)
 					{
 						isDelay = true;
 					}
@@ -781,10 +778,9 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 					}
 					catch (Exception ex)
 					{
-						var ex2 = ex;
-						Plugins.thirdparty.CrittercismLogHandledException(ex2);
-						Debug.Log(ex2);
-						if (IsDiskFull(ex2))
+						Plugins.thirdparty.CrittercismLogHandledException(ex);
+						Debug.Log(ex);
+						if (IsDiskFull(ex))
 						{
 							data.failedReason = 2;
 							data.failed = true;
@@ -792,7 +788,7 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 							// 용량 부족
 							break;
 						}
-						else if (IsTryAgain(ex2))
+						else if (IsTryAgain(ex))
 						{
 							if (++delayCount < 5)
 							{
@@ -842,9 +838,8 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 				}
 				catch (Exception ex)
 				{
-					var ex2 = ex;
-					Plugins.thirdparty.CrittercismLogHandledException(ex2);
-					Debug.Log(ex2);
+					Plugins.thirdparty.CrittercismLogHandledException(ex);
+					Debug.Log(ex);
 				}
 			}
 			if (!data.failed)
@@ -1147,9 +1142,8 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 		}
 		catch (Exception ex3)
 		{
-			var ex2 = ex3;
-			Plugins.thirdparty.CrittercismLogHandledException(ex2);
-			Debug.LogError(ex2.ToString());
+			Plugins.thirdparty.CrittercismLogHandledException(ex3);
+			Debug.LogError(ex3.ToString());
 			data_.failed = true;
 			AssetBundleMgr.OnDestroyUnzip(file, ref fileStream, ref s, ref streamWriter);
 			yield break;
@@ -1190,11 +1184,10 @@ public class AssetBundleMgr : SingletonMono<AssetBundleMgr>
 					}
 					catch (Exception ex3)
 					{
-						var ex2 = ex3;
-						Plugins.thirdparty.CrittercismLogHandledException(ex2);
-						Debug.LogError(ex2.ToString());
+						Plugins.thirdparty.CrittercismLogHandledException(ex3);
+						Debug.LogError(ex3.ToString());
 
-						if (IsDiskFull(ex2))
+						if (IsDiskFull(ex3))
 						{
 							data_.failedReason = 2;
 							data_.failed = true;
