@@ -437,7 +437,7 @@ public class ShopPopupUI : MonoBehaviour
 		int charId = 0;
 		bool hidden = false;
 
-		if (tabIdx_ == 5 && FriendManager.myData.enabled_alternative_Shop)
+		if (tabIdx_ == (int)SHOP_TAB.CASH && FriendManager.myData.enabled_alternative_Shop)
 		{
 			itemData.priceType = ITEM_PRICE_TYPE.CASH;
 			itemData.icon = "img_crystal_8";

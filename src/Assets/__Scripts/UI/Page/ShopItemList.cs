@@ -375,7 +375,7 @@ public class ShopItemList : MonoBehaviour
             obj.transform.localScale = Vector3.one;
             slot.SetData(itemList_[i]);
             cnt++;
-            if (tabIdx == 1)
+            if (tabIdx == (int)SHOP_TAB.GACHA)
             {
                 var data = itemList_[i];
                 if (data.id == 5)
@@ -385,7 +385,7 @@ public class ShopItemList : MonoBehaviour
                 }
             }
 
-            else if (tabIdx == 4)
+            else if (tabIdx == (int)SHOP_TAB.STAMINA)
             {
 
                 if (itemList_[i].id == 7)
