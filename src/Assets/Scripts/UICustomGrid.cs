@@ -131,31 +131,9 @@ public class UICustomGrid : UIGrid
 	{
 		objectList_.Insert(idx, prefab);
 
-		List<int> shiftList = new List<int>();
-		for (int k = 0, count = activeSlotTable_.Count; k < count; ++k)
-		{
-			if (activeSlotTable_.Keys[k] >= idx)
-			{
-				shiftList.Add(activeSlotTable_.Keys[k]);
-			}
-		}
-
-		List<GameObject> shiftSlots = new List<GameObject>();
-		for (int k = 0; k < shiftList.Count; ++k)
-		{
-			shiftSlots.Add(activeSlotTable_[shiftList[k]]);
-			activeSlotTable_.Remove(shiftList[k]);
-		}
-
-		for (int k = 0; k < shiftList.Count; ++k)
-		{
-			activeSlotTable_.Add(shiftList[k] + 1, shiftSlots[k]);
-			SetSlotPosition(shiftSlots[k], shiftList[k] + 1);
-		}
-
 		GameObject slot = GetListSlot(prefab);
 		slot.SetActive(true);
-		activeSlotTable_.Add(idx, slot);
+		objectBuffer_.Insert(idx, slot);
 		
 		SetSlotPosition(slot, idx);
 		
