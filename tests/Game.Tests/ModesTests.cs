@@ -131,7 +131,7 @@ public class ModesTests : DeviceTest
 		}
 	}
 
-	// PVP with a team of three: pvpstart takes a PVP life and the PVP battle scene loads; boss: bossstart takes a boss life, sceneBase loads.
+	// PVP with a team of three: pvpstart takes a PVP life and the PVP battle scene loads; boss: bossstart takes a boss life, sceneBase loads; no boss this week: the boss button shows its disabled overlay.
 	[Fact]
 	public void PvpAndBossStartTheirBattles()
 	{
@@ -159,6 +159,9 @@ public class ModesTests : DeviceTest
 			Assert.Equal(settings.BossId - 8000 + 70101, account.GameStage);
 			Assert.Equal("level_nature_1", Application.loadedLevelName);   // sceneBase kept, the boss stage's level (text/level/70102.txt) loaded over it
 		}
+		settings.BossId = 0;
+		using (Host host = StartInLobby(settings))
+			Assert.Contains("bossDisabled", Open(host, LobbyScene.GameMode, "GameModeMain"));
 	}
 
 	// No survival life and too few crystals: the game asks to pay the entry, then shows its shop message; the server opens no game.

@@ -301,7 +301,7 @@ public class GameModeMain : SceneMain<GameModeMain> {
 		SetBoss();
 
 		pvpDisabled.SetActive( !pvpOpened );
-		bossDisabled.SetActive( !bossUnlocked );
+		bossDisabled.SetActive( !bossUnlocked || !bossOpen );
 		if (pvpOpened) {
 			pvpLock.SetActive(!CommonUtil.checkClearedTheme(StageTheme.Swamp) || FriendManager.IsTutorialPlaying(TUTORIAL_STEP.PVP_INFO));
 		}
