@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Security.Cryptography;
 using Player;
 using UnityEngine;
@@ -30,6 +31,26 @@ public class TitleTests : DeviceTest
 			GameServer.PatchFile patch = host.Server.Cdn.PatchFiles[0];
 			string local = Path.Combine(Application.persistentDataPath, "bundle", patch.File);
 			Assert.Equal(patch.Hash, Convert.ToHexString(MD5.HashData(File.ReadAllBytes(local))));
+		}
+	}
+
+	// A downloaded patch file that fails the version list's hash: the title asks to retry (PATCH4), rather than download it again and again.
+	[Fact]
+	public void PatchFileThatFailsItsHashAsksToRetry()
+	{
+		using (Host host = Host.Start(new HostOptions { Prefs = prefs_, Nick = "Tester", StartSeconds = 0.1f }))
+		{
+			GameServer.PatchFile patch = host.Server.Cdn.PatchFiles[0];
+			using (var zip = new MemoryStream())
+			{
+				using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+				using (Stream entry = archive.CreateEntry(patch.File).Open())
+					entry.WriteByte(1);
+				patch.Zip = zip.ToArray();
+			}
+			host.Execute("wait 6");
+			Assert.Contains("msgLabel label=\"PATCH4\"", host.Execute("show PopupUI(Clone)"));
+			Assert.Equal("title", Application.loadedLevelName);
 		}
 	}
 

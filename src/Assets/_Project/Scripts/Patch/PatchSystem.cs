@@ -622,6 +622,12 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem>
                         info.isExist = AssetBundleMgr.IsExist(info.subdir + info.file,
                             info.hash, info.simple_hash, info.file_size);
                         fileList_[i] = info;
+                        if (info.isExist == false)
+                        {
+                            // 받은 파일이 해시나 크기와 맞지 않음: 같은 파일을 끝없이 다시 받지 않고 재시도를 묻는다.
+                            eventListener_.SendMessage("OnPatchDownloadFailed", "1");
+                            return;
+                        }
                         break;
                     }
                 }
