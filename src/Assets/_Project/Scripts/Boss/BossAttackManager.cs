@@ -231,13 +231,13 @@ public class BossAttackManager : MonoBehaviour
 
                     ai._targetObject = LevelManager.instance.GetMyPlayer();
                     ai.data.level = t.characterLevel;
-                }
 
-                ai.status.atk += (int)(ai.status.atk * t.multifliedStatus.attack);
-                ai.status.def += (int)(ai.status.def * t.multifliedStatus.defence);
-                ai.status.maxhp += (int)(ai.status.maxhp * t.multifliedStatus.HP);
-                ai.status.hp = ai.status.maxhp;
-                LevelRoundData.instance.AddMob(ai);
+                    ai.status.atk += (int)(ai.status.atk * t.multifliedStatus.attack);
+                    ai.status.def += (int)(ai.status.def * t.multifliedStatus.defence);
+                    ai.status.maxhp += (int)(ai.status.maxhp * t.multifliedStatus.HP);
+                    ai.status.hp = ai.status.maxhp;
+                    LevelRoundData.instance.AddMob(ai);
+                }
             }
         }
     }
