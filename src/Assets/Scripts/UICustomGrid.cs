@@ -129,7 +129,7 @@ public class UICustomGrid : UIGrid
 
 	public void InsertObject(int idx, GameObject prefab)
 	{
-		objectList_.Insert(idx, prefab);
+		objectList_.Insert(idx, null);
 
 		GameObject slot = GetListSlot(prefab);
 		slot.SetActive(true);
