@@ -161,8 +161,9 @@ public class AI_Boss : AI
 			}
 		}
 		
-		// 다음 인덱스로 이동
-		phase.currentPatternIdx = (phase.currentPatternIdx + 1) % phase.attackPatterns.Length;
+		// 다음 인덱스로 이동 (스킬을 쓸 수 있을 때만: 쓰지 못하면 다음 프레임에 같은 패턴에서 다시 고른다)
+		if (IsMovable() && _skillManager.IsUseable(_skillManager.GetSkillIndexFromAniName(selectedSkillName)))
+			phase.currentPatternIdx = (phase.currentPatternIdx + 1) % phase.attackPatterns.Length;
 
 		return selectedSkillName;
 	}
