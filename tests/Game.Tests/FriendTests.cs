@@ -90,6 +90,9 @@ public class FriendTests : ServerTest
 		Assert.Empty(f2.Friends);
 	}
 
+	// The hour's cooltime just after sending: a second may pass between the send and the label.
+	private const string Cooltime = "Label label=\"(1시간|59분)\"";
+
 	[Fact]
 	public void SendFriendshipPointsShowsTheCooltime()
 	{
@@ -97,7 +100,7 @@ public class FriendTests : ServerTest
 		Open(LobbyScene.Friend, () => { f2 = User("Ann", friend: true); f3 = User("Bob", friend: true); });
 		host_.Execute("click FriendMain/Camera/tab_Game_Friend");
 		host_.Execute("click " + List + "/friendSlot(Clone)/sendBtn");
-		Assert.Contains("Label label=\"1시간\"", host_.Execute("show " + List + "/friendSlot(Clone)/timeObjectPoint"));
+		Assert.Matches(Cooltime, host_.Execute("show " + List + "/friendSlot(Clone)/timeObjectPoint"));
 		Assert.Equal(10, Tester.Friendship);
 		Assert.Contains("friendPointLabel label=\"10/1000\"", host_.Execute("show FriendMain/Camera"));
 		Assert.Equal(6, f2.Messages.Find(m => m.SendOpenId == Tester.OpenId).MsgType);
@@ -118,7 +121,7 @@ public class FriendTests : ServerTest
 		Assert.Equal(20, Tester.Friendship);
 		Assert.Contains(f2.Messages, m => m.SendOpenId == Tester.OpenId && m.MsgType == 6);
 		Assert.Contains(f3.Messages, m => m.SendOpenId == Tester.OpenId && m.MsgType == 6);
-		Assert.Equal(3, host_.Execute("show " + List).Split("Label label=\"1시간\"").Length);
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(host_.Execute("show " + List), Cooltime).Count);
 
 		host_.Execute("click FriendMain/Camera/listPanel/btn_AllFriendSendHeart");
 		Assert.Contains("There is no friend to send friendship points to now.", host_.Execute("show PopupUI(Clone)"));
